@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Stage 20 feature; all of its behaviour comes from StageFeatureScript.
+/// </summary>
+public class Stage20Feature : StageFeatureScript
+{
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Stage29BossScript : MonoBehaviour {
+public GameObject head;
+public GameObject body;
+public GameObject rightHand, leftHand;
+public GameObject rightFoot, leftFoot;
+public float holdForce;
+public float gravity;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Every frame: an upward force, then a downward acceleration that does not depend on mass.
+		head.GetComponent<Rigidbody>().AddForce(Vector3.up * holdForce, ForceMode.Force);
+		head.GetComponent<Rigidbody>().AddForce(Vector3.down * gravity, ForceMode.Acceleration);
+	}
+}

@@ -38,7 +38,7 @@ public class PlankWeaponScript : MeleeWeaponScript
 			if(currentPieces < 0)
 			{
 				GameObject explosion = Instantiate(explosionPS, transform.position, Quaternion.identity) as GameObject;
-				if(currentCustomization != WeaponSkinID.None)
+				if(currentCustomization != WeaponCustomizationID.None)
 				{
 					WeaponCustomizationSprite wpnCustom = explosion.GetComponent<WeaponCustomizationSprite>();
 					wpnCustom.SetCustomization(currentCustomization);
@@ -51,7 +51,7 @@ public class PlankWeaponScript : MeleeWeaponScript
 				// which they disappear.
 				pieces[currentPieces].SetActive(false);
 				GameObject explosion = Instantiate(explosionPS, transform.position, Quaternion.identity) as GameObject;
-				if(currentCustomization != WeaponSkinID.None)
+				if(currentCustomization != WeaponCustomizationID.None)
 				{
 					WeaponCustomizationSprite wpnCustom = explosion.GetComponent<WeaponCustomizationSprite>();
 					wpnCustom.SetCustomization(currentCustomization);

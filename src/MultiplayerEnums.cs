@@ -1,0 +1,19 @@
+public enum RoomState {
+	None,
+	SinglePlayer,
+	JoiningRandom,
+	InRandom,
+	JoiningFriendly,
+	InFriendly
+}
+
+public enum BackgroundMessageInTypes {
+	message,
+	createRoom,
+	joinRoom,
+	leaveRoom
+}
+
+public enum BackgroundMessageOutTypes {
+	sendRoomMessage
+}

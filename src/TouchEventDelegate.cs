@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void TouchEventDelegate(int touchIndex, TouchType touchType, Vector3 position);

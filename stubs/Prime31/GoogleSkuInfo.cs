@@ -1,0 +1,14 @@
+// Stand-in for the Prime31 Google billing plug-in's GoogleSkuInfo (global namespace): a store product's details.
+// The store is never asked here, so none is made by the program.
+public class GoogleSkuInfo
+{
+    public string productId { get; set; }
+
+    public string price { get; set; }
+
+    public string priceCurrencyCode { get; set; }
+
+    public string title { get; set; }
+
+    public string description { get; set; }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class TestModel : Singleton<TestModel> { }
+
+public class BootTests
+{
+	public BootTests()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests"));
+		Program.Boot();
+	}
+
+	[Fact]
+	public void SceneBootsAndRunsFrames()
+	{
+		GameObject controllers = GameObject.Find("Controllers");
+		Assert.NotNull(controllers.GetComponent<InstanceController>());
+		Assert.NotNull(controllers.GetComponent<TouchController>());
+		Engine.Run(1f);
+		Assert.Equal(60, UnityEngine.Time.frameCount);
+	}
+
+	[Fact]
+	public void SingletonFindsControllersAndModels()
+	{
+		Assert.Same(GameObject.Find("Controllers").GetComponent<GameController>(), GameController.instance);
+		TestModel model = GameObject.Find("Models").AddComponent<TestModel>();
+		Assert.Same(model, Singleton<TestModel>.instance);
+	}
+
+	[Fact]
+	public void ChangeGameStateReachesListeners()
+	{
+		var seen = new List<GameState>();
+		GameController.instance.GameStateUpdatedDelegate += seen.Add;
+		GameController.instance.ChangeGameState(GameState.Map);
+		Assert.Equal(new[] { GameState.Map }, seen);
+		Assert.Equal(GameState.Map, GameController.instance.currentGameState);
+	}
+
+	[Fact]
+	public void TapReachesTouchEventsAtWorldPoint()
+	{
+		var seen = new List<(TouchType, Vector3)>();
+		TouchController.instance.touchEvent += (index, type, position) => seen.Add((type, position));
+		Program.Run(new StringReader("tap 100 480\n"));
+		// The camera sits at (0, 0, -10) and shows 5 world units above and below the screen's centre.
+		var point = new Vector3((100 - 568) * 10f / 640, (480 - 320) * 10f / 640, -10f);
+		Assert.Equal(new[] { (TouchType.Began, point), (TouchType.Ended, point) }, seen);
+	}
+}

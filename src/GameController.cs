@@ -12,6 +12,24 @@ public class GameController : Singleton<GameController>
 	public GameState currentGameState = GameState.InGame;
 
 	public Action<GameState> GameStateUpdatedDelegate;
+	public Action<BossID> BossKilledDelegate;
+	public Action<int, int> BossTrophyUpdatedDelegate;
+	public Action<int, int> GoldUpdatedDelegate;
+	public Action<int, int> DiamondUpdatedDelegate;
+	public Action<int, int> HeartUpdatedDelegate;
+	public Action<int> GameTicketUpdatedDelegate;
+	public Action<int, int, int, bool> XPUpdatedDelegate;
+	public Action<WeaponID> WeaponChangedDelegate;
+	public Action<WeaponID, WeaponLevel> WeaponLevelChangedDelegate;
+	public Action<WeaponCustomizationCategory, WeaponCustomizationID> UnlockedWeaponCustomizationDelegate;
+	public Action<bool> UpgradeButtonClickedDelegate;
+	public Action<Language> LanguageChangedDelegate;
+	public Action<RoomState> RoomStateUpdatedDelegate;
+	public Action<string> InfoDocUpdatedDelegate;
+	public Action StageResetDelegate;
+	public Action BossFinisherStarted;
+	public Action BossFinisherDone;
+	public Action<int, int> BossFinisherActionCompleted;
 
 	public void ChangeGameState(GameState state)
 	{

@@ -97,7 +97,7 @@ public class PlaySceneController : MonoBehaviour
 				if (canUpdatePreviousTouchPositions && touchIndex < previousTouchPositions.Length)
 					previousTouchPositions [touchIndex] = touchPosition;
 				TouchMoved (touchIndex, touchPosition);
-			} else if (touch.phase == TouchPhase.Cancelled || touch.phase == TouchPhase.Ended) {
+			} else if (touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended) {
 				TouchEnded (touchIndex, touchPosition);
 			}
 		}

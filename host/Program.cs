@@ -27,9 +27,10 @@ public static class Program
 		return false;
 	}
 
-	// Controllers first come InstanceController, GameController and CryptoController (its keys must
-	// be set before any obscured value is made); the rest follow by name.
-	static readonly string[] first = { "InstanceController", "GameController", "CryptoController" };
+	// First come InstanceController, GameController and CryptoController (its keys must be set before any
+	// obscured value is made) on Controllers, and SaveModel on Models (the save is loaded before the other
+	// models wake); the rest follow by name.
+	static readonly string[] first = { "InstanceController", "GameController", "CryptoController", "SaveModel" };
 
 	public static void Boot()
 	{

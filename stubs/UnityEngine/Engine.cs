@@ -72,7 +72,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) if (b.gameObject.activeInHierarchy) SendMessage(b, "OnApplicationQuit");
         }
 
-        // Empties the scene and sets the clock, input and random state back, as a new start of the program.
+        // Empties the scene and sets the clock, input, random state and gravity back, as a new start of the program.
         public static void Reset()
         {
             foreach (GameObject go in AllObjects()) if (go.transform.parent == null) DestroyNow(go);
@@ -83,6 +83,7 @@ namespace UnityEngine
             Time.Reset();
             Input.SetTouches();
             Random.InitState(0);
+            Physics.Reset();
         }
 
         static List<MonoBehaviour> Behaviours()

@@ -129,7 +129,7 @@ public class WeaponModel : Singleton<WeaponModel>, ISavable
             int upgradeCost;
             if (!row.TryGetCell("UpgradeCost", out upgradeCost))
             {
-                Debug.LogError("UnlockCost parsing failed at " + weapon);
+                Debug.LogError("UpgradeCost parsing failed at " + weapon);
                 continue;
             }
 

@@ -144,7 +144,8 @@ namespace UnityEngine
 
         // Copies what Unity serializes (public fields and [SerializeField] ones), pointing references
         // into the source tree at their counterparts in the clone. The stand-ins' own components keep
-        // their state in fields of their own, so all of those are copied.
+        // their state in fields of their own, so all of those are copied. Delegates (event handlers) are
+        // never serialized, so a clone starts with none.
         static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
         {
             for (Type t = source.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -152,6 +153,7 @@ namespace UnityEngine
                 bool standIn = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!standIn && (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))) continue;
                     f.SetValue(target, Remap(f.GetValue(source), map));
                 }

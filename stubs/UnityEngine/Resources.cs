@@ -13,6 +13,8 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
 
         public string text { get; private set; } = "";
+
+        public override string ToString() { return text; }
         public byte[] bytes { get; private set; } = new byte[0];
 
         internal static TextAsset Read(string file)

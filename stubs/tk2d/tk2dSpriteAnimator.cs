@@ -1,0 +1,15 @@
+// Stand-in for 2D Toolkit's tk2dSpriteAnimator. Nothing is drawn: Play keeps the name of the clip
+// it was asked to play.
+using UnityEngine;
+
+public class tk2dSpriteAnimator : MonoBehaviour
+{
+    string clipName;
+    bool playing;
+
+    public void Play(string name)
+    {
+        clipName = name;
+        playing = true;
+    }
+}

@@ -1,0 +1,183 @@
+// Stand-in for 2D Toolkit's text: tk2dTextMesh, its data class tk2dTextMeshData, the font data
+// tk2dFontData and the interface tk2dRuntime.ISpriteCollectionForceBuild. Nothing is drawn: a text
+// mesh keeps its text, colour, scale, anchor, font and layout settings and gives them back.
+// There are no glyph metrics (fonts are art that is not shipped): every character is a cell one unit
+// wide and one line high before the text's scale, so wordWrapWidth counts characters. With inline
+// styling on, colour codes (^cRGBA, ^CRRGGBBAA) take no room and ^^ is one '^'.
+using System;
+using System.Text;
+using UnityEngine;
+
+namespace tk2dRuntime
+{
+    public interface ISpriteCollectionForceBuild
+    {
+    }
+}
+
+[Serializable]
+public class tk2dTextMeshData
+{
+}
+
+public class tk2dFontData : MonoBehaviour
+{
+}
+
+public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBuild
+{
+    // TextAnchor.LowerLeft, the toolkit's default; Unity numbers anchors row by row from the upper left.
+    const TextAnchor DefaultAnchor = (TextAnchor)6;
+
+    string textField = "";
+    Color colorField = Color.white;
+    Vector3 scaleField = Vector3.one;
+    TextAnchor anchorField = DefaultAnchor;
+    tk2dFontData fontField;
+    bool inlineStylingField;
+    int wordWrapWidthField;
+
+    public string text
+    {
+        get { return textField; }
+        set { textField = value; }
+    }
+
+    public Color color
+    {
+        get { return colorField; }
+        set { colorField = value; }
+    }
+
+    public Vector3 scale
+    {
+        get { return scaleField; }
+        set { scaleField = value; }
+    }
+
+    public TextAnchor anchor
+    {
+        get { return anchorField; }
+        set { anchorField = value; }
+    }
+
+    public tk2dFontData font
+    {
+        get { return fontField; }
+        set { fontField = value; }
+    }
+
+    public bool inlineStyling
+    {
+        get { return inlineStylingField; }
+        set { inlineStylingField = value; }
+    }
+
+    // Zero: no wrapping.
+    public int wordWrapWidth
+    {
+        get { return wordWrapWidthField; }
+        set { wordWrapWidthField = value; }
+    }
+
+    // The toolkit builds the mesh here; nothing is drawn, so what was set is already in place.
+    public void Commit()
+    {
+    }
+
+    // The text as it would be laid out: a line that would pass wordWrapWidth is broken at its last
+    // space, or inside the word when it has none.
+    public string FormatText(string unformattedString)
+    {
+        if (unformattedString == null) return "";
+        if (wordWrapWidthField <= 0) return unformattedString;
+        var result = new StringBuilder();
+        int lineWidth = 0;
+        int lastSpace = -1;
+        int widthAtSpace = 0;
+        for (int i = 0; i < unformattedString.Length;)
+        {
+            int length = Glyph(unformattedString, i, out int advance);
+            char c = unformattedString[i];
+            if (c == '\n')
+            {
+                result.Append(c);
+                lineWidth = 0;
+                lastSpace = -1;
+                i += length;
+                continue;
+            }
+            if (advance > 0 && lineWidth > 0 && lineWidth + advance > wordWrapWidthField)
+            {
+                if (c == ' ')
+                {
+                    result.Append('\n');
+                    lineWidth = 0;
+                    lastSpace = -1;
+                    i += length;
+                    continue;
+                }
+                if (lastSpace >= 0)
+                {
+                    result[lastSpace] = '\n';
+                    lineWidth -= widthAtSpace;
+                }
+                else
+                {
+                    result.Append('\n');
+                    lineWidth = 0;
+                }
+                lastSpace = -1;
+            }
+            result.Append(unformattedString, i, length);
+            lineWidth += advance;
+            if (c == ' ')
+            {
+                lastSpace = result.Length - 1;
+                widthAtSpace = lineWidth;
+            }
+            i += length;
+        }
+        return result.ToString();
+    }
+
+    // The box the string would take in the text's own space, placed by the anchor around the origin.
+    public Bounds GetEstimatedMeshBoundsForString(string str)
+    {
+        string[] lines = FormatText(str).Split('\n');
+        int columns = 0;
+        foreach (string line in lines) columns = Math.Max(columns, Width(line));
+        float width = columns * Math.Abs(scaleField.x);
+        float height = lines.Length * Math.Abs(scaleField.y);
+        int a = (int)anchorField;
+        float minX = -width * (a % 3) / 2f;
+        float minY = -height * (2 - a / 3) / 2f;
+        return new Bounds(new Vector3(minX + width / 2f, minY + height / 2f, 0f), new Vector3(width, height, 0f));
+    }
+
+    int Width(string line)
+    {
+        int width = 0;
+        for (int i = 0; i < line.Length;)
+        {
+            i += Glyph(line, i, out int advance);
+            width += advance;
+        }
+        return width;
+    }
+
+    // How many characters from i make one glyph or style code, and the room it takes.
+    int Glyph(string s, int i, out int advance)
+    {
+        advance = s[i] == '\n' ? 0 : 1;
+        if (!inlineStylingField || s[i] != '^' || i + 1 >= s.Length) return 1;
+        char code = s[i + 1];
+        if (code == '^') return 2;
+        int digits = code == 'c' ? 4 : code == 'C' ? 8 : 0;
+        if (digits == 0 || i + 2 + digits > s.Length) return 1;
+        for (int k = i + 2; k < i + 2 + digits; k++)
+            if (!Uri.IsHexDigit(s[k])) return 1;
+        advance = 0;
+        return 2 + digits;
+    }
+}

@@ -1688,9 +1688,9 @@ public class BossScript : MonoBehaviour
                 bc.SwitchCustomization(meshRender, iCategory, iCustomization);
                 if (iCategory == BossCustomizationCategory.Skin)
                 {
-                    bc.SwitchNoseCustomization(meshRender, iCustomization, 
+                    bc.SwitchNoseCustomization(meshRender, (int)currentBossInfo.noseID, 
                         (int) Singleton<BossCustomizationModel>.instance.GetCustomizationInfo(BossCustomizationCategory.Nose,(int)currentBossInfo.noseID).faceBlemishID, 
-                        currentBossInfo.skinID);
+                        (SkinID)iCustomization);
                 }
             }
 

@@ -13,6 +13,9 @@ public class GameController : Singleton<GameController>
 
 	public Action<GameState> GameStateUpdatedDelegate;
 	public Action<BossID> BossKilledDelegate;
+	public Action<BossScript> BossSpawnedDelegate;
+	public Action<BossScript> BossAttackedDelegate;
+	public Action<BossInfo> ChangeCustomizationDelegate;
 	public Action<int, int> BossTrophyUpdatedDelegate;
 	public Action<int, int> GoldUpdatedDelegate;
 	public Action<int, int> DiamondUpdatedDelegate;
@@ -30,6 +33,32 @@ public class GameController : Singleton<GameController>
 	public Action BossFinisherStarted;
 	public Action BossFinisherDone;
 	public Action<int, int> BossFinisherActionCompleted;
+
+	/// <summary>
+	/// The start of the game: hot-updates the data sheets, loads the last stage, then plays the intro
+	/// tutorial the first time or brings back the last boss.
+	/// </summary>
+	void Start()
+	{
+		InfoDocsUpdater.Run();
+		Singleton<StageController>.instance.LoadLastStage(LastStageLoaded);
+	}
+
+	private void LastStageLoaded(bool loaded)
+	{
+		if (!loaded)
+		{
+			return;
+		}
+		if (!Singleton<NarratorModel>.instance.isIntroSequenceCompleted())
+		{
+			Singleton<HUD>.instance.narrator.StartIntroTutorial();
+		}
+		else
+		{
+			Singleton<BossController>.instance.SpawnLastBoss();
+		}
+	}
 
 	public void ChangeGameState(GameState state)
 	{

@@ -47,7 +47,8 @@ public class BootTests
 	public void TapReachesTouchEventsAtWorldPoint()
 	{
 		var seen = new List<(TouchType, Vector3)>();
-		TouchController.instance.touchEvent += (index, type, position) => seen.Add((type, position));
+		// Goes before StageController's handler, which needs the HUD's camera (scene data) and throws here.
+		TouchController.instance.touchEvent = ((TouchEventDelegate)((index, type, position) => seen.Add((type, position)))) + TouchController.instance.touchEvent;
 		Program.Run(new StringReader("tap 100 480\n"));
 		// The camera sits at (0, 0, -10) and shows 5 world units above and below the screen's centre.
 		var point = new Vector3((100 - 568) * 10f / 640, (480 - 320) * 10f / 640, -10f);

@@ -1,7 +1,7 @@
 // Stand-in for the BestHTTP plug-in's HTTPRequest: a GET sent with .NET's HttpClient. The callback gets the
 // response, or on a failure (no connection, time-out) a response whose IsSuccess is false. It runs through the
-// SynchronizationContext that was current at Send() when there is one (the player loop's thread), else on a
-// thread-pool thread; an exception it throws is logged with Debug.LogException.
+// SynchronizationContext that was current at Send() (the player loop's, so on the game's thread as BestHTTP
+// does); an exception it throws is logged with Debug.LogException.
 using System;
 using System.Net.Http;
 using System.Threading;

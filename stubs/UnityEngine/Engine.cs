@@ -4,8 +4,10 @@
 // This class is the stand-in's own (the host drives it); Unity itself has no such public type.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -27,6 +29,31 @@ namespace UnityEngine
             public float repeatRate;
         }
 
+        // Unity's main-thread synchronization context: what other threads post runs in the next Update phase.
+        sealed class PlayerLoopContext : SynchronizationContext
+        {
+            internal readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> posted = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state) { posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state)); }
+        }
+
+        static readonly PlayerLoopContext context = new PlayerLoopContext();
+
+        static void UseContext()
+        {
+            if (SynchronizationContext.Current != context) SynchronizationContext.SetSynchronizationContext(context);
+        }
+
+        static void RunPosted()
+        {
+            KeyValuePair<SendOrPostCallback, object> item;
+            while (context.posted.TryDequeue(out item))
+            {
+                try { item.Key(item.Value); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
         internal static void Register(GameObject go) { if (!objects.Contains(go)) objects.Add(go); }
         internal static void Unregister(GameObject go) { objects.Remove(go); }
         internal static GameObject[] AllObjects() { return objects.ToArray(); }
@@ -35,6 +62,7 @@ namespace UnityEngine
         // LateUpdate, end-of-frame coroutines, then what was destroyed during the frame goes away.
         public static void Step()
         {
+            UseContext();
             foreach (MonoBehaviour b in Behaviours())
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed)
                 {
@@ -44,6 +72,7 @@ namespace UnityEngine
             Broadcast("FixedUpdate");
             ResumeCoroutines(Wait.FixedUpdate);
             Broadcast("Update");
+            RunPosted();
             RunInvokes();
             ResumeCoroutines(Wait.Frame);
             Broadcast("LateUpdate");
@@ -55,6 +84,7 @@ namespace UnityEngine
         // Loads a scene as Unity does: every root object is active before the first Awake runs.
         public static void LoadScene(params GameObject[] roots)
         {
+            UseContext();
             foreach (GameObject root in roots) root.activeSelfField = true;
             foreach (GameObject root in roots) root.Awaken();
         }
@@ -80,6 +110,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroys.Clear();
+            while (context.posted.TryDequeue(out _)) { }
             Time.Reset();
             Input.SetTouches();
             Random.InitState(0);

@@ -76,9 +76,15 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
 
+        // One line: the exception and the innermost frame outside .NET's own code.
         public static void LogException(Exception exception)
         {
-            string at = exception.StackTrace == null ? "" : exception.StackTrace.Split('\n')[0].Trim();
+            string at = "";
+            foreach (string frame in (exception.StackTrace ?? "").Split('\n'))
+            {
+                at = frame.Trim();
+                if (!at.StartsWith("at System.")) break;
+            }
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message + " " + at);
         }
     }

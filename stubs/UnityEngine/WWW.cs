@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW download, AssetBundle and Caching. WWW hands the request on to .NET's
-// HttpClient; a coroutine that yields it waits until the download is done. No asset bundle is ever
-// downloaded here, so there is no bundle cache to clean.
+// HttpClient; a coroutine that yields it waits until the download is done. A bundle is scene data
+// like a prefab: a downloaded bundle is remembered in the cache, and holds no asset this stand-in
+// can load.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -14,6 +15,7 @@ namespace UnityEngine
 
         readonly Task<byte[]> download;
         string errorField;
+        string bundleKey;
 
         public WWW(string url)
         {
@@ -61,6 +63,21 @@ namespace UnityEngine
             }
         }
 
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            return new WWW(url) { bundleKey = Caching.Key(url, version) };
+        }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (bundleKey == null || !isDone || error != null) return null;
+                Caching.cached.Add(bundleKey);
+                return new AssetBundle();
+            }
+        }
+
         public void Dispose() { }
     }
 
@@ -68,11 +85,19 @@ namespace UnityEngine
     {
         internal AssetBundle() { }
 
+        public Object LoadAsset(string name) { return null; }
+
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public static class Caching
     {
-        public static bool CleanCache() { return true; }
+        internal static readonly System.Collections.Generic.HashSet<string> cached = new System.Collections.Generic.HashSet<string>();
+
+        internal static string Key(string url, int version) { return url + "#" + version; }
+
+        public static bool IsVersionCached(string url, int version) { return cached.Contains(Key(url, version)); }
+
+        public static bool CleanCache() { cached.Clear(); return true; }
     }
 }

@@ -1,0 +1,25 @@
+/// <summary>
+/// The player's game-server account. The local player's bosses and multiplayer messages are keyed
+/// by loginName, which stays empty until an account is created or recovered through the login
+/// panel.
+/// </summary>
+public class AccountModel : Singleton<AccountModel>
+{
+	public string loginName = string.Empty;
+	public string facebookID = string.Empty;
+
+	public static bool AccountExists()
+	{
+		AccountModel account = instance;
+		return account != null && !string.IsNullOrEmpty(account.loginName);
+	}
+
+	/// <summary>
+	/// The device's advertising ID, saved with the player's progress so that a save moved to
+	/// another device can be told apart.
+	/// </summary>
+	public static string GetAdvertisingID()
+	{
+		return GHPlugin.GetAdvertisingID();
+	}
+}

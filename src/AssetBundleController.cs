@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Stage and map prefabs that are downloaded as asset bundles instead of shipping in Resources.
+/// A bundle's ID and its one asset's name are the StageID or MapID name. Bundles come from the
+/// address in the GAME_ASSET_BUNDLE_URL environment variable (by default this machine) and are
+/// kept in Unity's download cache.
+/// </summary>
+public class AssetBundleController : Singleton<AssetBundleController>
+{
+	private const string BUNDLE_URL_VARIABLE = "GAME_ASSET_BUNDLE_URL";
+	private const string DEFAULT_BUNDLE_URL = "http://localhost:8080/bundles/";
+	private const int BUNDLE_VERSION = 1;
+
+	/// <summary>
+	/// The stages and maps shipped as bundles; this build ships all of them in Resources.
+	/// </summary>
+	private static readonly string[] BUNDLED_ASSET_IDS = { };
+
+	public static bool IsBundled(string bundleID)
+	{
+		return Array.IndexOf(BUNDLED_ASSET_IDS, bundleID) >= 0;
+	}
+
+	public static bool isCached(string bundleID)
+	{
+		return Caching.IsVersionCached(GetBundleURL(bundleID), BUNDLE_VERSION);
+	}
+
+	/// <summary>
+	/// Downloads the bundle (or takes it from the cache); the callback gets null when that fails.
+	/// </summary>
+	public void DownloadAssetBundle(string bundleID, Action<AssetBundle> callback)
+	{
+		StartCoroutine(DownloadAssetBundleRoutine(bundleID, callback));
+	}
+
+	/// <summary>
+	/// Gets the bundle, loads the asset from it and unloads the bundle, keeping the asset. The
+	/// callback gets null when the bundle or the asset is missing.
+	/// </summary>
+	public void LoadAssetFromBundle(string bundleID, string assetName, Action<object> callback)
+	{
+		DownloadAssetBundle(bundleID, (AssetBundle assetBundle) =>
+		{
+			UnityEngine.Object asset = null;
+			if (assetBundle != null)
+			{
+				asset = assetBundle.LoadAsset(assetName);
+				assetBundle.Unload(false);
+			}
+
+			if (callback != null)
+			{
+				callback(asset);
+			}
+		});
+	}
+
+	private IEnumerator DownloadAssetBundleRoutine(string bundleID, Action<AssetBundle> callback)
+	{
+		WWW download = WWW.LoadFromCacheOrDownload(GetBundleURL(bundleID), BUNDLE_VERSION);
+		yield return download;
+
+		AssetBundle assetBundle = null;
+		if (string.IsNullOrEmpty(download.error))
+		{
+			assetBundle = download.assetBundle;
+		}
+		else
+		{
+			Debug.LogError("Asset bundle " + bundleID + " could not be downloaded: " + download.error);
+		}
+		download.Dispose();
+
+		if (callback != null)
+		{
+			callback(assetBundle);
+		}
+	}
+
+	private static string GetBundleURL(string bundleID)
+	{
+		string url = Environment.GetEnvironmentVariable(BUNDLE_URL_VARIABLE);
+		if (string.IsNullOrEmpty(url))
+		{
+			url = DEFAULT_BUNDLE_URL;
+		}
+		if (!url.EndsWith("/"))
+		{
+			url += "/";
+		}
+		return url + bundleID;
+	}
+}

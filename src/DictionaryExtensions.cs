@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+public static class DictionaryExtensions
+{
+	/// <summary>
+	/// Copies every entry of source into target; a key already in target takes the source's value.
+	/// </summary>
+	public static void AddRange<TKey, TValue>(this Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source)
+	{
+		if (source == null)
+		{
+			return;
+		}
+		foreach (KeyValuePair<TKey, TValue> entry in source)
+		{
+			target[entry.Key] = entry.Value;
+		}
+	}
+}

@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using ICSharpCode.SharpZipLib.GZip;
+using MiniJSON;
+using UnityEngine;
+
+/// <summary>
+/// Reads and writes the save file: one JSON object holding each ISavable's SaveDict under its type
+/// name, gzipped, in the documents folder. BossModel's custom bosses go in a second file of the same
+/// form. The save is loaded in Awake, before the other models wake, so it must be the first
+/// component on Models; it is written on Save, when the app is paused and when it quits.
+/// </summary>
+public class SaveModel : Singleton<SaveModel>
+{
+	private const string SAVE_FILE_NAME = "save.dat";
+	private const string SECONDARY_SAVE_FILE_NAME = "save2.dat";
+
+	/// <summary>
+	/// The objects whose ISavable components are saved.
+	/// </summary>
+	private static readonly string[] SAVABLE_HOLDERS = { "Models", "Controllers" };
+
+	private List<ISavable> allSavables = new List<ISavable>();
+
+	/// <summary>
+	/// What was last read or written for each savable, kept so that a model failing to give its
+	/// SaveDict does not wipe its saved data.
+	/// </summary>
+	private Dictionary<string, object> lastSaveData = new Dictionary<string, object>();
+
+	private bool isLoaded = false;
+	private bool isSavePending = false;
+
+	/// <summary>
+	/// The documents folder, ending with a separator so that file names can be appended.
+	/// </summary>
+	public static string GetDocumentPath()
+	{
+		return Application.persistentDataPath + "/";
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		FindSavables();
+		LoadSaveFiles();
+	}
+
+	void LateUpdate()
+	{
+		if (isSavePending)
+		{
+			Save(true);
+		}
+	}
+
+	void OnApplicationPause(bool iPause)
+	{
+		// A paused mobile app can be killed without warning, so everything is written now.
+		if (iPause)
+		{
+			Save(true);
+		}
+	}
+
+	void OnApplicationQuit()
+	{
+		Save(true);
+	}
+
+	/// <summary>
+	/// Writes the save file and the secondary file. With writeNow false the write is put off to the
+	/// end of the frame, so several requests in one frame give one write.
+	/// </summary>
+	public void Save(bool writeNow)
+	{
+		if (!writeNow)
+		{
+			isSavePending = true;
+			return;
+		}
+		isSavePending = false;
+
+		if (!isLoaded)
+		{
+			Debug.LogWarning("SaveModel: the save was never loaded, so it is not written.");
+			return;
+		}
+
+		// A locked-out player's progress is not written: saving would store the current ad ID and
+		// lift the lock on the next start.
+		if (Singleton<SecurityModel>.instance != null && Singleton<SecurityModel>.instance.isPlayerLockedOut)
+		{
+			Debug.LogWarning("SaveModel: player is locked out, nothing is saved.");
+			return;
+		}
+
+		foreach (ISavable savable in allSavables)
+		{
+			string key = GetSaveKey(savable);
+			try
+			{
+				lastSaveData[key] = savable.GetSaveDict().ToSaveData();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+
+		WriteSaveFile(GetSaveFilePath(), lastSaveData);
+		WriteSecondarySaveFile();
+	}
+
+	/// <summary>
+	/// Writes BossModel's custom bosses, which are kept apart from the main save.
+	/// </summary>
+	public void WriteSecondarySaveFile()
+	{
+		if (!isLoaded)
+		{
+			return;
+		}
+
+		BossModel bossModel = Singleton<BossModel>.instance;
+		if (bossModel == null)
+		{
+			return;
+		}
+		WriteSaveFile(GetSecondarySaveFilePath(), bossModel.GetSecondarySaveDict().ToSaveData());
+	}
+
+	/// <summary>
+	/// The save file as base64 text of its gzipped bytes, as the cloud upload sends it; empty when
+	/// there is no save file yet.
+	/// </summary>
+	public string GetEncryptedStringFromSaveFile()
+	{
+		string path = GetSaveFilePath();
+		if (!File.Exists(path))
+		{
+			return string.Empty;
+		}
+		return Convert.ToBase64String(File.ReadAllBytes(path));
+	}
+
+	private static string GetSaveFilePath()
+	{
+		return GetDocumentPath() + SAVE_FILE_NAME;
+	}
+
+	private static string GetSecondarySaveFilePath()
+	{
+		return GetDocumentPath() + SECONDARY_SAVE_FILE_NAME;
+	}
+
+	private static string GetSaveKey(ISavable savable)
+	{
+		return savable.GetType().Name;
+	}
+
+	/// <summary>
+	/// PlayerModel, WeaponModel and BossModel come first, in that order: WeaponModel's load reads
+	/// the player, and BossModel's boss states read both. The rest follow in component order.
+	/// </summary>
+	private void FindSavables()
+	{
+		List<ISavable> found = new List<ISavable>();
+		foreach (string holderName in SAVABLE_HOLDERS)
+		{
+			GameObject holder = GameObject.Find(holderName);
+			if (holder != null)
+			{
+				found.AddRange(holder.GetComponents<ISavable>());
+			}
+		}
+
+		allSavables.Clear();
+		for (int priority = 0; priority <= 3; priority++)
+		{
+			foreach (ISavable savable in found)
+			{
+				if (GetLoadPriority(savable) == priority && !allSavables.Contains(savable))
+				{
+					allSavables.Add(savable);
+				}
+			}
+		}
+	}
+
+	private static int GetLoadPriority(ISavable savable)
+	{
+		if (savable is PlayerModel)
+		{
+			return 0;
+		}
+		if (savable is WeaponModel)
+		{
+			return 1;
+		}
+		if (savable is BossModel)
+		{
+			return 2;
+		}
+		return 3;
+	}
+
+	/// <summary>
+	/// Every savable gets a SaveDict, an empty one when the file or its entry is missing, so that
+	/// each model sets up its starting values. A model that throws is logged and the others still
+	/// load.
+	/// </summary>
+	private void LoadSaveFiles()
+	{
+		lastSaveData = ReadSaveFile(GetSaveFilePath());
+
+		foreach (ISavable savable in allSavables)
+		{
+			object savedValues;
+			lastSaveData.TryGetValue(GetSaveKey(savable), out savedValues);
+			try
+			{
+				savable.LoadSaveDict(new SaveDict(savedValues as Dictionary<string, object>));
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+
+		BossModel bossModel = Singleton<BossModel>.instance;
+		if (bossModel != null)
+		{
+			try
+			{
+				bossModel.LoadSecondarySaveDict(new SaveDict(ReadSaveFile(GetSecondarySaveFilePath())));
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+
+		isLoaded = true;
+	}
+
+	/// <summary>
+	/// A missing file gives an empty object. A file that cannot be read is kept aside as
+	/// "&lt;name&gt;.bad" and also gives an empty object, so the game starts afresh.
+	/// </summary>
+	private static Dictionary<string, object> ReadSaveFile(string path)
+	{
+		if (!File.Exists(path))
+		{
+			return new Dictionary<string, object>();
+		}
+
+		Dictionary<string, object> data = null;
+		try
+		{
+			using (FileStream fileStream = File.OpenRead(path))
+			using (GZipInputStream gzipStream = new GZipInputStream(fileStream))
+			using (StreamReader reader = new StreamReader(gzipStream, Encoding.UTF8))
+			{
+				data = Json.Deserialize(reader.ReadToEnd()) as Dictionary<string, object>;
+			}
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+
+		if (data == null)
+		{
+			Debug.LogError("SaveModel: " + path + " cannot be read; starting without it.");
+			File.Copy(path, path + ".bad", true);
+			return new Dictionary<string, object>();
+		}
+		return data;
+	}
+
+	/// <summary>
+	/// Written to a temporary file first that then replaces the old one, so a write cut short
+	/// leaves the previous save intact.
+	/// </summary>
+	private static void WriteSaveFile(string path, Dictionary<string, object> data)
+	{
+		string tempPath = path + ".tmp";
+		byte[] json = Encoding.UTF8.GetBytes(Json.Serialize(data));
+		using (FileStream fileStream = File.Create(tempPath))
+		using (GZipOutputStream gzipStream = new GZipOutputStream(fileStream))
+		{
+			gzipStream.Write(json, 0, json.Length);
+		}
+
+		if (File.Exists(path))
+		{
+			File.Replace(tempPath, path, null);
+		}
+		else
+		{
+			File.Move(tempPath, path);
+		}
+	}
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+/// <summary>
+/// The clock that timed rewards trust, and the lock-out of a player whose save was copied from
+/// another device. The clock is the server's time, taken at a sync and moved on by a monotonic
+/// stopwatch, so changing the device clock has no effect; until a sync succeeds it is the
+/// device's clock and IsSyncedToServer is false, which the callers check before granting anything.
+/// </summary>
+public class SecurityModel : Singleton<SecurityModel>
+{
+	private bool isSynced = false;
+	private DateTime serverTimeAtSyncUTC;
+	private Stopwatch timeSinceSync = new Stopwatch();
+	private bool isSyncing = false;
+
+	private bool isStarted = false;
+
+	/// <summary>
+	/// Set by LockPlayerOut; SaveModel writes nothing while it is set.
+	/// </summary>
+	public bool isPlayerLockedOut { get; private set; }
+
+	void Start()
+	{
+		isStarted = true;
+		SyncWithServer();
+
+		// A lock-out found while the save was loading is shown once the scene runs.
+		if (isPlayerLockedOut)
+		{
+			ShowLockOut();
+		}
+	}
+
+	void OnApplicationPause(bool iPause)
+	{
+		// Back from the background the time is asked again; the old sync stays in use meanwhile.
+		if (!iPause && isStarted)
+		{
+			SyncWithServer();
+		}
+	}
+
+	public bool IsSyncedToServer()
+	{
+		return isSynced;
+	}
+
+	public DateTime GetCurrentTimeUTC()
+	{
+		if (isSynced)
+		{
+			return serverTimeAtSyncUTC + timeSinceSync.Elapsed;
+		}
+		return DateTime.UtcNow;
+	}
+
+	/// <summary>
+	/// The same moment in the device's time zone.
+	/// </summary>
+	public DateTime GetCurrentTime()
+	{
+		return GetCurrentTimeUTC().ToLocalTime();
+	}
+
+	/// <summary>
+	/// Stops the player from playing this save: a panel says so and a screen blocker that is never
+	/// removed takes every touch. Called before the scene runs, it is shown at Start.
+	/// </summary>
+	public void LockPlayerOut()
+	{
+		if (isPlayerLockedOut)
+		{
+			return;
+		}
+		isPlayerLockedOut = true;
+		Debug.LogWarning("SecurityModel: player locked out.");
+
+		if (isStarted)
+		{
+			ShowLockOut();
+		}
+	}
+
+	private void ShowLockOut()
+	{
+		Singleton<PanelModel>.instance.CreateAlertPanel("PLAYER_LOCKED_OUT", AlertPanelSize.Normal);
+		Singleton<HUD>.instance.AddScreenBlocker();
+	}
+
+	/// <summary>
+	/// The server answers with its UTC time in "time" (ISO 8601). A failed request leaves the
+	/// clock as it was.
+	/// </summary>
+	private void SyncWithServer()
+	{
+		if (isSyncing)
+		{
+			return;
+		}
+		isSyncing = true;
+
+		ServerAPI.ServerTime((ServerResponse response) =>
+		{
+			isSyncing = false;
+
+			DateTime serverTime;
+			if (response.IsSuccess && DateTime.TryParse(response.GetString("time"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out serverTime))
+			{
+				serverTimeAtSyncUTC = serverTime;
+				timeSinceSync.Reset();
+				timeSinceSync.Start();
+				isSynced = true;
+			}
+			else if (GameModel.isTestMode)
+			{
+				Debug.Log("SecurityModel: server time not available, error " + response.ErrorCode);
+			}
+		});
+	}
+}

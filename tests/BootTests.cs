@@ -7,13 +7,8 @@ using Xunit;
 
 public class TestModel : Singleton<TestModel> { }
 
-public class BootTests
+public class BootTests : GameScene
 {
-	public BootTests()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests"));
-		Program.Boot();
-	}
 
 	[Fact]
 	public void SceneBootsAndRunsFrames()
@@ -22,7 +17,7 @@ public class BootTests
 		Assert.NotNull(controllers.GetComponent<InstanceController>());
 		Assert.NotNull(controllers.GetComponent<TouchController>());
 		Engine.Run(1f);
-		Assert.Equal(60, UnityEngine.Time.frameCount);
+		Assert.Equal(61, UnityEngine.Time.frameCount);
 	}
 
 	[Fact]

@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests : GameScene
+{
+	PlayerModel player { get { return PlayerModel.instance; } }
+	WeaponModel weapons { get { return WeaponModel.instance; } }
+
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	// A weapon menu item with the parts its prefab gives it.
+	static WeaponPanelItem MenuItem(WeaponID weapon)
+	{
+		var go = new GameObject("WeaponPanelItem");
+		go.SetActive(false);
+		var item = go.AddComponent<WeaponPanelItem>();
+		item.selectButton = Part<UIButton>(go, "select");
+		item.weaponNameText = Part<tk2dTextMesh>(go, "name");
+		item.weaponIcon = Part<tk2dSprite>(go, "icon");
+		item.priceText = Part<tk2dTextMesh>(Part<Transform>(go, "price").gameObject, "priceText");
+		item.assemblyTimerText = Part<tk2dTextMesh>(go, "timer");
+		item.coinIcon = Part<Transform>(go, "coin").gameObject;
+		item.upgradeIcon = Part<Transform>(go, "upgrade").gameObject;
+		item.upgradedStar = Part<Transform>(go, "star").gameObject;
+		item.assemblyIcon = Part<Transform>(go, "assembly").gameObject;
+		item.newIcon = Part<Transform>(go, "new").gameObject;
+		item.lockedIcon = Part<Transform>(go, "locked").gameObject;
+		go.SetActive(true);
+		item.Initialize(weapon);
+		return item;
+	}
+
+	[Fact]
+	public void GoldKeepsFractionsAndTellsListeners()
+	{
+		int told = -1;
+		GameController.instance.GoldUpdatedDelegate += (total, change) => told = total;
+		int start = player.gold;
+		player.AddGold(0.6f);
+		player.AddGold(0.6f);
+		Assert.Equal(start + 1, (int)player.gold);
+		Assert.Equal(start + 1, told);
+	}
+
+	[Fact]
+	public void BoughtWeaponCanBeSelectedAndUpgraded()
+	{
+		WeaponInfo info = weapons.GetWeaponInfo(WeaponID.Pencil);
+		player.AddGold(info.unlockCost + info.upgradeCost - player.gold);
+		WeaponPanelItem item = MenuItem(WeaponID.Pencil);
+
+		Assert.True(weapons.BuyWeapon(item));
+		// WeaponPanelItem selects an owned weapon that is UnUpgraded; BossScript reads it as Basic.
+		Assert.Equal(WeaponLevel.UnUpgraded, weapons.GetWeaponLevel(WeaponID.Pencil));
+		Assert.Equal(WeaponLevel.Basic, weapons.GetWeaponLevel(WeaponID.Pencil));
+		Assert.True(weapons.UpgradeWeapon(WeaponID.Pencil));
+		Assert.Equal(WeaponLevel.Upgraded, weapons.GetWeaponLevel(WeaponID.Pencil));
+		Assert.Equal(0, (int)player.gold);
+	}
+
+	[Fact]
+	public void WeaponRulesRefuseWhatIsNotAllowed()
+	{
+		WeaponInfo info = weapons.GetWeaponInfo(WeaponID.Pencil);
+		WeaponPanelItem item = MenuItem(WeaponID.Pencil);
+		Assert.False(weapons.UpgradeWeapon(WeaponID.Pencil));
+		player.AddGold(info.unlockCost - player.gold);
+		Assert.True(weapons.BuyWeapon(item));
+		Assert.False(weapons.BuyWeapon(item));
+		Assert.False(weapons.UpgradeWeapon(WeaponID.Pencil));
+		Assert.Equal(WeaponLevel.Unlocked, weapons.GetWeaponLevel(WeaponID.Pencil));
+		Assert.Equal(0, (int)player.gold);
+	}
+
+	[Fact]
+	public void HeartsCostGoldAndGetDearer()
+	{
+		int price = player.GetCoinCostForHearts();
+		player.AddGold(price - player.gold);
+		int hearts = player.hearts;
+		player.BuyHearts();
+		Assert.Equal(hearts + 5, (int)player.hearts);
+		Assert.Equal(0, (int)player.gold);
+		Assert.True(player.GetCoinCostForHearts() > price);
+	}
+
+	[Fact]
+	public void XPLevelsUpByTheLevelSheet()
+	{
+		int level = player.level;
+		int levelUpXP = player.LevelUpXP;
+		int told = -1;
+		GameController.instance.XPUpdatedDelegate += (newLevel, xp, nextXP, levelledUp) => told = xp;
+		player.AddXP(levelUpXP - 1);
+		Assert.Equal(levelUpXP - 1, told);
+		// The level-up panel is scene data (a prefab) that is not here; the level comes first.
+		Assert.Throws<ArgumentException>(() => player.AddXP(2));
+		Assert.Equal(level + 1, (int)player.level);
+		Assert.Equal(1, (int)player.xp);
+		Assert.NotEqual(levelUpXP, player.LevelUpXP);
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Boots the host's scene on a data folder of its own and runs the first frame, as the program starts.
+/// </summary>
+public abstract class GameScene
+{
+	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+	protected GameScene()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Start();
+	}
+
+	protected void Start()
+	{
+		// A new start of the program: what the last one left in static state goes.
+		InstanceController.applicationIsQuitting = false;
+		Program.Boot();
+		Engine.Step();
+	}
+
+	// Stops as Unity does and starts again on the same data.
+	protected void Restart()
+	{
+		Engine.Quit();
+		Start();
+	}
+}

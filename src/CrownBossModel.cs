@@ -226,7 +226,7 @@ public class CrownBossModel : Singleton<CrownBossModel>, ISavable
 		lastDefeatedCrownBossDate = new DateTime(saveDict.GetValueOrDefault<long>("lastDefeatedCrownBossDate", 0));
 		
 		//check if it was defeated in the current window
-		if((currentCrownBossDate-lastDefeatedCrownBossDate).Hours < hoursCrownBossAvailable)
+		if((currentCrownBossDate-lastDefeatedCrownBossDate).TotalHours < hoursCrownBossAvailable)
 		{
 			currentBossCustomization = saveDict.GetValueOrDefault<int>("currentBossCustomization", currentBossCustomization);
 			nextBossCustomization = saveDict.GetValueOrDefault<int>("nextBossCustomization", nextBossCustomization);

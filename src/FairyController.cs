@@ -37,6 +37,7 @@ public class FairyController : Singleton<FairyController>
 	void Start ()
 	{
 		StartCoroutine(FairyMoveManager());
+		Singleton<SecurityModel>.instance.syncedServerTimeDelegate += ServerSyncedHandler;
 		
 		increseDamageBonus = 1.0f;
 		decreaseCooldownBonus = 1.0f;

@@ -24,6 +24,11 @@ public class SecurityModel : Singleton<SecurityModel>
 	/// </summary>
 	public bool isPlayerLockedOut { get; private set; }
 
+	/// <summary>
+	/// Told after each attempt to sync with the server whether the clock is synced.
+	/// </summary>
+	public Action<bool> syncedServerTimeDelegate;
+
 	void Start()
 	{
 		isStarted = true;
@@ -119,6 +124,10 @@ public class SecurityModel : Singleton<SecurityModel>
 			else if (GameModel.isTestMode)
 			{
 				Debug.Log("SecurityModel: server time not available, error " + response.ErrorCode);
+			}
+			if (syncedServerTimeDelegate != null)
+			{
+				syncedServerTimeDelegate(isSynced);
 			}
 		});
 	}

@@ -12,6 +12,8 @@ public abstract class GameScene
 	protected GameScene()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		// No game server answers unless a test starts one.
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://localhost:1/");
 		Start();
 	}
 
@@ -21,6 +23,17 @@ public abstract class GameScene
 		InstanceController.applicationIsQuitting = false;
 		Program.Boot();
 		Engine.Step();
+	}
+
+	// Runs frames until the condition holds, as the game waits for an answer from a server.
+	protected static bool RunUntil(Func<bool> condition)
+	{
+		for (int i = 0; i < 500 && !condition(); i++)
+		{
+			Engine.Step();
+			System.Threading.Thread.Sleep(5);
+		}
+		return condition();
 	}
 
 	// Stops as Unity does and starts again on the same data.

@@ -1,0 +1,33 @@
+using System;
+using Xunit;
+
+public class ServerClockTests : GameScene, IDisposable
+{
+	readonly TestServer server = new TestServer();
+
+	public void Dispose() { server.Dispose(); }
+
+	[Fact]
+	public void FreeTicketWaitsForTheServersClock()
+	{
+		PlayerModel player = PlayerModel.instance;
+		int tickets = player.gameTicket;
+		Assert.False(SecurityModel.instance.IsSyncedToServer());
+		// Unsynced, the player is told (an alert panel, which is scene data here) and gets nothing.
+		Assert.Throws<ArgumentException>(() => player.ClaimFreeTicket());
+		Assert.Equal(tickets, (int)player.gameTicket);
+
+		server.answers["/time"] = "{\"time\": \"2026-12-13T10:00:00Z\"}";
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.url);
+		Restart();
+		Assert.True(RunUntil(() => SecurityModel.instance.IsSyncedToServer()));
+		var serverTime = new DateTime(2026, 12, 13, 10, 0, 0, DateTimeKind.Utc);
+		Assert.InRange(SecurityModel.instance.GetCurrentTimeUTC(), serverTime, serverTime.AddMinutes(1));
+		Assert.True(FairyController.instance.canShowVideos);
+
+		player = PlayerModel.instance;
+		player.ClaimFreeTicket();
+		player.ClaimFreeTicket();
+		Assert.Equal(tickets + 1, (int)player.gameTicket);
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using Xunit;
+
+public class WorkshopTests : GameScene
+{
+	[Fact]
+	public void AssemblyTakesPartsAndGoldThenUnlocksTheWeapon()
+	{
+		WeaponModel weapons = WeaponModel.instance;
+		PlayerModel player = PlayerModel.instance;
+		WeaponInfo info = weapons.GetWeaponInfo(WeaponID.SplatoonGun);
+		Assert.True(info.RequireAssembly);
+		foreach (WeaponPart part in info.weaponParts)
+			weapons.UpdateWeaponPartCountByOffset(part.weaponPartID, part.weaponPartCount);
+		player.AddGold(info.unlockCost);
+		player.AddDiamond(100);
+
+		Assert.True(weapons.AssembleWeapon(WeaponID.SplatoonGun) > DateTime.UtcNow);
+		Assert.True(weapons.IsWeaponAssembling(WeaponID.SplatoonGun));
+		Assert.Equal(0, (int)player.gold);
+		foreach (WeaponPart part in info.weaponParts)
+			Assert.Equal(0, weapons.GetWeaponPartCount(part.weaponPartID));
+		Assert.Equal(new DateTime(), weapons.AssembleWeapon(WeaponID.SplatoonGun));
+
+		int cost = weapons.GetAssemblySpeedUpDiamondCost(WeaponID.SplatoonGun);
+		int diamonds = player.diamonds;
+		// Finishing lights the menu's "new" icons, which are scene data (HUD fields) here.
+		Assert.Throws<NullReferenceException>(() => weapons.SpeedUpAssembly(WeaponID.SplatoonGun));
+		Assert.Equal(WeaponLevel.Unlocked, weapons.GetWeaponLevel(WeaponID.SplatoonGun));
+		Assert.True(weapons.WeaponIsNew(WeaponID.SplatoonGun));
+		Assert.Equal(diamonds - cost, (int)player.diamonds);
+	}
+
+	[Fact]
+	public void OnlyAssemblyWeaponsAreAssembled()
+	{
+		Assert.Equal(new DateTime(), WeaponModel.instance.AssembleWeapon(WeaponID.Pencil));
+		Assert.False(WeaponModel.instance.IsWeaponAssembling(WeaponID.Pencil));
+	}
+}

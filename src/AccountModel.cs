@@ -1,12 +1,24 @@
 /// <summary>
 /// The player's game-server account. The local player's bosses and multiplayer messages are keyed
 /// by loginName, which stays empty until an account is created or recovered through the login
-/// panel.
+/// panel; it is saved, so the account is still there on the next start.
 /// </summary>
-public class AccountModel : Singleton<AccountModel>
+public class AccountModel : Singleton<AccountModel>, ISavable
 {
 	public string loginName = string.Empty;
 	public string facebookID = string.Empty;
+
+	public SaveDict GetSaveDict()
+	{
+		SaveDict saveDict = new SaveDict();
+		saveDict.Add("loginName", loginName);
+		return saveDict;
+	}
+
+	public void LoadSaveDict(SaveDict saveDict)
+	{
+		loginName = saveDict.GetValueOrDefault<string>("loginName", string.Empty);
+	}
 
 	public static bool AccountExists()
 	{

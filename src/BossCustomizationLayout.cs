@@ -2,16 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// Where one boss part picture is stamped on the boss sheet, read from the
-/// BossCustomizationLayout atlas description.
+/// BossCustomizationLayout atlas description. The picture's name and size are not kept: the
+/// stamping code finds the picture by its layout key and takes the size from the picture.
 /// </summary>
 public class BossCustomizationLayout
 {
-	public string pictureName { get; private set; }
 	/// <summary>
 	/// Bottom-left corner on the sheet, in sheet pixels.
 	/// </summary>
 	public Vector2 point { get; private set; }
-	public Vector2 size { get; private set; }
 	/// <summary>
 	/// The picture is stored turned by 90 degrees and must be turned back before stamping.
 	/// </summary>
@@ -19,9 +18,7 @@ public class BossCustomizationLayout
 
 	public BossCustomizationLayout(string pictureName, Vector2 point, Vector2 size, bool rotated)
 	{
-		this.pictureName = pictureName;
 		this.point = point;
-		this.size = size;
 		this.rotated = rotated;
 	}
 }

@@ -20,6 +20,7 @@ public class BossDefendActionState : BossActionState
 	/// </summary>
 	private const float SHIELD_Z_OFFSET = 0.5f;
 
+	private GameObject shieldObject;
 	private BodyPartShield shield;
 	private bool hasShield;
 
@@ -46,7 +47,7 @@ public class BossDefendActionState : BossActionState
 		if (shieldPrefab != null)
 		{
 			Transform body = ownerBossScript.body.transform;
-			GameObject shieldObject = Object.Instantiate(shieldPrefab, body.position + Vector3.back * SHIELD_Z_OFFSET, Quaternion.identity) as GameObject;
+			shieldObject = Object.Instantiate(shieldPrefab, body.position + Vector3.back * SHIELD_Z_OFFSET, Quaternion.identity) as GameObject;
 			shieldObject.transform.parent = body;
 			shield = shieldObject.GetComponentInChildren<BodyPartShield>();
 			if (shield != null)
@@ -57,6 +58,7 @@ public class BossDefendActionState : BossActionState
 			else
 			{
 				Object.Destroy(shieldObject);
+				shieldObject = null;
 			}
 		}
 		hasShield = shield != null;
@@ -77,10 +79,12 @@ public class BossDefendActionState : BossActionState
 	public override void LeaveState(BossActionStateID nextState)
 	{
 		ownerBossScript.RemoveBossInvincible();
-		if (shield != null)
+		// The whole shield goes, whichever of its objects holds the shield part.
+		if (shieldObject != null)
 		{
-			Object.Destroy(shield.gameObject);
+			Object.Destroy(shieldObject);
 		}
+		shieldObject = null;
 		shield = null;
 		hasShield = false;
 	}

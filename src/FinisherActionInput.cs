@@ -19,11 +19,11 @@ public class FinisherActionInput : MonoBehaviour
 	/// <summary>
 	/// How near the prompt (in HUD units) a tap must end to count.
 	/// </summary>
-	public float touchRadius = 100f;
+	public float touchRadius = 1.5f;
 	/// <summary>
 	/// How far (in HUD units) a swipe must go to count.
 	/// </summary>
-	public float minSwipeDistance = 80f;
+	public float minSwipeDistance = 1.5f;
 
 	public FinisherActionType finisherActionType { get; protected set; }
 	public bool isActive { get; protected set; }
@@ -91,6 +91,11 @@ public class FinisherActionInput : MonoBehaviour
 			transform.rotation = Quaternion.Euler(0f, 0f, SwipeAngle(swipeDirection));
 		}
 
+		// A prompt used again starts as it first looked, not on the last frame of its win animation.
+		if (inputLWF != null)
+		{
+			inputLWF.SetAnimationFrame(0);
+		}
 		HideTutorial();
 		isActive = true;
 		ListenToTouches(true);
@@ -189,7 +194,6 @@ public class FinisherActionInput : MonoBehaviour
 
 	protected virtual void TouchEnd(Vector3 touchPosition)
 	{
-		endTouchPosition = touchPosition;
 		if (finisherActionType == FinisherActionType.Tap)
 		{
 			Vector3 offset = touchPosition - transform.position;
@@ -252,6 +256,8 @@ public class FinisherActionInput : MonoBehaviour
 		}
 		else if (touchType == TouchType.Ended)
 		{
+			// FinisherController lifts this world point into the HUD itself (+100 up) for the coins.
+			endTouchPosition = position;
 			TouchEnd(hudPosition);
 		}
 	}

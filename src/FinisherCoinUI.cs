@@ -11,7 +11,7 @@ public class FinisherCoinUI : MonoBehaviour
 	/// <summary>
 	/// HUD units the number rises over its life.
 	/// </summary>
-	public float riseDistance = 60f;
+	public float riseDistance = 1f;
 	/// <summary>
 	/// Depth step per prompt still waiting in the group, so the later (newer) numbers of a group
 	/// are drawn over the earlier ones.

@@ -1,22 +1,16 @@
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// In-app purchases of diamonds. Prices and products come from the store; a purchase is granted
-/// only when the store reports it paid. No store answers in this build, so every purchase ends
-/// unpaid and nothing is granted. The player's purchase count and spending are saved; a player
-/// who has bought nothing is shown ads.
+/// In-app purchases of diamonds. A purchase is granted only when the store reports it paid. No
+/// store answers in this build, so prices are the list prices and every purchase ends unpaid with
+/// nothing granted. The player's purchase count and spending are saved; a player who has bought
+/// nothing is shown ads.
 /// </summary>
 public class IAPModel : Singleton<IAPModel>, ISavable
 {
 	public int iapPurchaseCount = 0;
 	public float iapSpendingInUSD = 0f;
-
-	/// <summary>
-	/// The store's products by item, as the store lists them; no store lists any here.
-	/// </summary>
-	private Dictionary<IAPItem, IAPProduct> storeProducts = new Dictionary<IAPItem, IAPProduct>();
 
 	public SaveDict GetSaveDict()
 	{
@@ -63,27 +57,18 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 	}
 
 	/// <summary>
-	/// The store's price text, or the list price in dollars when the store has not given one.
+	/// The list price in dollars; no store gives its own price here.
 	/// </summary>
 	public string GetIAPPrice(IAPItem item)
 	{
-		IAPProduct product;
-		if (storeProducts.TryGetValue(item, out product))
-		{
-			return product.price;
-		}
 		return GetDefaultIAPPriceInUSD(item).ToString("0.00", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
-	/// The store's currency symbol, "$" when the store has not listed its products.
+	/// The currency symbol of the prices: "$", as for a store that has not listed its products.
 	/// </summary>
 	public string GetCurrencyCode()
 	{
-		foreach (IAPProduct product in storeProducts.Values)
-		{
-			return product.currencyCode;
-		}
 		return IAPProduct.ConvertCountryCodeToCurrencyCode(null);
 	}
 
@@ -98,19 +83,17 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 	/// </summary>
 	public void PurchaseIAP(IAPItem item, PurchaseType purchaseType, string itemName)
 	{
-		PurchaseFailed(item, storeProducts.ContainsKey(item) ? "no billing service" : "not offered by the store");
+		PurchaseFailed(item, "no billing service");
 	}
 
 	/// <summary>
-	/// Developer check of the store setup: logs each item with what the store says about it.
+	/// Developer check of the store setup: logs each item; no store lists any here.
 	/// </summary>
 	public void TestAndroidIAP()
 	{
 		foreach (IAPItem item in System.Enum.GetValues(typeof(IAPItem)))
 		{
-			IAPProduct product;
-			string storeText = storeProducts.TryGetValue(item, out product) ? product.ToString() : "not offered by the store";
-			Debug.Log("IAP " + item + ": " + GetIAPAmount(item) + " diamonds, list price $" + GetDefaultIAPPriceInUSD(item) + ", " + storeText);
+			Debug.Log("IAP " + item + ": " + GetIAPAmount(item) + " diamonds, list price $" + GetDefaultIAPPriceInUSD(item) + ", not offered by the store");
 		}
 	}
 

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Light bulb that lights up (isPoweredUp) after enough hits on the boss and then shocks it with
-/// every hit until poweredUpTime runs out. A lit bulb kept in a rain cloud makes a rainbow
-/// (CloudWeaponScript).
+/// Light bulb that lights up (isPoweredUp) after enough hits on the boss and stays lit until
+/// poweredUpTime runs out. A lit bulb kept in a rain cloud makes a rainbow (CloudWeaponScript).
 /// </summary>
 public class LightbulbWeaponScript : WeaponScript
 {
@@ -59,11 +58,6 @@ public class LightbulbWeaponScript : WeaponScript
 			}
 		}
 		return didAttack;
-	}
-
-	protected override void SendBossDamage(BodyPart bodyPart, float coinMultiplier, float damageMultiplier, BossActionStateID actionState)
-	{
-		base.SendBossDamage(bodyPart, coinMultiplier, damageMultiplier, isPoweredUp ? BossActionStateID.Electrocute : actionState);
 	}
 
 	protected override void OnRecycle()

@@ -30,12 +30,33 @@ public class MapBuildingScript : MonoBehaviour
 		}
 
 		MapController mapController = Singleton<MapController>.instance;
+		int buildingNumber = GetBuildingNumber();
 		for (int i = 0; i < stageInfo.bosses.Length && i < bossPositions.Length; i++)
 		{
 			if (bossPositions[i] != null && stageInfo.bosses[i] != BossID.None)
 			{
-				mapController.CreateMapBoss(stageInfo.bosses[i], buildingStage, bossPositions[i]);
+				MapBossScript mapBoss = mapController.CreateMapBoss(stageInfo.bosses[i], buildingStage, bossPositions[i]);
+				// The boss's animation, look and idle routine; numbered 1..3 by building and spot.
+				if (mapBoss != null)
+				{
+					mapBoss.SetUpBossLWF(buildingNumber, i + 1);
+				}
 			}
 		}
+	}
+
+	// Which of its map's three buildings this is (MapScript.mapBuilding1..3).
+	private int GetBuildingNumber()
+	{
+		MapScript map = GetComponentInParent<MapScript>();
+		if (map != null && map.mapBuilding2 == this)
+		{
+			return 2;
+		}
+		if (map != null && map.mapBuilding3 == this)
+		{
+			return 3;
+		}
+		return 1;
 	}
 }

@@ -20,4 +20,5 @@ public enum ObjectiveID {
 }
 
 public enum ObjectiveCategory {
+	Weapon
 }

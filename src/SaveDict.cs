@@ -212,10 +212,6 @@ public class SaveDict
 		}
 		if (type == typeof(DateTime))
 		{
-			if (saved is string)
-			{
-				return DateTime.Parse((string)saved, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-			}
 			return DateTime.FromBinary(Convert.ToInt64(saved, CultureInfo.InvariantCulture));
 		}
 		if (type == typeof(ObscuredInt))

@@ -17,7 +17,6 @@ public class WeaponInfo
 	/// Minutes from the start of assembly until the weapon is ready.
 	/// </summary>
 	public float assembleTime { get; private set; }
-	public bool isRatedR { get; private set; }
 	public bool isCustomizable { get; private set; }
 	/// <summary>
 	/// Always three slots. A coin weapon fills them with Gold (or None) and a count of 0.
@@ -31,7 +30,6 @@ public class WeaponInfo
 		this.unlockCost = unlockCost;
 		this.upgradeCost = upgradeCost;
 		this.assembleTime = assembleTime;
-		this.isRatedR = isRatedR;
 		this.isCustomizable = isCustomizable;
 		this.weaponParts = weaponParts;
 	}

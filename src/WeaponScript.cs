@@ -18,10 +18,6 @@ public class WeaponScript : MonoBehaviour
 	[Header("Damage")]
 	public float[] damage = new float[] { 1f, 1f };
 	public float[] coinsPerHit = new float[] { 1f, 1f };
-	/// <summary>
-	/// Coins dropped on the ground for each hit, on top of the gold credited; none when empty.
-	/// </summary>
-	public float[] coinsDroppedPerHit;
 	public float severLimbChance = 0f;
 
 	[Header("Collisions")]
@@ -98,7 +94,6 @@ public class WeaponScript : MonoBehaviour
 	protected int originalImageIndex = -1;
 
 	private bool initialized;
-	private float lifeTimer;
 	private bool draggerWasDragging;
 	// Set while an explosion hurts the bosses in its radius, so the hits it causes do not hurt them again.
 	private bool explosionDamageInProgress;
@@ -131,16 +126,6 @@ public class WeaponScript : MonoBehaviour
 	protected virtual void Update()
 	{
 		UpdateDrag();
-
-		if (lifeTimer > 0f && !isDestroyed)
-		{
-			lifeTimer -= Time.deltaTime;
-			if (lifeTimer <= 0f)
-			{
-				lifeTimer = 0f;
-				DestroyWeapon();
-			}
-		}
 	}
 
 	/// <summary>
@@ -232,10 +217,16 @@ public class WeaponScript : MonoBehaviour
 
 	/// <summary>
 	/// Restarts the countdown to DestroyWeapon: the given seconds, or autoDestroyTime when none are given.
+	/// An Invoke, so weapons that hide Update (UFO, theater cashier...) still go when their time is up.
 	/// </summary>
 	public void ResetDestroyTimer(float time = 0f)
 	{
-		lifeTimer = (time > 0f) ? time : Mathf.Max(autoDestroyTime, 0f);
+		CancelInvoke("DestroyWeapon");
+		float destroyTime = (time > 0f) ? time : autoDestroyTime;
+		if (destroyTime > 0f)
+		{
+			Invoke("DestroyWeapon", destroyTime);
+		}
 	}
 
 	protected virtual void SetAlternateImage()
@@ -389,9 +380,8 @@ public class WeaponScript : MonoBehaviour
 		{
 			coinAmount *= alternateImageMultiplier[alternateImageIndex];
 		}
-		float coinsToDrop = GetLevelValue(coinsDroppedPerHit);
 
-		bodyPart.bossScript.AttackBoss(damageAmount, coinAmount, woundID, weaponID, bodyPart, coinsToDrop, actionState);
+		bodyPart.bossScript.AttackBoss(damageAmount, coinAmount, woundID, weaponID, bodyPart, actionState);
 	}
 
 	/// <summary>
@@ -557,7 +547,7 @@ public class WeaponScript : MonoBehaviour
 			return;
 		}
 		isDestroyed = true;
-		lifeTimer = 0f;
+		CancelInvoke("DestroyWeapon");
 		isBeingDragged = false;
 
 		Action<WeaponScript> handler = destroyWeaponDelegate;
@@ -586,7 +576,6 @@ public class WeaponScript : MonoBehaviour
 	protected virtual void OnRecycle()
 	{
 		CancelInvoke();
-		lifeTimer = 0f;
 		isBeingDragged = false;
 		draggerWasDragging = false;
 		explosionDamageInProgress = false;

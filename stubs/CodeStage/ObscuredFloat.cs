@@ -5,17 +5,15 @@ using System;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>
+    public struct ObscuredFloat
     {
         private static int cryptoKey = 0x1D6B3E95;
 
-        private int currentCryptoKey;
-        private int hiddenValue;
+        private HiddenBits hidden;
 
         private ObscuredFloat(float value)
         {
-            currentCryptoKey = cryptoKey;
-            hiddenValue = Encrypt(value, cryptoKey);
+            hidden = new HiddenBits(BitConverter.SingleToInt32Bits(value), cryptoKey);
         }
 
         public static void SetNewCryptoKey(int newKey)
@@ -23,19 +21,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             cryptoKey = newKey;
         }
 
-        private static int Encrypt(float value, int key)
-        {
-            return BitConverter.SingleToInt32Bits(value) ^ key;
-        }
-
-        private static float Decrypt(int hidden, int key)
-        {
-            return BitConverter.Int32BitsToSingle(hidden ^ key);
-        }
-
         private float Value
         {
-            get { return Decrypt(hiddenValue, currentCryptoKey); }
+            get { return BitConverter.Int32BitsToSingle((int)hidden.Bits); }
         }
 
         public static implicit operator ObscuredFloat(float value)
@@ -46,21 +34,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator float(ObscuredFloat value)
         {
             return value.Value;
-        }
-
-        public bool Equals(ObscuredFloat other)
-        {
-            return Value.Equals(other.Value);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredFloat && Equals((ObscuredFloat)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return Value.GetHashCode();
         }
 
         public override string ToString()

@@ -5,17 +5,15 @@ using System;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>
+    public struct ObscuredInt
     {
         private static int cryptoKey = 0x5E3A91C7;
 
-        private int currentCryptoKey;
-        private int hiddenValue;
+        private HiddenBits hidden;
 
         private ObscuredInt(int value)
         {
-            currentCryptoKey = cryptoKey;
-            hiddenValue = Encrypt(value, cryptoKey);
+            hidden = new HiddenBits(value, cryptoKey);
         }
 
         public static void SetNewCryptoKey(int newKey)
@@ -23,19 +21,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             cryptoKey = newKey;
         }
 
-        private static int Encrypt(int value, int key)
-        {
-            return value ^ key;
-        }
-
-        private static int Decrypt(int hidden, int key)
-        {
-            return hidden ^ key;
-        }
-
         private int Value
         {
-            get { return Decrypt(hiddenValue, currentCryptoKey); }
+            get { return (int)hidden.Bits; }
         }
 
         public static implicit operator ObscuredInt(int value)
@@ -56,21 +44,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredInt operator --(ObscuredInt input)
         {
             return new ObscuredInt(input.Value - 1);
-        }
-
-        public bool Equals(ObscuredInt other)
-        {
-            return Value.Equals(other.Value);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredInt && Equals((ObscuredInt)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return Value.GetHashCode();
         }
 
         public override string ToString()

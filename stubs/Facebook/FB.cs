@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK's FB: nobody is signed in. Init succeeds at once and calls back; a login calls back
-// with a failure and leaves IsLoggedIn false; a Graph call answers an error text. Only a test may set
-// TestLoginSucceeds: logins then succeed as a test user who is granted the permissions asked for, and
+// with a failure and leaves IsLoggedIn false; a Graph call answers an error text. Only a test may set TestUserId
+// (and TestAccessToken): logins then succeed as that user, who is granted the permissions asked for, and
 // "/me/permissions" lists them.
 using System;
 using System.Collections.Generic;
@@ -8,8 +8,9 @@ using Facebook;
 
 public static class FB
 {
-    // Test hook: nothing in the program sets it.
-    public static bool TestLoginSucceeds;
+    // Test hooks: nothing in the program sets them.
+    public static string TestUserId;
+    public static string TestAccessToken;
 
     private static readonly List<string> grantedPermissions = new List<string>();
 
@@ -19,12 +20,12 @@ public static class FB
 
     public static string UserId
     {
-        get { return IsLoggedIn ? "test-user" : string.Empty; }
+        get { return IsLoggedIn ? TestUserId : string.Empty; }
     }
 
     public static string AccessToken
     {
-        get { return IsLoggedIn ? "test-access-token" : string.Empty; }
+        get { return IsLoggedIn && TestAccessToken != null ? TestAccessToken : string.Empty; }
     }
 
     public static void Init(InitDelegate onInitComplete)
@@ -85,7 +86,7 @@ public static class FB
     private static void LogIn(string scope, FacebookDelegate callback)
     {
         string text;
-        if (TestLoginSucceeds)
+        if (TestUserId != null)
         {
             IsLoggedIn = true;
             foreach (string permission in scope.Split(','))

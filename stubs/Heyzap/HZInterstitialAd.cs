@@ -1,52 +1,37 @@
 // Stand-in for the Heyzap ads SDK's HZInterstitialAd: no ad is ever filled, so it is never available, a fetch brings
 // nothing and the listener is never called. Only a test may set TestAdFilled: a fetch then tells "available", and
-// Show shows the ad and closes it ("show", "hide").
+// Show shows the fetched ad and closes it ("show", "hide").
+using System;
+
 namespace Heyzap
 {
     public static class HZInterstitialAd
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        private const string DefaultTag = "default";
-
         // Test hook: nothing in the program sets it.
         public static bool TestAdFilled;
 
-        private static AdDisplayListener listener;
+        private static readonly AdUnit ad = new AdUnit("show", "hide");
 
         public static void SetDisplayListener(AdDisplayListener displayListener)
         {
-            listener = displayListener;
+            ad.SetListener(displayListener == null ? null : new Action<string, string>(displayListener));
         }
 
         public static void Fetch()
         {
-            if (TestAdFilled)
-            {
-                Tell("available");
-            }
+            ad.Fetch(TestAdFilled);
         }
 
         public static bool IsAvailable()
         {
-            return TestAdFilled;
+            return ad.IsAvailable;
         }
 
         public static void Show()
         {
-            if (TestAdFilled)
-            {
-                Tell("show");
-                Tell("hide");
-            }
-        }
-
-        private static void Tell(string state)
-        {
-            if (listener != null)
-            {
-                listener(state, DefaultTag);
-            }
+            ad.Show();
         }
     }
 }

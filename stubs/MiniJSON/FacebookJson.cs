@@ -7,10 +7,5 @@ namespace Facebook.MiniJSON
         {
             return global::MiniJSON.Json.Deserialize(json);
         }
-
-        public static string Serialize(object obj)
-        {
-            return global::MiniJSON.Json.Serialize(obj);
-        }
     }
 }

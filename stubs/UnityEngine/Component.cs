@@ -69,7 +69,7 @@ namespace UnityEngine
 
         internal override void Deactivate()
         {
-            if (enabledField) OnDisabled();
+            if (awoken && enabledField) OnDisabled();
         }
     }
 

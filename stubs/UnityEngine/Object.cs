@@ -104,7 +104,6 @@ namespace UnityEngine
             if (position.HasValue) clone.transform.position = position.Value;
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             clone.transform.localScale = sourceGO.transform.localScale;
-            Engine.Register(clone);
             clone.Awaken();
             return map[original];
         }
@@ -118,6 +117,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             var go = new GameObject(source.name, true);
+            Engine.Register(go);
             go.tag = source.tag;
             go.layer = source.layer;
             go.activeSelfField = source.activeSelf;

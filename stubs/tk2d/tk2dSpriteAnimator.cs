@@ -5,11 +5,9 @@ using UnityEngine;
 public class tk2dSpriteAnimator : MonoBehaviour
 {
     string clipName;
-    bool playing;
 
     public void Play(string name)
     {
         clipName = name;
-        playing = true;
     }
 }

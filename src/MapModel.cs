@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Holds the per-map unlock rules read from the MapInfo sheet, plus which maps were viewed.
 /// </summary>
-public class MapModel : Singleton<MapModel>, ISavable {
+public class MapModel : Singleton<MapModel> {
 
 	public bool isMapSelectorShowing;
 	

@@ -12,6 +12,7 @@ public sealed class TestServer : IDisposable
 {
 	readonly HttpListener listener = new HttpListener();
 	public readonly Dictionary<string, string> answers = new Dictionary<string, string>();
+	public readonly List<string> asked = new List<string>();
 	public readonly string url;
 
 	public TestServer()
@@ -34,7 +35,11 @@ public sealed class TestServer : IDisposable
 			try { context = await listener.GetContextAsync(); }
 			catch (Exception) { return; }
 			string body;
-			lock (answers) answers.TryGetValue(context.Request.Url.AbsolutePath, out body);
+			lock (answers)
+			{
+				asked.Add(context.Request.Url.AbsolutePath);
+				answers.TryGetValue(context.Request.Url.AbsolutePath, out body);
+			}
 			context.Response.StatusCode = body == null ? 404 : 200;
 			byte[] data = Encoding.UTF8.GetBytes(body ?? "");
 			context.Response.OutputStream.Write(data, 0, data.Length);

@@ -1,11 +1,29 @@
 using System;
+using System.Collections.Generic;
 using Xunit;
 
-public class ServerClockTests : GameScene, IDisposable
+public class ServerTests : GameScene, IDisposable
 {
 	readonly TestServer server = new TestServer();
 
 	public void Dispose() { server.Dispose(); }
+
+	[Fact]
+	public void TheStartFetchesChangedSheetsFromTheServer()
+	{
+		var versions = new Dictionary<string, object>();
+		foreach (string sheet in GHConst.SERVER_INFO_FILES)
+			versions[sheet] = new Dictionary<string, object> {
+				{ "hash", sheet == "LevelInfo" ? "new" : GHEncryption.Md5Sum(InfoDocs.LoadAsText(sheet)) },
+				{ "url", server.url + "sheets/" + sheet } };
+		server.answers["/infofiles/version"] = MiniJSON.Json.Serialize(versions);
+		server.answers["/sheets/LevelInfo"] = "[]";
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.url);
+		Restart();
+		// Only LevelInfo's hash differs from the sheet the game reads, so only it is downloaded.
+		Assert.True(RunUntil(() => { lock (server.answers) return server.asked.Contains("/sheets/LevelInfo"); }));
+		lock (server.answers) Assert.Single(server.asked, path => path.StartsWith("/sheets/"));
+	}
 
 	[Fact]
 	public void FreeTicketWaitsForTheServersClock()

@@ -5,11 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class TestModel : Singleton<TestModel> { }
-
 public class BootTests : GameScene
 {
-
 	[Fact]
 	public void SceneBootsAndRunsFrames()
 	{
@@ -24,8 +21,7 @@ public class BootTests : GameScene
 	public void SingletonFindsControllersAndModels()
 	{
 		Assert.Same(GameObject.Find("Controllers").GetComponent<GameController>(), GameController.instance);
-		TestModel model = GameObject.Find("Models").AddComponent<TestModel>();
-		Assert.Same(model, Singleton<TestModel>.instance);
+		Assert.Same(GameObject.Find("Models").GetComponent<PlayerModel>(), Singleton<PlayerModel>.instance);
 	}
 
 	[Fact]

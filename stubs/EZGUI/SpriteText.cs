@@ -3,26 +3,10 @@ using UnityEngine;
 
 public class SpriteText : MonoBehaviour
 {
-    Color color = Color.white;
-    float maxWidthField;
-    bool maxWidthInPixelsField;
-
-    public Color Color
-    {
-        get { return color; }
-        set { color = value; }
-    }
+    public Color Color { get; set; } = Color.white;
 
     // Zero: no limit.
-    public float maxWidth
-    {
-        get { return maxWidthField; }
-        set { maxWidthField = value; }
-    }
+    public float maxWidth { get; set; }
 
-    public bool maxWidthInPixels
-    {
-        get { return maxWidthInPixelsField; }
-        set { maxWidthInPixelsField = value; }
-    }
+    public bool maxWidthInPixels { get; set; }
 }

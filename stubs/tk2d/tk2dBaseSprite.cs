@@ -9,40 +9,24 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 {
     static readonly List<string> spriteNames = new List<string>();
 
-    tk2dSpriteCollectionData collection;
-    int spriteIdField;
-    Color colorField = Color.white;
-    Vector3 scaleField = Vector3.one;
+    public tk2dSpriteCollectionData Collection { get; set; }
 
-    public tk2dSpriteCollectionData Collection
-    {
-        get { return collection; }
-        set { collection = value; }
-    }
+    public int spriteId { get; set; }
 
-    public int spriteId
-    {
-        get { return spriteIdField; }
-        set { spriteIdField = value; }
-    }
+    public Color color { get; set; } = Color.white;
 
-    public Color color
-    {
-        get { return colorField; }
-        set { colorField = value; }
-    }
-
-    public Vector3 scale
-    {
-        get { return scaleField; }
-        set { scaleField = value; }
-    }
+    public Vector3 scale { get; set; } = Vector3.one;
 
     // The sprite is flipped when its scale is negative along x.
     public bool FlipX
     {
-        get { return scaleField.x < 0f; }
-        set { scaleField.x = value ? -System.Math.Abs(scaleField.x) : System.Math.Abs(scaleField.x); }
+        get { return scale.x < 0f; }
+        set
+        {
+            Vector3 s = scale;
+            s.x = value ? -System.Math.Abs(s.x) : System.Math.Abs(s.x);
+            scale = s;
+        }
     }
 
     // No name gives -1, as a name a collection lacks does in the toolkit.
@@ -66,18 +50,18 @@ public abstract class tk2dBaseSprite : MonoBehaviour
             Debug.LogError("SetSprite - Sprite not found in collection: " + spriteName);
             return false;
         }
-        spriteIdField = id;
+        spriteId = id;
         return true;
     }
 
     public bool SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
     {
-        collection = newCollection;
+        Collection = newCollection;
         return SetSprite(spriteName);
     }
 
     public void SetSprite(int newSpriteId)
     {
-        spriteIdField = newSpriteId;
+        spriteId = newSpriteId;
     }
 }

@@ -8,23 +8,11 @@ public class tk2dSprite : tk2dBaseSprite
 
 public class tk2dSlicedSprite : tk2dBaseSprite
 {
-    Vector2 dimensionsField;
-
-    public Vector2 dimensions
-    {
-        get { return dimensionsField; }
-        set { dimensionsField = value; }
-    }
+    public Vector2 dimensions { get; set; }
 }
 
 public class tk2dClippedSprite : tk2dBaseSprite
 {
     // Fractions of the sprite; the whole sprite shows until code sets it.
-    Rect clipRect = new Rect(0f, 0f, 1f, 1f);
-
-    public Rect ClipRect
-    {
-        get { return clipRect; }
-        set { clipRect = value; }
-    }
+    public Rect ClipRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 }

@@ -29,56 +29,20 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
     // TextAnchor.LowerLeft, the toolkit's default; Unity numbers anchors row by row from the upper left.
     const TextAnchor DefaultAnchor = (TextAnchor)6;
 
-    string textField = "";
-    Color colorField = Color.white;
-    Vector3 scaleField = Vector3.one;
-    TextAnchor anchorField = DefaultAnchor;
-    tk2dFontData fontField;
-    bool inlineStylingField;
-    int wordWrapWidthField;
+    public string text { get; set; } = "";
 
-    public string text
-    {
-        get { return textField; }
-        set { textField = value; }
-    }
+    public Color color { get; set; } = Color.white;
 
-    public Color color
-    {
-        get { return colorField; }
-        set { colorField = value; }
-    }
+    public Vector3 scale { get; set; } = Vector3.one;
 
-    public Vector3 scale
-    {
-        get { return scaleField; }
-        set { scaleField = value; }
-    }
+    public TextAnchor anchor { get; set; } = DefaultAnchor;
 
-    public TextAnchor anchor
-    {
-        get { return anchorField; }
-        set { anchorField = value; }
-    }
+    public tk2dFontData font { get; set; }
 
-    public tk2dFontData font
-    {
-        get { return fontField; }
-        set { fontField = value; }
-    }
-
-    public bool inlineStyling
-    {
-        get { return inlineStylingField; }
-        set { inlineStylingField = value; }
-    }
+    public bool inlineStyling { get; set; }
 
     // Zero: no wrapping.
-    public int wordWrapWidth
-    {
-        get { return wordWrapWidthField; }
-        set { wordWrapWidthField = value; }
-    }
+    public int wordWrapWidth { get; set; }
 
     // The toolkit builds the mesh here; nothing is drawn, so what was set is already in place.
     public void Commit()
@@ -90,7 +54,7 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
     public string FormatText(string unformattedString)
     {
         if (unformattedString == null) return "";
-        if (wordWrapWidthField <= 0) return unformattedString;
+        if (wordWrapWidth <= 0) return unformattedString;
         var result = new StringBuilder();
         int lineWidth = 0;
         int lastSpace = -1;
@@ -107,7 +71,7 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
                 i += length;
                 continue;
             }
-            if (advance > 0 && lineWidth > 0 && lineWidth + advance > wordWrapWidthField)
+            if (advance > 0 && lineWidth > 0 && lineWidth + advance > wordWrapWidth)
             {
                 if (c == ' ')
                 {
@@ -147,9 +111,9 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
         string[] lines = FormatText(str).Split('\n');
         int columns = 0;
         foreach (string line in lines) columns = Math.Max(columns, Width(line));
-        float width = columns * Math.Abs(scaleField.x);
-        float height = lines.Length * Math.Abs(scaleField.y);
-        int a = (int)anchorField;
+        float width = columns * Math.Abs(scale.x);
+        float height = lines.Length * Math.Abs(scale.y);
+        int a = (int)anchor;
         float minX = -width * (a % 3) / 2f;
         float minY = -height * (2 - a / 3) / 2f;
         return new Bounds(new Vector3(minX + width / 2f, minY + height / 2f, 0f), new Vector3(width, height, 0f));
@@ -170,7 +134,7 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
     int Glyph(string s, int i, out int advance)
     {
         advance = s[i] == '\n' ? 0 : 1;
-        if (!inlineStylingField || s[i] != '^' || i + 1 >= s.Length) return 1;
+        if (!inlineStyling || s[i] != '^' || i + 1 >= s.Length) return 1;
         char code = s[i + 1];
         if (code == '^') return 2;
         int digits = code == 'c' ? 4 : code == 'C' ? 8 : 0;

@@ -4,11 +4,5 @@ using UnityEngine;
 
 public class tk2dUITextInput : MonoBehaviour
 {
-    string text = "";
-
-    public string Text
-    {
-        get { return text; }
-        set { text = value; }
-    }
+    public string Text { get; set; } = "";
 }

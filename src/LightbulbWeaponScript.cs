@@ -86,6 +86,6 @@ public class LightbulbWeaponScript : WeaponScript
 		{
 			return 1;
 		}
-		return hitsToPowerUp[GetLevelIndex(hitsToPowerUp.Length)];
+		return hitsToPowerUp[GetLevelIndex(weaponLevel, hitsToPowerUp.Length)];
 	}
 }

@@ -268,7 +268,7 @@ public class WeaponManager : MonoBehaviour
 			return;
 		}
 
-		coolDownTimer = isAutoFire ? GetLevelValue(coolDownAutoFire) : GetLevelValue(coolDownClick);
+		coolDownTimer = isAutoFire ? WeaponScript.GetLevelValue(coolDownAutoFire, weaponLevel) : WeaponScript.GetLevelValue(coolDownClick, weaponLevel);
 
 		DraggableObject draggableObject = weapon.GetComponentInChildren<DraggableObject>();
 		if (draggableObject != null)
@@ -421,23 +421,6 @@ public class WeaponManager : MonoBehaviour
 	#region Helpers
 
 	/// <summary>
-	/// weaponLevel as an index into a per-level array of the given length (its last entry when shorter).
-	/// </summary>
-	protected int GetLevelIndex(int length)
-	{
-		return Mathf.Max(0, Mathf.Min(weaponLevel, length - 1));
-	}
-
-	protected float GetLevelValue(float[] values)
-	{
-		if (values == null || values.Length == 0)
-		{
-			return 0f;
-		}
-		return values[GetLevelIndex(values.Length)];
-	}
-
-	/// <summary>
 	/// The count limit of the current level; no entry means no limit.
 	/// </summary>
 	protected int GetMaximumCount()
@@ -446,7 +429,7 @@ public class WeaponManager : MonoBehaviour
 		{
 			return -1;
 		}
-		return maximumCount[GetLevelIndex(maximumCount.Length)];
+		return maximumCount[WeaponScript.GetLevelIndex(weaponLevel, maximumCount.Length)];
 	}
 
 	#endregion

@@ -374,8 +374,8 @@ public class WeaponScript : MonoBehaviour
 			return;
 		}
 
-		float damageAmount = GetLevelValue(damage) * damageMultiplier;
-		float coinAmount = GetLevelValue(coinsPerHit) * coinMultiplier;
+		float damageAmount = GetLevelValue(damage, weaponLevel) * damageMultiplier;
+		float coinAmount = GetLevelValue(coinsPerHit, weaponLevel) * coinMultiplier;
 		if (alternateImageIndex >= 0 && alternateImageMultiplier != null && alternateImageIndex < alternateImageMultiplier.Length)
 		{
 			coinAmount *= alternateImageMultiplier[alternateImageIndex];
@@ -596,24 +596,25 @@ public class WeaponScript : MonoBehaviour
 	#region Helpers
 
 	/// <summary>
-	/// weaponLevel as an index into a per-level array of the given length (its last entry when shorter).
+	/// A weapon level as an index into a per-level array of the given length (its last entry when
+	/// shorter). Weapons and their managers both index their arrays this way.
 	/// </summary>
-	protected int GetLevelIndex(int length)
+	internal static int GetLevelIndex(int level, int length)
 	{
-		return Mathf.Max(0, Mathf.Min(weaponLevel, length - 1));
+		return Mathf.Max(0, Mathf.Min(level, length - 1));
 	}
 
 	/// <summary>
-	/// The entry of a per-level array for weaponLevel (the last one when the array is shorter), 0
-	/// for no array.
+	/// The entry of a per-level array for a weapon level (the last one when the array is shorter),
+	/// 0 for no array.
 	/// </summary>
-	protected float GetLevelValue(float[] values)
+	internal static float GetLevelValue(float[] values, int level)
 	{
 		if (values == null || values.Length == 0)
 		{
 			return 0f;
 		}
-		return values[GetLevelIndex(values.Length)];
+		return values[GetLevelIndex(level, values.Length)];
 	}
 
 	private static void PlaySounds(AudioClip[] clips, Vector3 position)

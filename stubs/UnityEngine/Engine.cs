@@ -63,19 +63,21 @@ namespace UnityEngine
         public static void Step()
         {
             UseContext();
-            foreach (MonoBehaviour b in Behaviours())
+            // What is made during the frame starts next frame, so one list serves the whole frame.
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour b in behaviours)
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed)
                 {
                     b.started = true;
                     SendMessage(b, "Start");
                 }
-            Broadcast("FixedUpdate");
+            Broadcast(behaviours, "FixedUpdate");
             ResumeCoroutines(Wait.FixedUpdate);
-            Broadcast("Update");
+            Broadcast(behaviours, "Update");
             RunPosted();
             RunInvokes();
             ResumeCoroutines(Wait.Frame);
-            Broadcast("LateUpdate");
+            Broadcast(behaviours, "LateUpdate");
             ResumeCoroutines(Wait.EndOfFrame);
             RunDestroys();
             Time.Advance(FrameTime);
@@ -126,9 +128,9 @@ namespace UnityEngine
             return list;
         }
 
-        static void Broadcast(string message)
+        static void Broadcast(List<MonoBehaviour> behaviours, string message)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) SendMessage(b, message);
         }
 

@@ -105,5 +105,6 @@ public enum WoundID {
 }
 
 public enum BloodID {
+	Red,
 	Rainbow
 }

@@ -129,6 +129,7 @@ public class PlayerModel : Singleton<PlayerModel>, ISavable {
 		saveDict.Add("starterPackExpireTime", (DateTime)starterPackExpireTime);
 
 		saveDict.Add("optionPushNotifications", (bool)optionPushNotifications);
+		saveDict.Add("optionBloodID", Singleton<GameModel>.instance.optionBloodID);
 
 		return saveDict;
 	}
@@ -165,6 +166,7 @@ public class PlayerModel : Singleton<PlayerModel>, ISavable {
 		}
 
 		optionPushNotifications = saveDict.GetValueOrDefault<bool>("optionPushNotifications", true);
+		Singleton<GameModel>.instance.optionBloodID = saveDict.GetValueOrDefault<BloodID>("optionBloodID", BloodID.Rainbow);
 
 		// The beginner bonus is derived from level, so it has to be set after the level is loaded.
 		SetBeginnerBonus();

@@ -146,6 +146,33 @@ public class SaveModel : Singleton<SaveModel>
 		return Convert.ToBase64String(File.ReadAllBytes(path));
 	}
 
+	/// <summary>
+	/// Takes a save in the form GetEncryptedStringFromSaveFile gives (a downloaded one) as the save
+	/// file and loads it into every savable, as at start. A save that cannot be read changes
+	/// nothing and gives false.
+	/// </summary>
+	public bool LoadSaveFromEncryptedString(string save)
+	{
+		Dictionary<string, object> data = null;
+		try
+		{
+			data = ReadSaveData(Convert.FromBase64String(save));
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+
+		if (data == null)
+		{
+			Debug.LogError("The downloaded save cannot be read; the current one is kept.");
+			return false;
+		}
+		WriteSaveFile(GetSaveFilePath(), data);
+		LoadSaveFiles();
+		return true;
+	}
+
 	private static string GetSaveFilePath()
 	{
 		return GetDocumentPath() + SAVE_FILE_NAME;
@@ -260,12 +287,7 @@ public class SaveModel : Singleton<SaveModel>
 		Dictionary<string, object> data = null;
 		try
 		{
-			using (FileStream fileStream = File.OpenRead(path))
-			using (GZipInputStream gzipStream = new GZipInputStream(fileStream))
-			using (StreamReader reader = new StreamReader(gzipStream, Encoding.UTF8))
-			{
-				data = Json.Deserialize(reader.ReadToEnd()) as Dictionary<string, object>;
-			}
+			data = ReadSaveData(File.ReadAllBytes(path));
 		}
 		catch (Exception e)
 		{
@@ -279,6 +301,19 @@ public class SaveModel : Singleton<SaveModel>
 			return new Dictionary<string, object>();
 		}
 		return data;
+	}
+
+	/// <summary>
+	/// The JSON object in gzipped save bytes; null, or an exception, when they are not a save.
+	/// </summary>
+	private static Dictionary<string, object> ReadSaveData(byte[] save)
+	{
+		using (MemoryStream memoryStream = new MemoryStream(save))
+		using (GZipInputStream gzipStream = new GZipInputStream(memoryStream))
+		using (StreamReader reader = new StreamReader(gzipStream, Encoding.UTF8))
+		{
+			return Json.Deserialize(reader.ReadToEnd()) as Dictionary<string, object>;
+		}
 	}
 
 	/// <summary>

@@ -35,6 +35,14 @@ public static class ServerAPI
 	}
 
 	/// <summary>
+	/// Downloads the save uploaded under loginName: "data" in the answer, in the form Save sends.
+	/// </summary>
+	public static void Load(string loginName, Action<ServerResponse> callback)
+	{
+		Send("load", loginName, null, callback);
+	}
+
+	/// <summary>
 	/// Asks whether the crown boss just beaten counts: "valid" in the answer.
 	/// </summary>
 	public static void VerifyCrownBoss(Action<ServerResponse> callback)
@@ -69,10 +77,15 @@ public static class ServerAPI
 	/// </summary>
 	private static void Send(string path, Dictionary<string, string> fields, Action<ServerResponse> callback)
 	{
+		Send(path, GetLoginName(), fields, callback);
+	}
+
+	private static void Send(string path, string loginName, Dictionary<string, string> fields, Action<ServerResponse> callback)
+	{
 		StringBuilder url = new StringBuilder(GetServerURL());
 		url.Append(path);
 		url.Append("?login_name=");
-		url.Append(Uri.EscapeDataString(GetLoginName()));
+		url.Append(Uri.EscapeDataString(loginName));
 		if (fields != null)
 		{
 			foreach (KeyValuePair<string, string> field in fields)

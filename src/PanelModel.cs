@@ -371,8 +371,9 @@ public class PanelModel : Singleton<PanelModel>
 	/// Opens the account panel, a text input for the login name. description and label replace the
 	/// panel's texts (localization keys; null keeps the mode's own). CreateAccount signs the player
 	/// up under the name: the save is uploaded under it, and onSuccess runs once the server took
-	/// it; AccountRecovery would bring an account's save back to this device. onFail runs when the
-	/// name is refused, the server cannot be reached, or the player cancels.
+	/// it; AccountRecovery brings the account's save back to this device, and onSuccess runs once it
+	/// is loaded. onFail runs when the name is refused, the server cannot be reached or has no
+	/// readable save, or the player cancels.
 	/// </summary>
 	public void CreateLoginPanel(LoginPanelMode mode, string description = null, string label = null, Action onSuccess = null, Action onFail = null)
 	{
@@ -398,7 +399,7 @@ public class PanelModel : Singleton<PanelModel>
 				}
 				else
 				{
-					RecoverAccount(loginName, onFail);
+					RecoverAccount(loginName, onSuccess, onFail);
 				}
 			},
 			delegate(TextInputPanelScript panel) {
@@ -504,14 +505,25 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Bringing a save back needs a download call and a way to load a save from text, and the game
-	/// has neither (ServerAPI uploads only, SaveModel reads its own file), so recovery reports a
-	/// failure and the player stays as they were.
+	/// Downloads the save uploaded under loginName and plays on with it under that name. When the
+	/// server does not give it or it cannot be read, the player stays as they were.
 	/// </summary>
-	private void RecoverAccount(string loginName, Action onFail)
+	private void RecoverAccount(string loginName, Action onSuccess, Action onFail)
 	{
-		Debug.LogWarning("GH: no save download for account " + loginName);
-		RunAction(onFail);
+		HUD hud = Singleton<HUD>.instance;
+		int blockerID = hud.AddScreenBlocker();
+		ServerAPI.Load(loginName, delegate(ServerResponse response) {
+			hud.RemoveScreenBlocker(blockerID);
+			if (response.IsSuccess && Singleton<SaveModel>.instance.LoadSaveFromEncryptedString(response.GetString("data")))
+			{
+				SetLoginName(loginName);
+				RunAction(onSuccess);
+			}
+			else
+			{
+				RunAction(onFail);
+			}
+		});
 	}
 
 	/// <summary>

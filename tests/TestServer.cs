@@ -13,6 +13,7 @@ public sealed class TestServer : IDisposable
 	readonly HttpListener listener = new HttpListener();
 	public readonly Dictionary<string, string> answers = new Dictionary<string, string>();
 	public readonly List<string> asked = new List<string>();
+	public readonly List<Uri> requests = new List<Uri>();
 	public readonly string url;
 
 	public TestServer()
@@ -38,6 +39,7 @@ public sealed class TestServer : IDisposable
 			lock (answers)
 			{
 				asked.Add(context.Request.Url.AbsolutePath);
+				requests.Add(context.Request.Url);
 				answers.TryGetValue(context.Request.Url.AbsolutePath, out body);
 			}
 			context.Response.StatusCode = body == null ? 404 : 200;

@@ -1,8 +1,9 @@
 // Stand-in for Unity's Resources: text assets are read from the Resources folder copied beside the
 // program (<path>.json, .txt or .bytes). Prefabs are scene data that is not shipped, so a prefab path
-// gives null as Unity does for a path it lacks; art that is not shipped gives a blank placeholder of
-// the asked type.
+// gives null as Unity does for a path it lacks, unless a test has placed there one it built by hand;
+// art that is not shipped gives a blank placeholder of the asked type.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -49,13 +50,26 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) { return LoadText(path); }
+        static readonly Dictionary<string, GameObject> placed = new Dictionary<string, GameObject>();
+
+        // Not Unity's: a test places a prefab it built by hand (kept under an inactive object, so it does
+        // not run); it is given back for its path until the scene is emptied.
+        public static void Place(string path, GameObject prefab) { placed[path] = prefab; }
+
+        static GameObject LoadPlaced(string path)
+        {
+            GameObject prefab;
+            return placed.TryGetValue(path, out prefab) && prefab != null ? prefab : null;
+        }
+
+        public static Object Load(string path) { return (Object)LoadPlaced(path) ?? LoadText(path); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
-            if (systemTypeInstance == typeof(Object)) return LoadText(path);
-            if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;
+            if (systemTypeInstance == typeof(Object)) return Load(path);
+            if (systemTypeInstance == typeof(GameObject)) return LoadPlaced(path);
+            if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;
             Object placeholder = (Object)Activator.CreateInstance(systemTypeInstance, true);
             placeholder.name = Path.GetFileName(path);
             return placeholder;

@@ -1,16 +1,62 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// In-app purchases of diamonds. A purchase is granted only when the store reports it paid. No
-/// store answers in this build, so prices are the list prices and every purchase ends unpaid with
-/// nothing granted. The player's purchase count and spending are saved; a player who has bought
-/// nothing is shown ads.
+/// In-app purchases of diamonds through Google Play. The store's products give the prices shown, the
+/// list prices until it has answered. A purchase is granted only when the store reports it paid. The
+/// player's purchase count and spending are saved; a player who has bought nothing is shown ads.
 /// </summary>
 public class IAPModel : Singleton<IAPModel>, ISavable
 {
 	public int iapPurchaseCount = 0;
 	public float iapSpendingInUSD = 0f;
+
+	/// <summary>
+	/// The app's licence key from the Google Play console.
+	/// </summary>
+	public string googlePlayKey;
+
+	private Dictionary<IAPItem, IAPProduct> products = new Dictionary<IAPItem, IAPProduct>();
+
+	// The purchase in progress and what the diamonds are for, for the purchase records.
+	private IAPItem purchasingItem;
+	private PurchaseType purchasingType = PurchaseType.Unknown;
+	private string purchasingItemName;
+
+	void Start()
+	{
+		AddDelegates();
+		GoogleIAB.init(googlePlayKey);
+	}
+
+	void OnDestroy()
+	{
+		RemoveDelegates();
+	}
+
+	private void AddDelegates()
+	{
+		GoogleIABManager.billingSupportedEvent += BillingSupportedHandler;
+		GoogleIABManager.queryInventorySucceededEvent += QueryInventorySucceededHandler;
+		GoogleIABManager.queryInventoryFailedEvent += QueryInventoryFailedHandler;
+		GoogleIABManager.purchaseSucceededEvent += PurchaseSucceededHandler;
+		GoogleIABManager.purchaseFailedEvent += PurchaseFailedHandler;
+		GoogleIABManager.consumePurchaseSucceededEvent += ConsumePurchaseSucceededHandler;
+		GoogleIABManager.consumePurchaseFailedEvent += ConsumePurchaseFailedHandler;
+	}
+
+	private void RemoveDelegates()
+	{
+		GoogleIABManager.billingSupportedEvent -= BillingSupportedHandler;
+		GoogleIABManager.queryInventorySucceededEvent -= QueryInventorySucceededHandler;
+		GoogleIABManager.queryInventoryFailedEvent -= QueryInventoryFailedHandler;
+		GoogleIABManager.purchaseSucceededEvent -= PurchaseSucceededHandler;
+		GoogleIABManager.purchaseFailedEvent -= PurchaseFailedHandler;
+		GoogleIABManager.consumePurchaseSucceededEvent -= ConsumePurchaseSucceededHandler;
+		GoogleIABManager.consumePurchaseFailedEvent -= ConsumePurchaseFailedHandler;
+	}
 
 	public SaveDict GetSaveDict()
 	{
@@ -57,18 +103,27 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 	}
 
 	/// <summary>
-	/// The list price in dollars; no store gives its own price here.
+	/// The store's price, as it lists it; the list price in dollars until the store has answered.
 	/// </summary>
 	public string GetIAPPrice(IAPItem item)
 	{
-		return GetDefaultIAPPriceInUSD(item).ToString("0.00", CultureInfo.InvariantCulture);
+		IAPProduct product;
+		if (products.TryGetValue(item, out product))
+		{
+			return product.price;
+		}
+		return "$" + GetDefaultIAPPriceInUSD(item).ToString("0.00", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
-	/// The currency symbol of the prices: "$", as for a store that has not listed its products.
+	/// The currency symbol of the store's prices (all in the player's currency); "$" until it has answered.
 	/// </summary>
 	public string GetCurrencyCode()
 	{
+		foreach (IAPProduct product in products.Values)
+		{
+			return product.currencyCode;
+		}
 		return IAPProduct.ConvertCountryCodeToCurrencyCode(null);
 	}
 
@@ -78,28 +133,79 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 	}
 
 	/// <summary>
-	/// Asks the store to sell the item; only the store's report of a paid purchase would grant the
-	/// diamonds. There is no billing service in this build to take the order, so it ends unpaid.
+	/// Asks the store to sell the item; the diamonds come when it reports the purchase paid.
 	/// </summary>
 	public void PurchaseIAP(IAPItem item, PurchaseType purchaseType, string itemName)
 	{
-		PurchaseFailed(item, "no billing service");
+		purchasingItem = item;
+		purchasingType = purchaseType;
+		purchasingItemName = itemName;
+		GoogleIAB.purchaseProduct(item.ToString());
 	}
 
 	/// <summary>
-	/// Developer check of the store setup: logs each item; no store lists any here.
+	/// Developer check of the store setup: asks the store for the products again; each one it lists
+	/// is logged.
 	/// </summary>
 	public void TestAndroidIAP()
 	{
-		foreach (IAPItem item in System.Enum.GetValues(typeof(IAPItem)))
+		QueryInventory();
+	}
+
+	/// <summary>
+	/// The product IDs in the store are the item names.
+	/// </summary>
+	private void QueryInventory()
+	{
+		GoogleIAB.queryInventory(Enum.GetNames(typeof(IAPItem)));
+	}
+
+	private void BillingSupportedHandler()
+	{
+		QueryInventory();
+	}
+
+	private void QueryInventorySucceededHandler(List<GoogleSkuInfo> skus)
+	{
+		foreach (GoogleSkuInfo sku in skus)
 		{
-			Debug.Log("IAP " + item + ": " + GetIAPAmount(item) + " diamonds, list price $" + GetDefaultIAPPriceInUSD(item) + ", not offered by the store");
+			IAPProduct product = new IAPProduct(sku);
+			products[(IAPItem)Enum.Parse(typeof(IAPItem), sku.productId)] = product;
+			Debug.Log(product);
 		}
 	}
 
-	private void PurchaseFailed(IAPItem item, string reason)
+	private void QueryInventoryFailedHandler(string error)
 	{
-		Debug.Log("IAP: purchase of " + item + " failed: " + reason);
+		Debug.Log("Query inventory failed: " + error);
+	}
+
+	private void PurchaseSucceededHandler(GooglePurchase purchase)
+	{
+		IAPItem item = (IAPItem)Enum.Parse(typeof(IAPItem), purchase.productId);
+		// Diamonds are used up, so the pack is consumed to be sold again.
+		GoogleIAB.consumeProduct(purchase.productId);
+		Singleton<PlayerModel>.instance.AddDiamond(GetIAPAmount(item));
+		iapPurchaseCount++;
+		iapSpendingInUSD += GetDefaultIAPPriceInUSD(item);
+		Singleton<AnalyticsModel>.instance.LogIAP(item, purchase.originalJson, purchase.signature, purchasingType, purchasingItemName);
+		Singleton<AdsModel>.instance.LogIAPPurchased(GetDefaultIAPPriceInUSD(item));
+		Singleton<SaveModel>.instance.Save(true);
+	}
+
+	private void PurchaseFailedHandler(string error)
+	{
+		Debug.Log("Purchase of " + purchasingItem + " failed: " + error);
 		Singleton<PanelModel>.instance.CreateAlertPanel("PURCHASE_FAILED", AlertPanelSize.Normal);
+	}
+
+	private void ConsumePurchaseSucceededHandler(GooglePurchase purchase)
+	{
+		Debug.Log("Consumed " + purchase.productId);
+	}
+
+	private void ConsumePurchaseFailedHandler(string error)
+	{
+		Debug.Log("Consume failed: " + error);
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Prime31 Google billing plug-in's GoogleSkuInfo (global namespace): a store product's details.
-// The store is never asked here, so none is made by the program.
+// Stand-in for the Prime31 Google billing plug-in's GoogleSkuInfo (global namespace): a store product's details,
+// as GoogleIAB's inventory lists them.
 public class GoogleSkuInfo
 {
     public string productId { get; set; }

@@ -67,6 +67,9 @@ public static class Program
 				roots.Add(go);
 			}
 		}
+		// Unity sets inspector values before Awake: CryptoController's key comes from a setting.
+		string cryptoKey = Environment.GetEnvironmentVariable("GAME_CRYPTO_KEY");
+		if (!string.IsNullOrEmpty(cryptoKey)) controllers.GetComponent<CryptoController>().stringKey = cryptoKey;
 		Engine.LoadScene(roots.ToArray());
 	}
 

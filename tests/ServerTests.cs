@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 public class ServerTests : GameScene, IDisposable
@@ -9,7 +10,7 @@ public class ServerTests : GameScene, IDisposable
 	public void Dispose() { server.Dispose(); }
 
 	[Fact]
-	public void TheStartFetchesChangedSheetsFromTheServer()
+	public void TheStartFetchesChangedSheetsFromTheServerAndStoresThemEncrypted()
 	{
 		var versions = new Dictionary<string, object>();
 		foreach (string sheet in GHConst.SERVER_INFO_FILES)
@@ -20,9 +21,16 @@ public class ServerTests : GameScene, IDisposable
 		server.answers["/sheets/LevelInfo"] = "[]";
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.url);
 		Restart();
+		var heard = new List<string>();
+		GameController.instance.InfoDocUpdatedDelegate += heard.Add;
 		// Only LevelInfo's hash differs from the sheet the game reads, so only it is downloaded.
-		Assert.True(RunUntil(() => { lock (server.answers) return server.asked.Contains("/sheets/LevelInfo"); }));
+		Assert.True(RunUntil(() => heard.Count > 0));
+		Assert.Equal(new[] { "LevelInfo" }, heard);
 		lock (server.answers) Assert.Single(server.asked, path => path.StartsWith("/sheets/"));
+		// The stored copy is what the game reads from now on: it decrypts back to the sheet.
+		string stored = File.ReadAllText(SaveModel.GetDocumentPath() + "gamedata/" + GHEncryption.Md5Sum("LevelInfo") + ".fadat");
+		Assert.NotEqual("[]", stored);
+		Assert.Equal("[]", InfoDocs.LoadAsText("LevelInfo"));
 	}
 
 	[Fact]

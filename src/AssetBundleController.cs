@@ -14,14 +14,16 @@ public class AssetBundleController : Singleton<AssetBundleController>
 	private const string DEFAULT_BUNDLE_URL = "http://localhost:8080/bundles/";
 	private const int BUNDLE_VERSION = 1;
 
-	/// <summary>
-	/// The stages and maps shipped as bundles; this build ships all of them in Resources.
-	/// </summary>
-	private static readonly string[] BUNDLED_ASSET_IDS = { };
+	private const string STAGE_FOLDER = "Prefabs/Stages/";
+	private const string MAP_FOLDER = "Prefabs/Maps/";
 
+	/// <summary>
+	/// A stage or map is bundled when its prefab is not shipped in Resources.
+	/// </summary>
 	public static bool IsBundled(string bundleID)
 	{
-		return Array.IndexOf(BUNDLED_ASSET_IDS, bundleID) >= 0;
+		string folder = Enum.IsDefined(typeof(MapID), bundleID) ? MAP_FOLDER : STAGE_FOLDER;
+		return (Resources.Load(folder + bundleID) as GameObject) == null;
 	}
 
 	public static bool isCached(string bundleID)

@@ -9,7 +9,7 @@ public class GameModel : Singleton<GameModel>
 	// Build switches: debug logging, weapon balancing tools, stages/maps from asset bundles.
 	public static bool isTestMode = false;
 	public static bool isWeaponBalanceMode = false;
-	public static bool useAssetBundles = false;
+	public static bool useAssetBundles = true;
 
 	// This is the Google Play build for Android.
 	public static bool isAmazonAppStore = false;

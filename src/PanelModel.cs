@@ -144,10 +144,20 @@ public class PanelModel : Singleton<PanelModel>
 			null, null, "ACCOUNT_CREATION_PROMPT_DESC", "ACCOUNT_CREATION_PROMPT");
 	}
 
+	/// <summary>
+	/// The map is asked for behind the loading screen; refusing the download (no or close) lifts it.
+	/// </summary>
 	public void CreateMapDownloadPanel(MapID map, AlertPanelScript.YesButtonDelegate onDownload)
 	{
 		string message = GHTool.ReplaceStringInString(LocalizationModel.instance.GetLocalizedString("MAP_DOWNLOAD_DESC"), "[XXX]", ((int)map).ToString());
-		CreateConfirmationPanel(onDownload, null, null, message, "MAP_DOWNLOAD");
+		CreateConfirmationPanel(onDownload,
+			delegate(PanelScript panelScript) {
+				Singleton<HUD>.instance.HideLoadingScreen();
+			},
+			delegate(PanelScript panelScript) {
+				Singleton<HUD>.instance.HideLoadingScreen();
+			},
+			message, "MAP_DOWNLOAD");
 	}
 
 	public void CreateMapLockedPanel(MapInfo mapInfo)

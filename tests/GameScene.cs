@@ -14,6 +14,7 @@ public abstract class GameScene
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		// No game server answers unless a test starts one.
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://localhost:1/");
+		Environment.SetEnvironmentVariable("GAME_ASSET_BUNDLE_URL", "http://localhost:1/");
 		// CryptoController's key, of the tests' own making: hex, at least the 113 bytes its Awake reads.
 		Environment.SetEnvironmentVariable("GAME_CRYPTO_KEY", string.Concat(System.Linq.Enumerable.Repeat("0123456789abcdef", 15)));
 		Start();

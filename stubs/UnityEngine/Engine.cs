@@ -104,7 +104,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) if (b.gameObject.activeInHierarchy) SendMessage(b, "OnApplicationQuit");
         }
 
-        // Empties the scene and sets the clock, input, random state and gravity back, as a new start of the program.
+        // Empties the scene (with the prefabs a test shipped) and sets the clock, input, random state and gravity back, as a new start of the program.
         public static void Reset()
         {
             foreach (GameObject go in AllObjects()) if (go.transform.parent == null) DestroyNow(go);
@@ -117,6 +117,7 @@ namespace UnityEngine
             Input.SetTouches();
             Random.InitState(0);
             Physics.Reset();
+            Resources.Reset();
         }
 
         static List<MonoBehaviour> Behaviours()

@@ -1,8 +1,9 @@
 // Stand-in for Unity's Resources: text assets are read from the Resources folder copied beside the
 // program (<path>.json, .txt or .bytes). Prefabs are scene data that is not shipped, so a prefab path
-// gives null as Unity does for a path it lacks; art that is not shipped gives a blank placeholder of
-// the asked type.
+// gives null as Unity does for a path it lacks, unless a test has shipped one it built by hand (Ship);
+// art that is not shipped gives a blank placeholder of the asked type.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -36,6 +37,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
+        static readonly Dictionary<string, GameObject> shipped = new Dictionary<string, GameObject>();
 
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -49,10 +51,24 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) { return LoadText(path); }
+        // The stand-in's own, for tests: ships at a path a prefab built by hand, an inactive object with
+        // its components and fields set. As a prefab it leaves the scene and is active, so its clones
+        // come alive; it is shipped until the next start (Engine.Reset).
+        public static void Ship(string path, GameObject prefab)
+        {
+            foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Engine.Unregister(t.gameObject);
+            prefab.activeSelfField = true;
+            shipped[path] = prefab;
+        }
+
+        internal static void Reset() { shipped.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            GameObject prefab;
+            if (shipped.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab)) return prefab;
             if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
             if (systemTypeInstance == typeof(Object)) return LoadText(path);
             if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;

@@ -1,8 +1,10 @@
 // Stand-in for Unity's WWW download, AssetBundle and Caching. WWW hands the request on to .NET's
 // HttpClient; a coroutine that yields it waits until the download is done. A bundle is scene data
-// like a prefab: a downloaded bundle is remembered in the cache, and holds no asset this stand-in
-// can load.
+// like a prefab: a downloaded bundle is kept in the cache (a folder in the data folder, so it
+// outlives the run as in Unity) and taken from there the next time, and holds no asset this
+// stand-in can load.
 using System;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -15,11 +17,15 @@ namespace UnityEngine
 
         readonly Task<byte[]> download;
         string errorField;
-        string bundleKey;
+        readonly string cacheFile;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null) { }
+
+        WWW(string url, string cacheFile)
         {
-            download = Task.Run(() => Fetch(url));
+            this.cacheFile = cacheFile;
+            if (cacheFile != null && File.Exists(cacheFile)) download = Task.FromResult(File.ReadAllBytes(cacheFile));
+            else download = Task.Run(() => Fetch(url));
         }
 
         async Task<byte[]> Fetch(string url)
@@ -30,6 +36,7 @@ namespace UnityEngine
                 {
                     byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode) errorField = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    else if (cacheFile != null) Caching.Store(cacheFile, body);
                     return body;
                 }
             }
@@ -65,15 +72,14 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return new WWW(url) { bundleKey = Caching.Key(url, version) };
+            return new WWW(url, Caching.FileOf(url, version));
         }
 
         public AssetBundle assetBundle
         {
             get
             {
-                if (bundleKey == null || !isDone || error != null) return null;
-                Caching.cached.Add(bundleKey);
+                if (cacheFile == null || !isDone || error != null) return null;
                 return new AssetBundle();
             }
         }
@@ -92,12 +98,23 @@ namespace UnityEngine
 
     public static class Caching
     {
-        internal static readonly System.Collections.Generic.HashSet<string> cached = new System.Collections.Generic.HashSet<string>();
+        static string Folder { get { return Path.Combine(Application.persistentDataPath, "UnityCache"); } }
 
-        internal static string Key(string url, int version) { return url + "#" + version; }
+        // One file a URL and version.
+        internal static string FileOf(string url, int version) { return Path.Combine(Folder, Uri.EscapeDataString(url) + "@" + version); }
 
-        public static bool IsVersionCached(string url, int version) { return cached.Contains(Key(url, version)); }
+        internal static void Store(string file, byte[] bundle)
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(file, bundle);
+        }
 
-        public static bool CleanCache() { cached.Clear(); return true; }
+        public static bool IsVersionCached(string url, int version) { return File.Exists(FileOf(url, version)); }
+
+        public static bool CleanCache()
+        {
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+            return true;
+        }
     }
 }

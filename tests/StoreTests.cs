@@ -9,19 +9,17 @@ public class StoreTests : GameScene, IDisposable
 	public StoreTests()
 	{
 		// The alert panel prefabs as the scene gives them: a title, a text and two buttons.
-		var prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
 		foreach (string name in new[] { "DiamondFundingPanel", "AlertPanelNormal" })
 		{
 			var go = new GameObject(name);
-			go.transform.parent = prefabs.transform;
+			go.SetActive(false);
 			var panel = go.AddComponent<AlertPanelScript>();
 			panel.title = Part<tk2dTextMesh>(go, "title");
 			panel.description = Part<tk2dTextMesh>(go, "description");
 			panel.yesButton = Part<tk2dUIItem>(go, "yes");
 			panel.yesButtonText = Part<tk2dTextMesh>(panel.yesButton.gameObject, "text");
 			panel.noButton = Part<tk2dUIItem>(go, "no");
-			Resources.Place("Prefabs/Panels/" + name, go);
+			Resources.Ship("Prefabs/Panels/" + name, go);
 		}
 	}
 

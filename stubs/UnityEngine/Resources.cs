@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources: text assets are read from the Resources folder copied beside the
 // program (<path>.json, .txt or .bytes). Prefabs are scene data that is not shipped, so a prefab path
-// gives null as Unity does for a path it lacks, unless a test has placed there one it built by hand;
+// gives null as Unity does for a path it lacks, unless a test has shipped one it built by hand (Ship);
 // art that is not shipped gives a blank placeholder of the asked type.
 using System;
 using System.Collections.Generic;
@@ -37,6 +37,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
+        static readonly Dictionary<string, GameObject> shipped = new Dictionary<string, GameObject>();
 
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -50,26 +51,27 @@ namespace UnityEngine
             return null;
         }
 
-        static readonly Dictionary<string, GameObject> placed = new Dictionary<string, GameObject>();
-
-        // Not Unity's: a test places a prefab it built by hand (kept under an inactive object, so it does
-        // not run); it is given back for its path until the scene is emptied.
-        public static void Place(string path, GameObject prefab) { placed[path] = prefab; }
-
-        static GameObject LoadPlaced(string path)
+        // The stand-in's own, for tests: ships at a path a prefab built by hand, an inactive object with
+        // its components and fields set. As a prefab it leaves the scene and is active, so its clones
+        // come alive; it is shipped until the next start (Engine.Reset).
+        public static void Ship(string path, GameObject prefab)
         {
-            GameObject prefab;
-            return placed.TryGetValue(path, out prefab) && prefab != null ? prefab : null;
+            foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Engine.Unregister(t.gameObject);
+            prefab.activeSelfField = true;
+            shipped[path] = prefab;
         }
 
-        public static Object Load(string path) { return (Object)LoadPlaced(path) ?? LoadText(path); }
+        internal static void Reset() { shipped.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            GameObject prefab;
+            if (shipped.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab)) return prefab;
             if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
-            if (systemTypeInstance == typeof(Object)) return Load(path);
-            if (systemTypeInstance == typeof(GameObject)) return LoadPlaced(path);
-            if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;
+            if (systemTypeInstance == typeof(Object)) return LoadText(path);
+            if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;
             Object placeholder = (Object)Activator.CreateInstance(systemTypeInstance, true);
             placeholder.name = Path.GetFileName(path);
             return placeholder;

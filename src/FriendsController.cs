@@ -43,6 +43,7 @@ public class FriendsController : Singleton<FriendsController>
 			partyOrder.Add(friend);
 		}
 		party[friend] = data;
+		Singleton<HUD>.instance.UpdateMultiplayerCounter(partyOrder.Count);
 		RefreshPanel();
 	}
 
@@ -54,6 +55,7 @@ public class FriendsController : Singleton<FriendsController>
 		}
 		party.Remove(loginName);
 		partyOrder.Remove(loginName);
+		Singleton<HUD>.instance.UpdateMultiplayerCounter(partyOrder.Count);
 		RefreshPanel();
 	}
 
@@ -131,10 +133,11 @@ public class FriendsController : Singleton<FriendsController>
 
 	private void RoomStateUpdated(RoomState roomState)
 	{
-		if (roomState == RoomState.None || roomState == RoomState.SinglePlayer)
+		if ((roomState == RoomState.None || roomState == RoomState.SinglePlayer) && partyOrder.Count > 0)
 		{
 			party.Clear();
 			partyOrder.Clear();
+			Singleton<HUD>.instance.UpdateMultiplayerCounter(partyOrder.Count);
 		}
 		RefreshPanel();
 	}

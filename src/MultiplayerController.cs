@@ -305,8 +305,9 @@ public class MultiplayerController : MessagingMonoBehavior
 		{
 			// A failed join leaves the room, which also sets single player, before the fail
 			// callback runs.
+			var onFail = onJoinRoomFail;
 			LeaveRoom();
-			if(onJoinRoomFail != null) onJoinRoomFail();
+			if(onFail != null) onFail();
 		}
 		// Callbacks pile up through += across retries. Clearing them here stops one result from
 		// reaching a later request.

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Messaging;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+public class MultiplayerTests : GameScene, IDisposable
+{
+	// A second player, on the same messaging server.
+	readonly MessagingConnection friend = MessagingServer.Connect("friend");
+
+	public void Dispose() { friend.Close(); }
+
+	static MultiplayerController Multiplayer { get { return MultiplayerController.instance; } }
+
+	// With random matching on, the player enters stage 1 as the map loads it.
+	static void EnterStage()
+	{
+		AccountModel.instance.loginName = "player";
+		Multiplayer.SetRandomMatching(true);
+		var prefab = new GameObject("Stage1");
+		prefab.SetActive(false);
+		prefab.AddComponent<StageScript>().stageID = StageID.Stage1;
+		typeof(StageController).GetMethod("LoadStageFromPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+			.Invoke(StageController.instance, new object[] { prefab });
+		Assert.True(RunUntil(() => Multiplayer.roomState == RoomState.InRandom));
+	}
+
+	void Send(string type, object data)
+	{
+		string room = Multiplayer.GetCurrentRoomId();
+		friend.Send(Json.Serialize(new Dictionary<string, object> {
+			{ "from", "friend" }, { "to", room }, { "room", room }, { "type", type }, { "data", data } }), true);
+	}
+
+	[Fact]
+	public void RandomMatchingJoinsARoomOfTheStage()
+	{
+		EnterStage();
+		Assert.True(Multiplayer.isInRoom);
+		// Players of stages 1 and 31 meet in rooms of type "1".
+		Assert.Equal("1", BackgroundMessageController.instance.GetRoomOptions(Multiplayer.GetCurrentRoomId()).Type);
+	}
+
+	[Fact]
+	public void ASecondPlayerJoinsPlaysAndLeaves()
+	{
+		EnterStage();
+		// What the scene's prefabs and HUD fields would give.
+		HUD hud = Singleton<HUD>.instance;
+		hud.multiplayerCounter = new GameObject("MultiplayerCounter");
+		hud.multiplayerCounterText = hud.multiplayerCounter.AddComponent<tk2dTextMesh>();
+		hud.hudCamera = hud.gameObject.AddComponent<Camera>();
+		var notification = new GameObject("CenterNotification");
+		var container = notification.AddComponent<CenterNotificationContainer>();
+		container.containerText = notification.AddComponent<tk2dTextMesh>();
+		container.bgSprite = notification.AddComponent<tk2dSlicedSprite>();
+		NotificationModel.instance.centerNotificationPrefab = notification;
+		var simulator = new GameObject("TouchSimulator");
+		simulator.SetActive(false);
+		simulator.AddComponent<TouchSimulator>();
+		typeof(TouchSimulator).GetField("_simulatorPrefab", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, simulator);
+
+		friend.JoinRandomRoom(new RoomSettings { MaxUsers = MultiplayerController.MAX_PLAYERS, TrackUsers = true, Type = "1" });
+		// The game sends its player's data as JSON text.
+		Send("init_player", Json.Serialize(new Dictionary<string, object> { { "facebook_name", "Friend" } }));
+		Assert.True(RunUntil(() => Multiplayer.NetworkPlayerExist("friend")));
+		Assert.Equal(2, Multiplayer.playerCount);
+		Assert.Equal("Friend", FriendsController.instance.GetDisplayName("friend"));
+		Assert.Equal("1", hud.multiplayerCounterText.text);
+
+		// Its touches are played on this device, and this player's weapon reaches it.
+		Send("touch_began", new Dictionary<string, object> { { "x", 1.5 }, { "y", -2 }, { "ID", 3 }, { "index", 0 } });
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TouchSimulator>().Any(s => s.transform.position == new Vector3(1.5f, -2f, -10f))));
+		Multiplayer.SelectWeapon(WeaponID.Pencil);
+		var weapon = Received().Single(m => (string)m["type"] == "equip_weapon");
+		Assert.Equal((long)WeaponID.Pencil, ((Dictionary<string, object>)weapon["data"])["WeaponID"]);
+
+		friend.LeaveRoom(Multiplayer.GetCurrentRoomId());
+		Assert.True(RunUntil(() => !Multiplayer.NetworkPlayerExist("friend")));
+		Assert.Empty(FriendsController.instance.GetPartyMembers());
+		Assert.False(hud.multiplayerCounter.activeSelf);
+	}
+
+	[Fact]
+	public void AFriendsRoomIsJoinedByItsIdOnceTheRandomOneIsLeft()
+	{
+		EnterStage();
+		friend.CreateRoom(new RoomSettings { MaxUsers = MultiplayerController.MAX_PLAYERS, TrackUsers = true });
+		string room = (string)friend.Receive().Read()["room"];
+		var results = new List<bool>();
+		// Each join waits for the server to confirm the leave of the room before.
+		Multiplayer.JoinFriendlyRoom(room, results.Add);
+		Assert.True(RunUntil(() => results.Count == 1));
+		Assert.True(results[0]);
+		Assert.Equal(RoomState.InFriendly, Multiplayer.roomState);
+		Assert.Equal(room, Multiplayer.GetCurrentRoomId());
+
+		Multiplayer.JoinFriendlyRoom("no such room", results.Add);
+		Assert.True(RunUntil(() => results.Count == 2));
+		Assert.False(results[1]);
+		Assert.Equal(RoomState.SinglePlayer, Multiplayer.roomState);
+		Assert.False(Multiplayer.isInRoom);
+	}
+
+	List<Dictionary<string, object>> Received()
+	{
+		var frames = new List<Dictionary<string, object>>();
+		for (ServerEvent e = friend.Receive(); e != null; e = friend.Receive())
+			if (e.Event == ServerEvent.Message) frames.Add(e.Read());
+		return frames;
+	}
+}

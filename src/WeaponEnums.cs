@@ -38,7 +38,9 @@ public enum WeaponPartID {
 }
 
 public enum WeaponCustomizationID {
-	None = 0
+	None = 0,
+	Red = 1,
+	Gold = 2
 }
 
 public enum WeaponCustomizationCategory {

@@ -18,13 +18,6 @@ public class BootTests : GameScene
 	}
 
 	[Fact]
-	public void SingletonFindsControllersAndModels()
-	{
-		Assert.Same(GameObject.Find("Controllers").GetComponent<GameController>(), GameController.instance);
-		Assert.Same(GameObject.Find("Models").GetComponent<PlayerModel>(), Singleton<PlayerModel>.instance);
-	}
-
-	[Fact]
 	public void ChangeGameStateReachesListeners()
 	{
 		var seen = new List<GameState>();

@@ -49,7 +49,7 @@ public class EconomyTests : GameScene
 	}
 
 	[Fact]
-	public void BoughtWeaponCanBeSelectedAndUpgraded()
+	public void BuyingAndUpgradingAWeaponSpendTheirGold()
 	{
 		WeaponInfo info = weapons.GetWeaponInfo(WeaponID.Pencil);
 		player.AddGold(info.unlockCost + info.upgradeCost - player.gold);

@@ -36,6 +36,15 @@ public abstract class GameScene
 		return condition();
 	}
 
+	// A finger in one phase at a screen point for a frame, as the device reports it (the host's "tap"
+	// is Began then Ended).
+	protected static void TouchAt(TouchPhase phase, float x, float y)
+	{
+		Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) });
+		Engine.Step();
+		Input.SetTouches();
+	}
+
 	// Stops as Unity does and starts again on the same data.
 	protected void Restart()
 	{

@@ -40,4 +40,27 @@ public class StageTests : GameScene
 		Program.Run(new StringReader("tap 568 320\n"));
 		Assert.False(prop.coinAreas[0].enabled);
 	}
+
+	[Fact]
+	public void ResetClearsTheWeaponsAndSpawnsTheBossAgain()
+	{
+		HUD hud = Prefabs.Scene();
+		Prefabs.LoadStage(StageID.Stage1);
+		BossScript boss = BossController.instance.SpawnLastBoss();
+		boss.AttackBoss(10f, 0f, WoundID.NoWound, WeaponID.Pencil, boss.body);
+		Prefabs.WeaponManager<WeaponManager, WeaponScript>(WeaponID.Pencil);
+		WeaponController.instance.SelectWeapon(WeaponID.Pencil);
+		TouchAt(TouchPhase.Began, 568, 320);
+		TouchAt(TouchPhase.Ended, 568, 320);
+		GameObject weapon = GameObject.Find("PencilWeapon(Clone)");
+		Assert.NotNull(weapon);
+
+		hud.resetButton.SimulateClick();
+		Engine.Step();
+		Assert.True(weapon == null);
+		BossScript again = BossController.instance.GetLocalBoss();
+		Assert.True(boss == null);
+		Assert.Equal(BossScript.DEFAULT_MAX_HP - 10f, again.currentHP);
+		Assert.Equal(StageID.Stage1, StageController.instance.currentStage.stageID);
+	}
 }

@@ -117,6 +117,7 @@ namespace UnityEngine
             Input.SetTouches();
             Random.InitState(0);
             Physics.Reset();
+            Resources.TestAssets.Clear();
         }
 
         static List<MonoBehaviour> Behaviours()

@@ -146,6 +146,13 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 
+        // Calls the method of that name on each behaviour of the object, as Unity's SendMessage does.
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour) Engine.SendMessage(c, methodName, value);
+        }
+
         // Finds an active object by name, or by a path of names separated by '/'.
         public static GameObject Find(string name)
         {

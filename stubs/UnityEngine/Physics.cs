@@ -1,6 +1,6 @@
 // Stand-in for Unity's Physics queries, layers and collision data. There is no physics world: a ray
 // hits nothing, an overlap finds nothing, and Physics.gravity keeps what the code sets. Collision and
-// ContactPoint are what Unity hands to OnCollision* messages, which nothing sends here.
+// ContactPoint are what Unity hands to OnCollision* messages, which only a test sends here.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -49,9 +49,9 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
+        public Collider collider { get; set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public Vector3 relativeVelocity { get; internal set; }
+        public Vector3 relativeVelocity { get; set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }

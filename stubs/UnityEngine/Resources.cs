@@ -1,8 +1,10 @@
 // Stand-in for Unity's Resources: text assets are read from the Resources folder copied beside the
 // program (<path>.json, .txt or .bytes). Prefabs are scene data that is not shipped, so a prefab path
 // gives null as Unity does for a path it lacks; art that is not shipped gives a blank placeholder of
-// the asked type.
+// the asked type. Only a test may put an asset at a path (TestAssets): a prefab it built by hand, or
+// a text asset.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -39,6 +41,9 @@ namespace UnityEngine
 
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+        // Test hook: nothing in the program sets it. Emptied at each start of the scene.
+        public static readonly Dictionary<string, Object> TestAssets = new Dictionary<string, Object>();
+
         static TextAsset LoadText(string path)
         {
             foreach (string ext in textExtensions)
@@ -49,10 +54,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) { return LoadText(path); }
+        public static Object Load(string path) { return TestAssets.TryGetValue(path, out Object asset) ? asset : LoadText(path); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (TestAssets.TryGetValue(path, out Object asset) && systemTypeInstance.IsInstanceOfType(asset)) return asset;
             if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
             if (systemTypeInstance == typeof(Object)) return LoadText(path);
             if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;

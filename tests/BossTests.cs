@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+public class BossTests : GameScene
+{
+	[Fact]
+	public void TapThrowsTheSelectedWeaponAtTheBossAndPicksUpCoins()
+	{
+		Prefabs.Scene();
+		BossScript boss = BossController.instance.SpawnLastBoss();
+		Prefabs.WeaponManager<WeaponManager, WeaponScript>(WeaponID.Pencil);
+		WeaponController.instance.SelectWeapon(WeaponID.Pencil);
+		StageController.instance.DropCoins(2, Vector2.zero);
+		Engine.Run(0.5f);
+		float gold = PlayerModel.instance.gold;
+
+		// A tap on the middle of the screen, where the coins lie.
+		TouchAt(TouchPhase.Began, 568, 320);
+		TouchAt(TouchPhase.Ended, 568, 320);
+		GameObject weapon = GameObject.Find("PencilWeapon(Clone)");
+		Assert.Equal(Vector3.zero, weapon.transform.position);
+		// The physics would carry it into the boss and report the collision.
+		weapon.SendMessage("OnCollisionEnter", new Collision { collider = boss.head.GetComponent<Collider>(), relativeVelocity = 10f * Vector3.down });
+		Assert.Equal(BossScript.DEFAULT_MAX_HP - 1f, boss.currentHP);
+		Assert.Equal((int)(gold + PlayerModel.instance.beginnerBonus), (int)PlayerModel.instance.gold);
+		// The coins fly to the gold counter, then count.
+		Engine.Run(1f);
+		Assert.Equal((int)(gold + PlayerModel.instance.beginnerBonus + 2), (int)PlayerModel.instance.gold);
+	}
+
+	[Fact]
+	public void HitsMakeTheBossSayOuchButNotWhileItDefends()
+	{
+		Prefabs.Scene();
+		BossScript boss = BossController.instance.SpawnLastBoss();
+		boss.AttackBoss(10f, 1f, WoundID.NoWound, WeaponID.Pencil, boss.body);
+		Assert.Equal(BossActionStateID.Ouch, boss.bossActionMachine.CurrentStateID);
+		Assert.Equal(BossScript.DEFAULT_MAX_HP - 10f, boss.currentHP);
+
+		boss.bossActionMachine.PlayState(BossActionStateID.BossDefend);
+		float gold = PlayerModel.instance.gold;
+		boss.AttackBoss(10f, 1f, WoundID.NoWound, WeaponID.Pencil, boss.body);
+		Assert.Equal(BossScript.DEFAULT_MAX_HP - 10f, boss.currentHP);
+		Assert.Equal(gold, (float)PlayerModel.instance.gold);
+		// The defence lasts five seconds.
+		Engine.Run(5.1f);
+		boss.AttackBoss(10f, 1f, WoundID.NoWound, WeaponID.Pencil, boss.body);
+		Assert.Equal(BossScript.DEFAULT_MAX_HP - 20f, boss.currentHP);
+	}
+}

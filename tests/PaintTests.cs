@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class PaintTests : GameScene
+{
+	[Fact]
+	public void PaintIsBoughtWithCoinsAndRefusedWhenShort()
+	{
+		GameObject panelPrefab = Prefabs.Make("WeaponCustomizationPanel");
+		WeaponCustomizationPanel panel = Prefabs.Filled<WeaponCustomizationPanel>(panelPrefab);
+		panel.customizationListItemPrefab = panel.customizationNoneListItemPrefab = Prefabs.Make("ListItem");
+		panel.customizationListItemPrefab.AddComponent<UIListItemContainer>();
+		Prefabs.Filled<WeaponCustomizationPanelListItem>(panel.customizationListItemPrefab);
+		Resources.TestAssets["Prefabs/HUD/WeaponCustomizationPanel"] = panelPrefab;
+		Resources.TestAssets["WeaponCustomizationIcons/PencilCustomizationPrefab"] =
+			Prefabs.Make("PencilCustomizationPrefab").AddComponent<WeaponCustomizationWeaponPrefab>().gameObject;
+		HUD.instance.ShowWeaponCustomizationPanel(WeaponID.Pencil);
+		panel = HUD.instance.weaponCustomizationPanel;
+		WeaponCustomizationInfo red = WeaponCustomizationModel.instance.GetCustomizationInfo(WeaponCustomizationID.Red);
+		Assert.Equal(CustomizationUnlockType.Coin, red.unlockType);
+
+		PlayerModel.instance.AddGold(red.unlockPrice - 1);
+		panel.ButtonPressed(WeaponCustomizationID.Red);
+		// Short of gold, the coin funding panel (scene data here) is offered instead.
+		Assert.Throws<ArgumentException>(() => panel.paintButton.SimulateClick());
+		Assert.Equal(WeaponCustomizationID.None, WeaponModel.instance.GetCustomization(WeaponID.Pencil));
+		Assert.False(red.isUnlocked);
+
+		PlayerModel.instance.AddGold(1);
+		panel.paintButton.SimulateClick();
+		Assert.Equal(WeaponCustomizationID.Red, WeaponModel.instance.GetCustomization(WeaponID.Pencil));
+		Assert.True(red.isUnlocked);
+		Assert.Equal(0, (int)PlayerModel.instance.gold);
+	}
+}

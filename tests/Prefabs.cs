@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What the scene data would give, built by hand: objects with the game's components and their
+/// inspector fields set. A prefab is kept under an inactive shelf, as it sits outside the scene: its
+/// scripts do not run, and its copies come out active.
+/// </summary>
+public static class Prefabs
+{
+	static GameObject shelf;
+
+	public static GameObject Make(string name)
+	{
+		if (shelf == null)
+		{
+			shelf = new GameObject("Prefabs");
+			shelf.SetActive(false);
+		}
+		return Child(shelf, name);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>
+	/// Adds a component whose empty inspector fields (but those left empty) each get a blank object
+	/// of their own below it, as a prefab gives its buttons, texts and sprites.
+	/// </summary>
+	public static T Filled<T>(GameObject go, params string[] leftEmpty) where T : Component
+	{
+		T component = go.AddComponent<T>();
+		foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			Type type = field.FieldType;
+			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)) || leftEmpty.Contains(field.Name)
+				|| type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) || field.GetValue(component) != null)
+				continue;
+			GameObject child = Child(go, field.Name);
+			if (type == typeof(GameObject))
+				field.SetValue(component, child);
+			else if (type == typeof(Transform))
+				field.SetValue(component, child.transform);
+			else
+				field.SetValue(component, child.AddComponent(type.IsAbstract ? type.Assembly.GetTypes().First(t => type.IsAssignableFrom(t) && !t.IsAbstract) : type));
+		}
+		return component;
+	}
+
+	/// <summary>
+	/// The scene's inspector fields the jobs need: the HUD's (in place of the host's HUD, which has
+	/// none), and the boss, coin and finisher prefabs. Returns the HUD.
+	/// </summary>
+	public static HUD Scene()
+	{
+		BossController.instance.bossPrefab = Boss();
+		StageController.instance.coinPrefab = Make("CoinPrefab");
+		StageController.instance.coinPrefab.AddComponent<Rigidbody>();
+		StageController.instance.coinPrefab.AddComponent<DroppedCoin>();
+		FinisherController finisher = FinisherController.instance;
+		finisher.finisherLWFGOPrefab = Make("FinisherLWF");
+		finisher.finisherLWFGOPrefab.AddComponent<FinisherLWFSprite>();
+		Filled<FinisherCoinUI>(finisher.coinsUIPrefab = Make("FinisherCoins"));
+
+		var go = new GameObject("HUD");
+		go.SetActive(false);
+		HUD hud = Filled<HUD>(go, "weaponCustomizationPanel");
+		Child(hud.heartButton.gameObject, "heartIcon").AddComponent<tk2dSprite>();
+		go.SetActive(true);
+		return hud;
+	}
+
+	/// <summary>
+	/// Loads a stage from its prefab, as the map's PLAY does.
+	/// </summary>
+	public static void LoadStage(StageID id)
+	{
+		GameObject stage = Make(id.ToString());
+		Filled<StageScript>(stage).stageID = id;
+		Resources.TestAssets["Prefabs/Stages/" + id] = stage;
+		StageController.instance.LoadStage(id);
+	}
+
+	static T Part<T>(GameObject boss, BodyPartType type, float x, float y) where T : BodyPart
+	{
+		GameObject go = Child(boss, type.ToString());
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		go.tag = GHConst.TAG_BODY_PART;
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<SphereCollider>();
+		T part = go.AddComponent<T>();
+		part.bodyPartType = type;
+		return part;
+	}
+
+	/// <summary>
+	/// The boss ragdoll: BossScript with its action machine, LWF sprite, speech bubble and six body
+	/// parts.
+	/// </summary>
+	static GameObject Boss()
+	{
+		GameObject go = Make("BossPrefab");
+		BossScript boss = go.AddComponent<BossScript>();
+		boss.bossActionMachine = go.AddComponent<BossActionMachine>();
+		boss.bossActionMachine.ownerBossScript = boss;
+		boss.bossLWFSprite = Child(go, "BossLWF").AddComponent<BossLWFSprite>();
+		boss.bubblePrefab = Make("BubblePrefab");
+		Filled<BubbleScript>(boss.bubblePrefab);
+		boss.head = Part<BodyPartHead>(go, BodyPartType.Head, 0f, 1f);
+		boss.body = Part<BodyPartBody>(go, BodyPartType.Body, 0f, 0f);
+		boss.leftHand = Part<BodyPartHand>(go, BodyPartType.LeftHand, -1f, 0f);
+		boss.rightHand = Part<BodyPartHand>(go, BodyPartType.RightHand, 1f, 0f);
+		boss.leftFoot = Part<BodyPartFoot>(go, BodyPartType.LeftFoot, -0.5f, -1.5f);
+		boss.rightFoot = Part<BodyPartFoot>(go, BodyPartType.RightFoot, 0.5f, -1.5f);
+		boss.head.connectedBody = boss.body;
+		return go;
+	}
+
+	/// <summary>
+	/// A weapon manager prefab at the path WeaponController loads it from, making weapons of type W.
+	/// </summary>
+	public static M WeaponManager<M, W>(WeaponID id) where M : WeaponManager where W : WeaponScript
+	{
+		GameObject weapon = Make(id + "Weapon");
+		weapon.AddComponent<Rigidbody>();
+		weapon.AddComponent<BoxCollider>();
+		weapon.AddComponent<W>();
+		GameObject go = Make(id + "WeaponManagerPrefab");
+		M manager = go.AddComponent<M>();
+		manager.weaponPrefab = weapon;
+		Resources.TestAssets["Prefabs/Weapons/" + id + "WeaponManagerPrefab"] = go;
+		return manager;
+	}
+}

@@ -12,25 +12,24 @@ public class ServerTests : GameScene, IDisposable
 	[Fact]
 	public void TheStartFetchesChangedSheetsFromTheServerAndStoresThemEncrypted()
 	{
+		const string sheet = "[{\"Key\": \"OPTIONS\", \"English\": \"Settings\"}]";
 		var versions = new Dictionary<string, object>();
-		foreach (string sheet in GHConst.SERVER_INFO_FILES)
-			versions[sheet] = new Dictionary<string, object> {
-				{ "hash", sheet == "LevelInfo" ? "new" : GHEncryption.Md5Sum(InfoDocs.LoadAsText(sheet)) },
-				{ "url", server.url + "sheets/" + sheet } };
+		foreach (string name in GHConst.SERVER_INFO_FILES)
+			versions[name] = new Dictionary<string, object> {
+				{ "hash", name == "Localization" ? "new" : GHEncryption.Md5Sum(InfoDocs.LoadAsText(name)) },
+				{ "url", server.url + "sheets/" + name } };
 		server.answers["/infofiles/version"] = MiniJSON.Json.Serialize(versions);
-		server.answers["/sheets/LevelInfo"] = "[]";
+		server.answers["/sheets/Localization"] = sheet;
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.url);
 		Restart();
-		var heard = new List<string>();
-		GameController.instance.InfoDocUpdatedDelegate += heard.Add;
-		// Only LevelInfo's hash differs from the sheet the game reads, so only it is downloaded.
-		Assert.True(RunUntil(() => heard.Count > 0));
-		Assert.Equal(new[] { "LevelInfo" }, heard);
+		// Only the texts' hash differs from the sheet the game reads, so only they are downloaded, and
+		// LocalizationModel, which listens for changed sheets, takes them at once.
+		Assert.True(RunUntil(() => LocalizationModel.instance.GetLocalizedString("OPTIONS") == "Settings"));
 		lock (server.answers) Assert.Single(server.asked, path => path.StartsWith("/sheets/"));
 		// The stored copy is what the game reads from now on: it decrypts back to the sheet.
-		string stored = File.ReadAllText(SaveModel.GetDocumentPath() + "gamedata/" + GHEncryption.Md5Sum("LevelInfo") + ".fadat");
-		Assert.NotEqual("[]", stored);
-		Assert.Equal("[]", InfoDocs.LoadAsText("LevelInfo"));
+		string stored = File.ReadAllText(SaveModel.GetDocumentPath() + "gamedata/" + GHEncryption.Md5Sum("Localization") + ".fadat");
+		Assert.NotEqual(sheet, stored);
+		Assert.Equal(sheet, InfoDocs.LoadAsText("Localization"));
 	}
 
 	[Fact]

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Resources: text assets are read from the Resources folder copied beside the
 // program (<path>.json, .txt or .bytes). Prefabs are scene data that is not shipped, so a prefab path
-// gives null as Unity does for a path it lacks, unless a test has shipped one it built by hand (Ship);
-// art that is not shipped gives a blank placeholder of the asked type.
+// gives null as Unity does for a path it lacks, unless a test has shipped there an asset it built by
+// hand (Ship: a prefab, or a text asset); art that is not shipped gives a blank placeholder of the
+// asked type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +38,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
-        static readonly Dictionary<string, GameObject> shipped = new Dictionary<string, GameObject>();
+        static readonly Dictionary<string, Object> shipped = new Dictionary<string, Object>();
 
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -51,14 +52,18 @@ namespace UnityEngine
             return null;
         }
 
-        // The stand-in's own, for tests: ships at a path a prefab built by hand, an inactive object with
-        // its components and fields set. As a prefab it leaves the scene and is active, so its clones
-        // come alive; it is shipped until the next start (Engine.Reset).
-        public static void Ship(string path, GameObject prefab)
+        // The stand-in's own, for tests: ships at a path an asset built by hand. A prefab (an inactive
+        // object with its components and fields set) leaves the scene and is active, so its clones come
+        // alive. It is shipped until the next start (Engine.Reset).
+        public static void Ship(string path, Object asset)
         {
-            foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Engine.Unregister(t.gameObject);
-            prefab.activeSelfField = true;
-            shipped[path] = prefab;
+            GameObject prefab = asset as GameObject;
+            if (prefab != null)
+            {
+                foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Engine.Unregister(t.gameObject);
+                prefab.activeSelfField = true;
+            }
+            shipped[path] = asset;
         }
 
         internal static void Reset() { shipped.Clear(); }
@@ -67,8 +72,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            GameObject prefab;
-            if (shipped.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab)) return prefab;
+            Object asset;
+            if (shipped.TryGetValue(path, out asset) && systemTypeInstance.IsInstanceOfType(asset)) return asset;
             if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
             if (systemTypeInstance == typeof(Object)) return LoadText(path);
             if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;

@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Slide-up panel for a boss, showing three reward slots and a play button that loads the boss
-/// stage.
+/// stage and spawns the boss in it.
 /// </summary>
 public class MapBossInfoPanelScript : AlertPanelScript
 {
@@ -107,7 +107,12 @@ public class MapBossInfoPanelScript : AlertPanelScript
 	
 	private void PlayButtonPressed()
 	{
-		Singleton<StageController>.instance.LoadStage(bossStage, null);
+		Singleton<StageController>.instance.LoadStage(bossStage, delegate(bool loaded) {
+			if (loaded)
+			{
+				Singleton<BossController>.instance.SpawnBoss(panelBoss, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
+			}
+		});
 		Destroy();
 	}
 	

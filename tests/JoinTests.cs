@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs whose parts were not joined: each runs from its entry with the scene data it needs, built by
+/// hand as the prefabs and the HUD would give it.
+/// </summary>
+public class JoinTests : GameScene
+{
+	PlayerModel player { get { return PlayerModel.instance; } }
+
+	// The HUD's parts and the prefabs that these jobs use, as the scene gives them.
+	public JoinTests()
+	{
+		HUD hud = HUD.instance;
+		hud.hudCamera = Part<Camera>(hud.gameObject, "HUDCamera");
+		hud.heartButton = Part<tk2dUIItem>(hud.gameObject, "heartButton");
+		Part<tk2dSprite>(hud.heartButton.gameObject, "heartIcon");
+		hud.currentGold = Part<Transform>(hud.gameObject, "currentGold").gameObject;
+		Part<Transform>(hud.currentGold, "goldIcon");
+		hud.currentDiamond = Part<Transform>(hud.gameObject, "currentDiamond").gameObject;
+		Part<Transform>(hud.currentDiamond, "diamondsIcon");
+
+		BossController.instance.bossPrefab = BossPrefab();
+		StageController stages = StageController.instance;
+		stages.coinPrefab = DropPrefab<DroppedCoin>(DroppedItemType.Coin);
+		stages.diamondPrefab = DropPrefab<DroppedItem>(DroppedItemType.Diamond);
+		stages.trophyPrefab = DropPrefab<DroppedItem>(DroppedItemType.BossTrophy);
+		stages.gotchaBallPrefab = DropPrefab<GotchaBall>(DroppedItemType.Coin);
+	}
+
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	// A prefab: kept out of the scene (under an inactive holder), while its copies come alive.
+	static T Prefab<T>(string name) where T : Component
+	{
+		var holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		return Part<T>(holder, name);
+	}
+
+	// An object of the scene, woken once its parts are set.
+	static T SceneObject<T>(string name, Action<T, GameObject> setUp) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		setUp(component, go);
+		go.SetActive(true);
+		return component;
+	}
+
+	// A private handler, run as the button or panel that is scene data would run it.
+	static void Call(object target, string method, params object[] args)
+	{
+		try
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
+	}
+
+	static GameObject DropPrefab<T>(DroppedItemType type) where T : DroppedItem
+	{
+		T item = Prefab<T>(type.ToString());
+		item.itemType = type;
+		item.flyToHUDTime = 0f;
+		return item.gameObject;
+	}
+
+	// What was dropped, but the trophy (counted when it was won), is picked up.
+	static void PickUpDrops()
+	{
+		foreach (DroppedItem item in DroppedItem.allDroppedItems.ToArray())
+		{
+			if (item != null && item.itemType != DroppedItemType.BossTrophy)
+			{
+				item.Collect();
+			}
+		}
+	}
+
+	// The boss ragdoll that BossController.bossPrefab gives, with its speech bubble.
+	static GameObject BossPrefab()
+	{
+		BossScript boss = Prefab<BossScript>("Boss");
+		GameObject go = boss.gameObject;
+		boss.head = Part<BodyPartHead>(go, "head");
+		boss.body = Part<BodyPartBody>(go, "body");
+		boss.leftHand = Part<BodyPartHand>(go, "leftHand");
+		boss.rightHand = Part<BodyPartHand>(go, "rightHand");
+		boss.leftFoot = Part<BodyPartFoot>(go, "leftFoot");
+		boss.rightFoot = Part<BodyPartFoot>(go, "rightFoot");
+		foreach (BodyPart part in go.GetComponentsInChildren<BodyPart>(true))
+		{
+			part.gameObject.AddComponent<Rigidbody>();
+		}
+		boss.bossActionMachine = Part<BossActionMachine>(go, "actions");
+		boss.bossActionMachine.ownerBossScript = boss;
+		boss.bossLWFSprite = Part<BossLWFSprite>(go, "lwf");
+		Part<MeshRenderer>(boss.bossLWFSprite.gameObject, "mesh");
+		BubbleScript bubble = Prefab<BubbleScript>("Bubble");
+		bubble.bubbleText = Part<tk2dTextMesh>(bubble.gameObject, "text");
+		boss.bubblePrefab = bubble.gameObject;
+		return go;
+	}
+
+	// Loads a stage as StageController does with the stage prefab from Resources or a bundle.
+	static void LoadStage(StageID id)
+	{
+		var prefab = new GameObject(id.ToString());
+		prefab.SetActive(false);
+		prefab.AddComponent<StageScript>().stageID = id;
+		Call(StageController.instance, "LoadStageFromPrefab", prefab);
+	}
+
+	[Fact]
+	public void PlayOnAMapBossStartsItsBattleAndAWinPaysItsRewards()
+	{
+		// The battle's HUD and red border, which it loads from Resources.
+		BossBattleHUD battleHUD = SceneObject<BossBattleHUD>("BossBattleHUD", (h, go) => {
+			h.hpBar = Part<tk2dSprite>(go, "hp");
+			h.timerBar = Part<tk2dSprite>(go, "timer");
+			h.bossName = Part<tk2dTextMesh>(go, "name");
+			h.timerText = Part<tk2dTextMesh>(go, "timerText");
+		});
+		BossBattleController battles = BossBattleController.instance;
+		battles.GetType().GetField("bossBattleHUD", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, battleHUD);
+		battles.GetType().GetField("bossBattleRedBorder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, new GameObject("BossBattleRedBorder"));
+		MapBossInfoPanelScript panel = SceneObject<MapBossInfoPanelScript>("MapBossInfoPanel", (p, go) => {
+			p.title = Part<tk2dTextMesh>(go, "title");
+			p.description = Part<tk2dTextMesh>(go, "description");
+			p.rewardsText = Part<tk2dTextMesh>(go, "rewards");
+			p.playButtonText = Part<tk2dTextMesh>(go, "playText");
+			p.playButton = Part<tk2dUIItem>(go, "play");
+			p.rewardImagesHUD = new[] { Part<tk2dSprite>(go, "hud1"), Part<tk2dSprite>(go, "hud2"), Part<tk2dSprite>(go, "hud3") };
+			p.rewardImagesWeaponPart = new[] { Part<tk2dSprite>(go, "part1"), Part<tk2dSprite>(go, "part2"), Part<tk2dSprite>(go, "part3") };
+			p.rewardTexts = new[] { Part<tk2dTextMesh>(go, "text1"), Part<tk2dTextMesh>(go, "text2"), Part<tk2dTextMesh>(go, "text3") };
+		});
+		BossInfo info = BossModel.instance.GetBossInfo(BossID.JasonGameshop);
+		Assert.Equal(BossState.Unlocked, info.bossState);
+		panel.InitializePanel(BossID.JasonGameshop, StageID.Stage2);
+
+		// The stage comes from Resources, and the finisher's animation is scene data.
+		Assert.Throws<ArgumentException>(() => panel.playButton.SimulateClick());
+		LoadStage(StageID.Stage2);
+		Engine.Step();
+		BossScript boss = BossController.instance.GetLocalBoss();
+		Assert.Same(info, boss.currentBossInfo);
+		Assert.True(battles.isDoingBattleSequence);
+
+		int gold = player.gold, diamonds = player.diamonds, trophies = player.bossTrophies;
+		int parts = WeaponModel.instance.GetWeaponPartCount(info.rewardID1);
+		boss.SetHP(0f);
+		Engine.Run(3f);
+		PickUpDrops();
+		Assert.Equal(BossState.Defeated, info.bossState);
+		Assert.Equal(trophies + 1, (int)player.bossTrophies);
+		// The boss also drops coins as it dies.
+		Assert.True(player.gold >= gold + info.rewardCount2);
+		Assert.Equal(diamonds + info.rewardCount3, (int)player.diamonds);
+		Assert.True(WeaponModel.instance.GetWeaponPartCount(info.rewardID1) > parts);
+	}
+}

@@ -43,8 +43,8 @@ public class FairyBonusInfo
 
 
 /// <summary>
-/// Bonus chest that drops from its fairy to the floor, swinging as it falls, optionally grants a
-/// random power-up, then removes itself.
+/// Bonus chest that drops from its fairy to the floor, swinging as it falls, grants a random
+/// power-up, then removes itself.
 /// </summary>
 public class FairyChestScript : MonoBehaviour
 {

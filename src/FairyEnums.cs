@@ -11,7 +11,10 @@ public enum FairyBonusID {
 	IncreaseDamageCategory
 }
 
+/// <summary>
+/// Normal and Powerup name the same fairy: every fairy circles and carries a chest with a power-up.
+/// </summary>
 public enum FairyType {
 	Normal,
-	Powerup
+	Powerup = Normal
 }

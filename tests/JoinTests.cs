@@ -173,4 +173,40 @@ public class JoinTests : GameScene
 		Assert.Equal(diamonds + info.rewardCount3, (int)player.diamonds);
 		Assert.True(WeaponModel.instance.GetWeaponPartCount(info.rewardID1) > parts);
 	}
+
+	[Fact]
+	public void AFairysChestPaysAReward()
+	{
+		FairyScript fairy = Prefab<FairyScript>("Fairy");
+		GameObject go = fairy.gameObject;
+		fairy.fairyButton = Part<TouchableObject>(go, "button");
+		fairy.presentBody = Part<Rigidbody>(go, "present");
+		fairy.topPropeller = new[] { Part<Transform>(go, "top1").gameObject, Part<Transform>(go, "top2").gameObject, Part<Transform>(go, "top3").gameObject };
+		fairy.sidePropeller = new[] { Part<Transform>(go, "side1").gameObject, Part<Transform>(go, "side2").gameObject, Part<Transform>(go, "side3").gameObject };
+		FairyChestScript chest = fairy.chestObject = Part<FairyChestScript>(go, "chest");
+		chest.chestSprite = chest.gameObject.AddComponent<tk2dSprite>();
+		chest.chestBody = chest.gameObject.AddComponent<Rigidbody>();
+		chest.chestCollider = chest.gameObject.AddComponent<BoxCollider>();
+		chest.chestJoint = chest.gameObject.AddComponent<FixedJoint>();
+		FairyController.instance.fairyPrefab = go;
+		FairyNotificationScript notification = Prefab<FairyNotificationScript>("FairyNotification");
+		notification.fairyText = Part<tk2dTextMesh>(notification.gameObject, "text");
+		notification.fairyIcon = Part<tk2dSprite>(notification.gameObject, "icon");
+		NotificationModel.instance.fairyNotificationPrefab = notification.gameObject;
+		FairyTimerNotificationScript timer = Prefab<FairyTimerNotificationScript>("FairyTimerNotification");
+		timer.fairyText = Part<tk2dTextMesh>(timer.gameObject, "text");
+		timer.fairyIcon = Part<tk2dSprite>(timer.gameObject, "icon");
+		NotificationModel.instance.fairyTimerNotificationPrefab = timer.gameObject;
+
+		FairyController.instance.TestFairy();
+		Engine.Step();
+		FairyScript shown = UnityEngine.Object.FindObjectOfType<FairyScript>();
+		int gold = player.gold;
+		shown.Touched(0, TouchType.Began, shown.transform.position);
+		// A roll that lands on the coins.
+		UnityEngine.Random.InitState(1);
+		Engine.Run(4f);
+		PickUpDrops();
+		Assert.Equal(gold + 25, (int)player.gold);
+	}
 }

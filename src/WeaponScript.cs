@@ -385,7 +385,8 @@ public class WeaponScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Wall hits count once per collisionWallCooldown; wall may be null for a hit on nothing.
+	/// Wall hits count once per collisionWallCooldown; wall may be null for a hit on nothing. The
+	/// weapon explodes there with its wall effect.
 	/// </summary>
 	protected virtual bool CollideWall(Collider wall, Vector3 position)
 	{
@@ -396,19 +397,14 @@ public class WeaponScript : MonoBehaviour
 		canCollideWallTime = Time.time + collisionWallCooldown;
 
 		GameObject wallPS = RandomPrefab(explosionPSOnWallPrefab);
-		if (wallPS != null)
-		{
-			Vector3 psPosition = position;
-			psPosition.z = explosionPSInFrontOfBoss ? -1f : psPosition.z;
-			Singleton<StageController>.instance.CreateManagedPS(wallPS, psPosition, Quaternion.identity);
-		}
+		DoExplosion(wallPS, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, position, explosionDamagesBoss, explosionForceMode);
 
 		PlaySounds(collideWallSounds, transform.position);
 		return true;
 	}
 
 	/// <summary>
-	/// A hit on something that is neither boss nor wall only makes the wall sound.
+	/// A hit on something that is neither boss nor wall explodes and sounds as a wall hit does.
 	/// </summary>
 	protected virtual bool CollideOther(Collider other, Vector3 position)
 	{
@@ -417,6 +413,9 @@ public class WeaponScript : MonoBehaviour
 			return false;
 		}
 		canCollideWallTime = Time.time + collisionWallCooldown;
+
+		GameObject wallPS = RandomPrefab(explosionPSOnWallPrefab);
+		DoExplosion(wallPS, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, position, explosionDamagesBoss, explosionForceMode);
 
 		PlaySounds(collideWallSounds, transform.position);
 		return true;

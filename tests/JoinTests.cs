@@ -209,4 +209,17 @@ public class JoinTests : GameScene
 		PickUpDrops();
 		Assert.Equal(gold + 25, (int)player.gold);
 	}
+
+	[Fact]
+	public void AGrenadeExplodesOnTheWall()
+	{
+		FPSGrenadeScript grenade = SceneObject<FPSGrenadeScript>("Grenade", (g, go) => {
+			g.explosionPSOnWallPrefab = new[] { Prefab<ParticleSystem>("WallExplosion").gameObject };
+		});
+		grenade.InitWeapon(0);
+		grenade.LaunchWeapon(Vector3.zero, Vector3.right);
+		Engine.Run(1f);
+		Assert.True(grenade.isDestroyed);
+		Assert.NotNull(GameObject.Find("WallExplosion(Clone)"));
+	}
 }

@@ -1040,7 +1040,7 @@ public class HUD : Singleton<HUD>
 		var localBoss = BossController.instance.GetLocalBoss();
 		if (localBoss != null)
 		{
-			if (localBoss.bossDead && (int)PlayerModel.instance.hearts > 0)
+			if (localBoss.bossDead)
 			{
 				if (PlayerModel.instance.TryUseHeart())
 				{

@@ -222,4 +222,21 @@ public class JoinTests : GameScene
 		Assert.True(grenade.isDestroyed);
 		Assert.NotNull(GameObject.Find("WallExplosion(Clone)"));
 	}
+
+	[Fact]
+	public void TheHeartButtonRevivesADeadBossOnlyWithAHeart()
+	{
+		BossScript boss = BossController.instance.SpawnBoss(BossID.JoeOffice, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
+		Engine.Step();
+		boss.KillBoss(false);
+		player.AddHeart(-player.hearts);
+		Call(HUD.instance, "HeartButtonClicked");
+		Assert.True(boss.bossDead);
+		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectOfType<BubbleScript>().bubbleText.text);
+
+		player.AddHeart(1);
+		// The heart is used; the revive's effect comes from Resources.
+		Assert.Throws<ArgumentException>(() => Call(HUD.instance, "HeartButtonClicked"));
+		Assert.Equal(0, (int)player.hearts);
+	}
 }

@@ -5,10 +5,10 @@ using System.Collections.Generic;
 /// The bosses tab of the main menu. Its top row holds the player's custom bosses (one slot per map,
 /// ten at most; BossController adds one as boss battles open new maps); below, one list of looks
 /// per customization category, with a preview of the boss beside them.
-/// Picking a custom boss makes it the player's boss. Tapping a look puts it on the boss: an owned
-/// look on a custom boss is kept (and sent to the room); any other look is only tried on, and goes
-/// when the tab closes or the boss respawns. A look not owned can be bought with gold, diamonds, or
-/// by having enough boss trophies.
+/// Picking a custom boss makes it the player's boss; the picked one can be named and given a voice.
+/// Tapping a look puts it on the boss: an owned look on a custom boss is kept (and sent to the
+/// room); any other look is only tried on, and goes when the tab closes or the boss respawns. A look
+/// not owned can be bought with gold, diamonds, or by having enough boss trophies.
 /// </summary>
 public class BossesPanel : Singleton<BossesPanel>
 {
@@ -26,6 +26,8 @@ public class BossesPanel : Singleton<BossesPanel>
 	public UIScrollList customBossScrollList;
 	// Holds three CustomBossesItem slots.
 	public GameObject customBossesContainerPrefab;
+	public tk2dUIItem renameButton;
+	public tk2dUIItem voiceButton;
 
 	private int customBossIndex = -1;
 
@@ -56,6 +58,8 @@ public class BossesPanel : Singleton<BossesPanel>
 	private void Start()
 	{
 		categoryTabs.OnChange += CategoryChanged;
+		renameButton.OnClick += RenameButtonClicked;
+		voiceButton.OnClick += VoiceButtonClicked;
 	}
 
 	#region Tab
@@ -273,6 +277,12 @@ public class BossesPanel : Singleton<BossesPanel>
 		// Custom bosses are kept in the secondary save file, written at once as when one is added.
 		Singleton<SaveModel>.instance.WriteSecondarySaveFile();
 
+		// Custom sheets are cached by map number, so each size is drawn again with the new look.
+		foreach (BossSizeLWF size in System.Enum.GetValues(typeof(BossSizeLWF)))
+		{
+			Singleton<BossController>.instance.SaveCustomLWFSheet(customBossIndex + 1, true, size);
+		}
+
 		SendCustomizationChange(bossModel.GetCustomBoss(customBossIndex));
 
 		CustomBossesItem item = GetCustomBossItem(customBossIndex);
@@ -451,6 +461,63 @@ public class BossesPanel : Singleton<BossesPanel>
 			RefreshCategoryItems(currentCategory);
 			UpdatePreview();
 		}
+	}
+
+	/// <summary>
+	/// Asks for a new name for the picked custom boss.
+	/// </summary>
+	private void RenameButtonClicked()
+	{
+		if (customBossIndex == -1)
+		{
+			return;
+		}
+		AudioController.instance.PlayUISound(SoundEnum.soundButtonClick);
+		TextInputPanelScript panel = Singleton<PanelModel>.instance.CreateTextInputPanel("CUSTOM_BOSS_NAME_DESC", "CUSTOM_BOSS_NAME", CustomBossNamed, null);
+		panel.SetTextInput(Singleton<BossModel>.instance.GetCustomBoss(customBossIndex).bossName);
+	}
+
+	private void CustomBossNamed(TextInputPanelScript panel)
+	{
+		string bossName = panel.GetTextInput();
+		if (customBossIndex == -1 || bossName == null || bossName.Trim().Length == 0)
+		{
+			return;
+		}
+		bossName = bossName.Trim();
+		BossModel bossModel = Singleton<BossModel>.instance;
+		bossModel.SetCustomName(customBossIndex, bossName);
+		Singleton<SaveModel>.instance.WriteSecondarySaveFile();
+
+		CustomBossesItem item = GetCustomBossItem(customBossIndex);
+		if (item != null)
+		{
+			item.UpdateName(bossName);
+		}
+		SendCustomizationChange(bossModel.GetCustomBoss(customBossIndex));
+	}
+
+	/// <summary>
+	/// Gives the picked custom boss the next voice, in BossVoiceID order (numbered from 1).
+	/// </summary>
+	private void VoiceButtonClicked()
+	{
+		if (customBossIndex == -1)
+		{
+			return;
+		}
+		AudioController.instance.PlayUISound(SoundEnum.soundButtonClick);
+		BossModel bossModel = Singleton<BossModel>.instance;
+		BossInfo info = bossModel.GetCustomBoss(customBossIndex);
+		bossModel.SetCustomVoice(customBossIndex, (int)info.bossVoiceID % System.Enum.GetNames(typeof(BossVoiceID)).Length + 1);
+		Singleton<SaveModel>.instance.WriteSecondarySaveFile();
+
+		BossScript localBoss = Singleton<BossController>.instance.GetLocalBoss();
+		if (localBoss != null)
+		{
+			localBoss.SetBossVoice(info.bossVoiceID);
+		}
+		SendCustomizationChange(info);
 	}
 
 	/// <summary>

@@ -239,4 +239,39 @@ public class JoinTests : GameScene
 		Assert.Throws<ArgumentException>(() => Call(HUD.instance, "HeartButtonClicked"));
 		Assert.Equal(0, (int)player.hearts);
 	}
+
+	[Fact]
+	public void AKeptLookRedrawsTheCustomBossSheetsAndTheBossIsNamed()
+	{
+		BossController.instance.AddNewCustomBoss();
+		int index = BossModel.instance.GetCustomBossCount() - 1;
+		string[] sheets = { "", "_Small", "_Tiny" };
+		string cache = Path.Combine(Application.persistentDataPath, "TextureCache");
+		Directory.CreateDirectory(cache);
+		foreach (string size in sheets)
+		{
+			File.WriteAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size), "stale");
+		}
+		// On the map, where there is no boss to dress and preview.
+		GameController.instance.ChangeGameState(GameState.Map);
+		BossesPanel panel = BossesPanel.instance;
+		panel.ClickOnCustom(index);
+		int skin = (int)SkinID.Dark;
+		panel.ClickOn(BossCustomizationCategory.Skin, skin, true);
+		Assert.Equal(skin, BossModel.instance.GetCustomBoss(index).GetCustomization(BossCustomizationCategory.Skin));
+		foreach (string size in sheets)
+		{
+			Assert.NotEqual("stale", File.ReadAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size)));
+		}
+
+		// The name is asked for on the text input panel from Resources.
+		Assert.Throws<ArgumentException>(() => Call(panel, "RenameButtonClicked"));
+		var go = new GameObject("TextInputPanel");
+		go.SetActive(false);
+		TextInputPanelScript input = go.AddComponent<TextInputPanelScript>();
+		input.textInput = Part<tk2dUITextInput>(go, "input");
+		input.SetTextInput(" Bob ");
+		Call(panel, "CustomBossNamed", input);
+		Assert.Equal("Bob", BossModel.instance.GetCustomBoss(index).bossName);
+	}
 }

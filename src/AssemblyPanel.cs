@@ -4,9 +4,10 @@ using System;
 /// <summary>
 /// The workshop panel beside the weapons menu, for a weapon that is assembled from parts. Before
 /// assembly it shows the recipe (parts owned against parts needed, a buy button for each missing
-/// part, the gold taken and the assembly time) and the assemble button; while the weapon is being
-/// assembled it shows the time left and the diamond price of finishing now. The HUD opens it with
-/// Initialize or InitializeSpeedUp; onUpdate lets the weapon's menu item redraw after each change.
+/// part, a sell button for each owned part, the gold taken and the assembly time) and the assemble
+/// button; while the weapon is being assembled it shows the time left and the diamond price of
+/// finishing now. The HUD opens it with Initialize or InitializeSpeedUp; onUpdate lets the weapon's
+/// menu item redraw after each change.
 /// </summary>
 public class AssemblyPanel : MonoBehaviour
 {
@@ -31,6 +32,8 @@ public class AssemblyPanel : MonoBehaviour
 	public tk2dTextMesh[] partCountTexts;
 	public tk2dUIItem[] partBuyButtons;
 	public tk2dTextMesh[] partBuyPriceTexts;
+	public tk2dUIItem[] partSellButtons;
+	public tk2dTextMesh[] partSellPriceTexts;
 
 	[Header("Speed Up")]
 	public GameObject speedUpContainer;
@@ -52,6 +55,11 @@ public class AssemblyPanel : MonoBehaviour
 		{
 			int slot = i;
 			partBuyButtons[i].OnClick += () => BuyPartClicked(slot);
+		}
+		for (int i = 0; i < partSellButtons.Length; i++)
+		{
+			int slot = i;
+			partSellButtons[i].OnClick += () => SellPartClicked(slot);
 		}
 		WeaponModel.weaponPartCountChangedDelegate += WeaponPartCountChanged;
 		GameController.instance.GoldUpdatedDelegate += GoldUpdated;
@@ -122,6 +130,10 @@ public class AssemblyPanel : MonoBehaviour
 			{
 				partBuyButtons[i].gameObject.SetActive(false);
 			}
+			if (i < partSellButtons.Length)
+			{
+				partSellButtons[i].gameObject.SetActive(false);
+			}
 			if (!used)
 			{
 				continue;
@@ -139,6 +151,16 @@ public class AssemblyPanel : MonoBehaviour
 				if (i < partBuyPriceTexts.Length)
 				{
 					partBuyPriceTexts[i].text = weaponModel.GetWeaponPartBuyPrice(part.weaponPartID).ToString();
+				}
+			}
+
+			// Parts owned can be sold one at a time for gold.
+			if (i < partSellButtons.Length && owned > 0)
+			{
+				partSellButtons[i].gameObject.SetActive(true);
+				if (i < partSellPriceTexts.Length)
+				{
+					partSellPriceTexts[i].text = weaponModel.GetWeaponPartSellPrice(part.weaponPartID).ToString();
 				}
 			}
 		}
@@ -243,6 +265,24 @@ public class AssemblyPanel : MonoBehaviour
 		AudioController.instance.PlayUISound(SoundEnum.soundButtonClick);
 		// Short of diamonds this opens the diamond funding panel instead.
 		Singleton<WeaponModel>.instance.BuyWeaponPart(part.weaponPartID);
+		RefreshAssemble();
+	}
+
+	private void SellPartClicked(int slot)
+	{
+		if (mode != PanelMode.Assemble)
+		{
+			return;
+		}
+		WeaponModel weaponModel = Singleton<WeaponModel>.instance;
+		WeaponPart part = GetRecipePart(weaponModel.GetWeaponInfo(weapon), slot);
+		// WeaponModel sells without counting the parts, so the panel does.
+		if (part == null || weaponModel.GetWeaponPartCount(part.weaponPartID) <= 0)
+		{
+			return;
+		}
+		AudioController.instance.PlayUISound(SoundEnum.soundPurchase);
+		weaponModel.SellWeaponPart(part.weaponPartID);
 		RefreshAssemble();
 	}
 

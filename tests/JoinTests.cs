@@ -274,4 +274,43 @@ public class JoinTests : GameScene
 		Call(panel, "CustomBossNamed", input);
 		Assert.Equal("Bob", BossModel.instance.GetCustomBoss(index).bossName);
 	}
+
+	[Fact]
+	public void TheWorkshopSellsAnOwnedPart()
+	{
+		AssemblyPanel panel = SceneObject<AssemblyPanel>("AssemblyPanel", (p, go) => {
+			p.titleText = Part<tk2dTextMesh>(go, "title");
+			p.weaponIcon = Part<tk2dSprite>(go, "icon");
+			p.assembleContainer = Part<Transform>(go, "assemble").gameObject;
+			p.assembleButton = Part<tk2dUIItem>(go, "assembleButton");
+			p.assembleButtonText = Part<tk2dTextMesh>(go, "assembleText");
+			p.goldCostText = Part<tk2dTextMesh>(go, "goldCost");
+			p.assembleTimeText = Part<tk2dTextMesh>(go, "assembleTime");
+			p.partIcons = new[] { Part<tk2dSprite>(go, "part1"), Part<tk2dSprite>(go, "part2"), Part<tk2dSprite>(go, "part3") };
+			p.partCountTexts = new[] { Part<tk2dTextMesh>(go, "count1"), Part<tk2dTextMesh>(go, "count2"), Part<tk2dTextMesh>(go, "count3") };
+			p.partBuyButtons = new[] { Part<tk2dUIItem>(go, "buy1"), Part<tk2dUIItem>(go, "buy2"), Part<tk2dUIItem>(go, "buy3") };
+			p.partBuyPriceTexts = new[] { Part<tk2dTextMesh>(go, "buyPrice1"), Part<tk2dTextMesh>(go, "buyPrice2"), Part<tk2dTextMesh>(go, "buyPrice3") };
+			p.partSellButtons = new[] { Part<tk2dUIItem>(go, "sell1"), Part<tk2dUIItem>(go, "sell2"), Part<tk2dUIItem>(go, "sell3") };
+			p.partSellPriceTexts = new[] { Part<tk2dTextMesh>(go, "sellPrice1"), Part<tk2dTextMesh>(go, "sellPrice2"), Part<tk2dTextMesh>(go, "sellPrice3") };
+			p.speedUpContainer = Part<Transform>(go, "speedUp").gameObject;
+			p.speedUpButton = Part<tk2dUIItem>(go, "speedUpButton");
+			p.speedUpCostText = Part<tk2dTextMesh>(go, "speedUpCost");
+			p.timerText = Part<tk2dTextMesh>(go, "timer");
+		});
+		WeaponModel weapons = WeaponModel.instance;
+		WeaponPartID part = weapons.GetWeaponInfo(WeaponID.SplatoonGun).weaponParts[1].weaponPartID;
+		weapons.UpdateWeaponPartCountByOffset(part, 1);
+		panel.Initialize(WeaponID.SplatoonGun, null);
+		// Only the owned part is offered.
+		Assert.False(panel.partSellButtons[0].gameObject.activeSelf);
+		Assert.True(panel.partSellButtons[1].gameObject.activeSelf);
+		Assert.Equal(weapons.GetWeaponPartSellPrice(part).ToString(), panel.partSellPriceTexts[1].text);
+
+		int gold = player.gold;
+		panel.partSellButtons[1].SimulateClick();
+		panel.partSellButtons[1].SimulateClick();
+		Assert.Equal(0, weapons.GetWeaponPartCount(part));
+		Assert.Equal(gold + weapons.GetWeaponPartSellPrice(part), (int)player.gold);
+		Assert.False(panel.partSellButtons[1].gameObject.activeSelf);
+	}
 }

@@ -1,0 +1,316 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs whose parts were not joined: each runs from its entry with the scene data it needs, built by
+/// hand as the prefabs and the HUD would give it.
+/// </summary>
+public class JoinTests : GameScene
+{
+	PlayerModel player { get { return PlayerModel.instance; } }
+
+	// The HUD's parts and the prefabs that these jobs use, as the scene gives them.
+	public JoinTests()
+	{
+		HUD hud = HUD.instance;
+		hud.hudCamera = Part<Camera>(hud.gameObject, "HUDCamera");
+		hud.heartButton = Part<tk2dUIItem>(hud.gameObject, "heartButton");
+		Part<tk2dSprite>(hud.heartButton.gameObject, "heartIcon");
+		hud.currentGold = Part<Transform>(hud.gameObject, "currentGold").gameObject;
+		Part<Transform>(hud.currentGold, "goldIcon");
+		hud.currentDiamond = Part<Transform>(hud.gameObject, "currentDiamond").gameObject;
+		Part<Transform>(hud.currentDiamond, "diamondsIcon");
+
+		BossController.instance.bossPrefab = BossPrefab();
+		StageController stages = StageController.instance;
+		stages.coinPrefab = DropPrefab<DroppedCoin>(DroppedItemType.Coin);
+		stages.diamondPrefab = DropPrefab<DroppedItem>(DroppedItemType.Diamond);
+		stages.trophyPrefab = DropPrefab<DroppedItem>(DroppedItemType.BossTrophy);
+		stages.gotchaBallPrefab = DropPrefab<GotchaBall>(DroppedItemType.Coin);
+	}
+
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	// A prefab: kept out of the scene (under an inactive holder), while its copies come alive.
+	static T Prefab<T>(string name) where T : Component
+	{
+		var holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		return Part<T>(holder, name);
+	}
+
+	// An object of the scene, woken once its parts are set.
+	static T SceneObject<T>(string name, Action<T, GameObject> setUp) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		setUp(component, go);
+		go.SetActive(true);
+		return component;
+	}
+
+	// A private handler, run as the button or panel that is scene data would run it.
+	static void Call(object target, string method, params object[] args)
+	{
+		try
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
+	}
+
+	static GameObject DropPrefab<T>(DroppedItemType type) where T : DroppedItem
+	{
+		T item = Prefab<T>(type.ToString());
+		item.itemType = type;
+		item.flyToHUDTime = 0f;
+		return item.gameObject;
+	}
+
+	// What was dropped, but the trophy (counted when it was won), is picked up.
+	static void PickUpDrops()
+	{
+		foreach (DroppedItem item in DroppedItem.allDroppedItems.ToArray())
+		{
+			if (item != null && item.itemType != DroppedItemType.BossTrophy)
+			{
+				item.Collect();
+			}
+		}
+	}
+
+	// The boss ragdoll that BossController.bossPrefab gives, with its speech bubble.
+	static GameObject BossPrefab()
+	{
+		BossScript boss = Prefab<BossScript>("Boss");
+		GameObject go = boss.gameObject;
+		boss.head = Part<BodyPartHead>(go, "head");
+		boss.body = Part<BodyPartBody>(go, "body");
+		boss.leftHand = Part<BodyPartHand>(go, "leftHand");
+		boss.rightHand = Part<BodyPartHand>(go, "rightHand");
+		boss.leftFoot = Part<BodyPartFoot>(go, "leftFoot");
+		boss.rightFoot = Part<BodyPartFoot>(go, "rightFoot");
+		foreach (BodyPart part in go.GetComponentsInChildren<BodyPart>(true))
+		{
+			part.gameObject.AddComponent<Rigidbody>();
+		}
+		boss.bossActionMachine = Part<BossActionMachine>(go, "actions");
+		boss.bossActionMachine.ownerBossScript = boss;
+		boss.bossLWFSprite = Part<BossLWFSprite>(go, "lwf");
+		Part<MeshRenderer>(boss.bossLWFSprite.gameObject, "mesh");
+		BubbleScript bubble = Prefab<BubbleScript>("Bubble");
+		bubble.bubbleText = Part<tk2dTextMesh>(bubble.gameObject, "text");
+		boss.bubblePrefab = bubble.gameObject;
+		return go;
+	}
+
+	// Loads a stage as StageController does with the stage prefab from Resources or a bundle.
+	static void LoadStage(StageID id)
+	{
+		var prefab = new GameObject(id.ToString());
+		prefab.SetActive(false);
+		prefab.AddComponent<StageScript>().stageID = id;
+		Call(StageController.instance, "LoadStageFromPrefab", prefab);
+	}
+
+	[Fact]
+	public void PlayOnAMapBossStartsItsBattleAndAWinPaysItsRewards()
+	{
+		// The battle's HUD and red border, which it loads from Resources.
+		BossBattleHUD battleHUD = SceneObject<BossBattleHUD>("BossBattleHUD", (h, go) => {
+			h.hpBar = Part<tk2dSprite>(go, "hp");
+			h.timerBar = Part<tk2dSprite>(go, "timer");
+			h.bossName = Part<tk2dTextMesh>(go, "name");
+			h.timerText = Part<tk2dTextMesh>(go, "timerText");
+		});
+		BossBattleController battles = BossBattleController.instance;
+		battles.GetType().GetField("bossBattleHUD", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, battleHUD);
+		battles.GetType().GetField("bossBattleRedBorder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, new GameObject("BossBattleRedBorder"));
+		MapBossInfoPanelScript panel = SceneObject<MapBossInfoPanelScript>("MapBossInfoPanel", (p, go) => {
+			p.title = Part<tk2dTextMesh>(go, "title");
+			p.description = Part<tk2dTextMesh>(go, "description");
+			p.rewardsText = Part<tk2dTextMesh>(go, "rewards");
+			p.playButtonText = Part<tk2dTextMesh>(go, "playText");
+			p.playButton = Part<tk2dUIItem>(go, "play");
+			p.rewardImagesHUD = new[] { Part<tk2dSprite>(go, "hud1"), Part<tk2dSprite>(go, "hud2"), Part<tk2dSprite>(go, "hud3") };
+			p.rewardImagesWeaponPart = new[] { Part<tk2dSprite>(go, "part1"), Part<tk2dSprite>(go, "part2"), Part<tk2dSprite>(go, "part3") };
+			p.rewardTexts = new[] { Part<tk2dTextMesh>(go, "text1"), Part<tk2dTextMesh>(go, "text2"), Part<tk2dTextMesh>(go, "text3") };
+		});
+		BossInfo info = BossModel.instance.GetBossInfo(BossID.JasonGameshop);
+		Assert.Equal(BossState.Unlocked, info.bossState);
+		panel.InitializePanel(BossID.JasonGameshop, StageID.Stage2);
+
+		// The stage comes from Resources, and the finisher's animation is scene data.
+		Assert.Throws<ArgumentException>(() => panel.playButton.SimulateClick());
+		LoadStage(StageID.Stage2);
+		Engine.Step();
+		BossScript boss = BossController.instance.GetLocalBoss();
+		Assert.Same(info, boss.currentBossInfo);
+		Assert.True(battles.isDoingBattleSequence);
+
+		int gold = player.gold, diamonds = player.diamonds, trophies = player.bossTrophies;
+		int parts = WeaponModel.instance.GetWeaponPartCount(info.rewardID1);
+		boss.SetHP(0f);
+		Engine.Run(3f);
+		PickUpDrops();
+		Assert.Equal(BossState.Defeated, info.bossState);
+		Assert.Equal(trophies + 1, (int)player.bossTrophies);
+		// The boss also drops coins as it dies.
+		Assert.True(player.gold >= gold + info.rewardCount2);
+		Assert.Equal(diamonds + info.rewardCount3, (int)player.diamonds);
+		Assert.True(WeaponModel.instance.GetWeaponPartCount(info.rewardID1) > parts);
+	}
+
+	[Fact]
+	public void AFairysChestPaysAReward()
+	{
+		FairyScript fairy = Prefab<FairyScript>("Fairy");
+		GameObject go = fairy.gameObject;
+		fairy.fairyButton = Part<TouchableObject>(go, "button");
+		fairy.presentBody = Part<Rigidbody>(go, "present");
+		fairy.topPropeller = new[] { Part<Transform>(go, "top1").gameObject, Part<Transform>(go, "top2").gameObject, Part<Transform>(go, "top3").gameObject };
+		fairy.sidePropeller = new[] { Part<Transform>(go, "side1").gameObject, Part<Transform>(go, "side2").gameObject, Part<Transform>(go, "side3").gameObject };
+		FairyChestScript chest = fairy.chestObject = Part<FairyChestScript>(go, "chest");
+		chest.chestSprite = chest.gameObject.AddComponent<tk2dSprite>();
+		chest.chestBody = chest.gameObject.AddComponent<Rigidbody>();
+		chest.chestCollider = chest.gameObject.AddComponent<BoxCollider>();
+		chest.chestJoint = chest.gameObject.AddComponent<FixedJoint>();
+		FairyController.instance.fairyPrefab = go;
+		FairyNotificationScript notification = Prefab<FairyNotificationScript>("FairyNotification");
+		notification.fairyText = Part<tk2dTextMesh>(notification.gameObject, "text");
+		notification.fairyIcon = Part<tk2dSprite>(notification.gameObject, "icon");
+		NotificationModel.instance.fairyNotificationPrefab = notification.gameObject;
+		FairyTimerNotificationScript timer = Prefab<FairyTimerNotificationScript>("FairyTimerNotification");
+		timer.fairyText = Part<tk2dTextMesh>(timer.gameObject, "text");
+		timer.fairyIcon = Part<tk2dSprite>(timer.gameObject, "icon");
+		NotificationModel.instance.fairyTimerNotificationPrefab = timer.gameObject;
+
+		FairyController.instance.TestFairy();
+		Engine.Step();
+		FairyScript shown = UnityEngine.Object.FindObjectOfType<FairyScript>();
+		int gold = player.gold;
+		shown.Touched(0, TouchType.Began, shown.transform.position);
+		// A roll that lands on the coins.
+		UnityEngine.Random.InitState(1);
+		Engine.Run(4f);
+		PickUpDrops();
+		Assert.Equal(gold + 25, (int)player.gold);
+	}
+
+	[Fact]
+	public void AGrenadeExplodesOnTheWall()
+	{
+		FPSGrenadeScript grenade = SceneObject<FPSGrenadeScript>("Grenade", (g, go) => {
+			g.explosionPSOnWallPrefab = new[] { Prefab<ParticleSystem>("WallExplosion").gameObject };
+		});
+		grenade.InitWeapon(0);
+		grenade.LaunchWeapon(Vector3.zero, Vector3.right);
+		Engine.Run(1f);
+		Assert.True(grenade.isDestroyed);
+		Assert.NotNull(GameObject.Find("WallExplosion(Clone)"));
+	}
+
+	[Fact]
+	public void TheHeartButtonRevivesADeadBossOnlyWithAHeart()
+	{
+		BossScript boss = BossController.instance.SpawnBoss(BossID.JoeOffice, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
+		Engine.Step();
+		boss.KillBoss(false);
+		player.AddHeart(-player.hearts);
+		Call(HUD.instance, "HeartButtonClicked");
+		Assert.True(boss.bossDead);
+		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectOfType<BubbleScript>().bubbleText.text);
+
+		player.AddHeart(1);
+		// The heart is used; the revive's effect comes from Resources.
+		Assert.Throws<ArgumentException>(() => Call(HUD.instance, "HeartButtonClicked"));
+		Assert.Equal(0, (int)player.hearts);
+	}
+
+	[Fact]
+	public void AKeptLookRedrawsTheCustomBossSheetsAndTheBossIsNamed()
+	{
+		BossController.instance.AddNewCustomBoss();
+		int index = BossModel.instance.GetCustomBossCount() - 1;
+		string[] sheets = { "", "_Small", "_Tiny" };
+		string cache = Path.Combine(Application.persistentDataPath, "TextureCache");
+		Directory.CreateDirectory(cache);
+		foreach (string size in sheets)
+		{
+			File.WriteAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size), "stale");
+		}
+		// On the map, where there is no boss to dress and preview.
+		GameController.instance.ChangeGameState(GameState.Map);
+		BossesPanel panel = BossesPanel.instance;
+		panel.ClickOnCustom(index);
+		int skin = (int)SkinID.Dark;
+		panel.ClickOn(BossCustomizationCategory.Skin, skin, true);
+		Assert.Equal(skin, BossModel.instance.GetCustomBoss(index).GetCustomization(BossCustomizationCategory.Skin));
+		foreach (string size in sheets)
+		{
+			Assert.NotEqual("stale", File.ReadAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size)));
+		}
+
+		// The name is asked for on the text input panel from Resources.
+		Assert.Throws<ArgumentException>(() => Call(panel, "RenameButtonClicked"));
+		var go = new GameObject("TextInputPanel");
+		go.SetActive(false);
+		TextInputPanelScript input = go.AddComponent<TextInputPanelScript>();
+		input.textInput = Part<tk2dUITextInput>(go, "input");
+		input.SetTextInput(" Bob ");
+		Call(panel, "CustomBossNamed", input);
+		Assert.Equal("Bob", BossModel.instance.GetCustomBoss(index).bossName);
+	}
+
+	[Fact]
+	public void TheWorkshopSellsAnOwnedPart()
+	{
+		AssemblyPanel panel = SceneObject<AssemblyPanel>("AssemblyPanel", (p, go) => {
+			p.titleText = Part<tk2dTextMesh>(go, "title");
+			p.weaponIcon = Part<tk2dSprite>(go, "icon");
+			p.assembleContainer = Part<Transform>(go, "assemble").gameObject;
+			p.assembleButton = Part<tk2dUIItem>(go, "assembleButton");
+			p.assembleButtonText = Part<tk2dTextMesh>(go, "assembleText");
+			p.goldCostText = Part<tk2dTextMesh>(go, "goldCost");
+			p.assembleTimeText = Part<tk2dTextMesh>(go, "assembleTime");
+			p.partIcons = new[] { Part<tk2dSprite>(go, "part1"), Part<tk2dSprite>(go, "part2"), Part<tk2dSprite>(go, "part3") };
+			p.partCountTexts = new[] { Part<tk2dTextMesh>(go, "count1"), Part<tk2dTextMesh>(go, "count2"), Part<tk2dTextMesh>(go, "count3") };
+			p.partBuyButtons = new[] { Part<tk2dUIItem>(go, "buy1"), Part<tk2dUIItem>(go, "buy2"), Part<tk2dUIItem>(go, "buy3") };
+			p.partBuyPriceTexts = new[] { Part<tk2dTextMesh>(go, "buyPrice1"), Part<tk2dTextMesh>(go, "buyPrice2"), Part<tk2dTextMesh>(go, "buyPrice3") };
+			p.partSellButtons = new[] { Part<tk2dUIItem>(go, "sell1"), Part<tk2dUIItem>(go, "sell2"), Part<tk2dUIItem>(go, "sell3") };
+			p.partSellPriceTexts = new[] { Part<tk2dTextMesh>(go, "sellPrice1"), Part<tk2dTextMesh>(go, "sellPrice2"), Part<tk2dTextMesh>(go, "sellPrice3") };
+			p.speedUpContainer = Part<Transform>(go, "speedUp").gameObject;
+			p.speedUpButton = Part<tk2dUIItem>(go, "speedUpButton");
+			p.speedUpCostText = Part<tk2dTextMesh>(go, "speedUpCost");
+			p.timerText = Part<tk2dTextMesh>(go, "timer");
+		});
+		WeaponModel weapons = WeaponModel.instance;
+		WeaponPartID part = weapons.GetWeaponInfo(WeaponID.SplatoonGun).weaponParts[1].weaponPartID;
+		weapons.UpdateWeaponPartCountByOffset(part, 1);
+		panel.Initialize(WeaponID.SplatoonGun, null);
+		// Only the owned part is offered.
+		Assert.False(panel.partSellButtons[0].gameObject.activeSelf);
+		Assert.True(panel.partSellButtons[1].gameObject.activeSelf);
+		Assert.Equal(weapons.GetWeaponPartSellPrice(part).ToString(), panel.partSellPriceTexts[1].text);
+
+		int gold = player.gold;
+		panel.partSellButtons[1].SimulateClick();
+		panel.partSellButtons[1].SimulateClick();
+		Assert.Equal(0, weapons.GetWeaponPartCount(part));
+		Assert.Equal(gold + weapons.GetWeaponPartSellPrice(part), (int)player.gold);
+		Assert.False(panel.partSellButtons[1].gameObject.activeSelf);
+	}
+}

@@ -1,10 +1,12 @@
-public enum LWFAnimationClipType {
+public enum LWFAnimationClipType
+{
 	PlayOnce,
 	Loop,
 	Stop
 }
 
-public enum PlayerAnimations {
+public enum PlayerAnimations
+{
 	None,
 	Stand,
 	Attack1,
@@ -18,7 +20,8 @@ public enum PlayerAnimations {
 	Victory
 }
 
-public enum StickFighterAnimations {
+public enum StickFighterAnimations
+{
 	None,
 	Drop,
 	Idle_1,
@@ -41,7 +44,8 @@ public enum StickFighterAnimations {
 	Away_5
 }
 
-public enum ExplodingWhaleAnim {
+public enum ExplodingWhaleAnim
+{
 	None,
 	Enter,
 	Land,
@@ -49,7 +53,8 @@ public enum ExplodingWhaleAnim {
 	Grow
 }
 
-public enum SamuraiSwordAnimation {
+public enum SamuraiSwordAnimation
+{
 	Anim1,
 	Anim2,
 	Anim3,
@@ -57,17 +62,20 @@ public enum SamuraiSwordAnimation {
 	Anim5
 }
 
-public enum WeaponAnimations {
+public enum WeaponAnimations
+{
 	Default
 }
 
-public enum GhostPaintingAnimations {
+public enum GhostPaintingAnimations
+{
 	GhostEnter,
 	GhostLoop,
 	GhostExit
 }
 
-public enum IntroAnimations {
+public enum IntroAnimations
+{
 	Scene01,
 	Scene02,
 	Scene03

@@ -1,5 +1,6 @@
 // BossActionMachine.PlayState only switches to a higher value, so the order is the priority order.
-public enum BossActionStateID {
+public enum BossActionStateID
+{
 	Idle,
 	BossBattle,
 	Dance1,

@@ -1,4 +1,5 @@
-public enum BossAnimations {
+public enum BossAnimations
+{
 	None,
 	// <BossExpression>Start and <BossExpression>Loop for every expression (BossLWFSprite.SetBossExpression).
 	NormalStart,

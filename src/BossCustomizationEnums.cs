@@ -1,4 +1,5 @@
-public enum BossCustomizationCategory {
+public enum BossCustomizationCategory
+{
 	Beard,
 	Clothes,
 	Eye,
@@ -11,7 +12,8 @@ public enum BossCustomizationCategory {
 	Skin
 }
 
-public enum SkinID {
+public enum SkinID
+{
 	White,
 	Dark,
 	Frankenstein,
@@ -22,60 +24,73 @@ public enum SkinID {
 	Yellow
 }
 
-public enum ClothingID {
+public enum ClothingID
+{
 	JoeOffice
 }
 
-public enum ShoeID {
+public enum ShoeID
+{
 	JoeOffice
 }
 
-public enum BeardID {
+public enum BeardID
+{
 	JoeOffice
 }
 
-public enum EyeID {
+public enum EyeID
+{
 	JoeOffice
 }
 
-public enum HairID {
+public enum HairID
+{
 	JoeOffice
 }
 
-public enum MouthID {
+public enum MouthID
+{
 	JoeOffice
 }
 
-public enum NoseID {
+public enum NoseID
+{
 	None
 }
 
 // None = 0 is what BossCustomizationModel gets when the optional cell is missing.
-public enum FaceBlemishID {
+public enum FaceBlemishID
+{
 	None = 0
 }
 
-public enum HatID {
+public enum HatID
+{
 	None,
 	CrownJoe
 }
 
-public enum GlassesID {
+public enum GlassesID
+{
 	None
 }
 
 // BossInfo.SetVoice(int) accepts 1 to the number of names.
-public enum BossVoiceID {
+public enum BossVoiceID
+{
 	Default = 1
 }
 
-public enum CustomizationUnlockType {
+public enum CustomizationUnlockType
+{
 	Coin,
 	Diamond,
 	Trophy
 }
 
-public enum CustomBossState {
+public enum CustomBossState
+{
 	None,
 	Unlocked,
 	Locked,

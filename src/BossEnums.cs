@@ -1,11 +1,13 @@
-public enum BossState {
+public enum BossState
+{
 	None,
 	Locked,
 	Unlocked,
 	Defeated
 }
 
-public enum BossUnlockRequirement {
+public enum BossUnlockRequirement
+{
 	None,
 	Weapon,
 	WeaponCount,
@@ -14,7 +16,8 @@ public enum BossUnlockRequirement {
 	BossTrophy
 }
 
-public enum BossRewardType {
+public enum BossRewardType
+{
 	None,
 	WeaponPart,
 	Coins,
@@ -22,7 +25,8 @@ public enum BossRewardType {
 	Hearts
 }
 
-public enum BossTextID {
+public enum BossTextID
+{
 	Intro,
 	StartUpComment,
 	DeadComment,
@@ -36,13 +40,15 @@ public enum BossTextID {
 	Weapon
 }
 
-public enum BossSizeLWF {
+public enum BossSizeLWF
+{
 	Normal,
 	Small,
 	Tiny
 }
 
-public enum BossExpression {
+public enum BossExpression
+{
 	Normal,
 	Angry,
 	Blush,
@@ -60,7 +66,8 @@ public enum BossExpression {
 	Taunt
 }
 
-public enum BossSound {
+public enum BossSound
+{
 	None,
 	Ah,
 	DieAww1,
@@ -83,7 +90,8 @@ public enum BossSound {
 }
 
 // Indexes BossScript.allBodyParts (GHConst.BODY_PART_TYPE_COUNT entries).
-public enum BodyPartType {
+public enum BodyPartType
+{
 	Head,
 	Body,
 	LeftHand,
@@ -92,7 +100,8 @@ public enum BodyPartType {
 	RightFoot
 }
 
-public enum WoundID {
+public enum WoundID
+{
 	NoWound = 0,
 	// FeatherTipScript's name for the same "no wound".
 	None = NoWound,
@@ -104,7 +113,8 @@ public enum WoundID {
 	Swollen
 }
 
-public enum BloodID {
+public enum BloodID
+{
 	Red,
 	Rainbow
 }

@@ -1,4 +1,5 @@
-public enum BossID {
+public enum BossID
+{
 	None = 0,
 	JoeOffice = 1,
 	JasonGameshop = 2,

@@ -1,4 +1,5 @@
-public enum FairyBonusID {
+public enum FairyBonusID
+{
 	Coins,
 	Diamonds,
 	DiamondsPlus,
@@ -14,7 +15,8 @@ public enum FairyBonusID {
 /// <summary>
 /// Normal and Powerup name the same fairy: every fairy circles and carries a chest with a power-up.
 /// </summary>
-public enum FairyType {
+public enum FairyType
+{
 	Normal,
 	Powerup = Normal
 }

@@ -1,10 +1,12 @@
-public enum FinisherActionType {
+public enum FinisherActionType
+{
 	Tap,
 	MultiTap,
 	Swipe
 }
 
-public enum FinisherSwipeDirection {
+public enum FinisherSwipeDirection
+{
 	Up,
 	Down,
 	Left,
@@ -12,7 +14,8 @@ public enum FinisherSwipeDirection {
 }
 
 // FinisherController plays scene N (1..10) and loops N + 10; Mash lies above both ranges.
-public enum FinisherAnimations {
+public enum FinisherAnimations
+{
 	None = 0,
 	Action1 = 1,
 	Action2,
@@ -37,7 +40,8 @@ public enum FinisherAnimations {
 	Mash = 21
 }
 
-public enum FinisherInputAnimations {
+public enum FinisherInputAnimations
+{
 	None,
 	MultiTap,
 	Tap_Win

@@ -1,6 +1,7 @@
 // Starts at 1: MapController takes custom boss (int)mapID - 1 and the map number is shown.
 // Three stages per map and sixty stages (hard copies included) make twenty maps.
-public enum MapID {
+public enum MapID
+{
 	Map1 = 1,
 	Map2,
 	Map3,

@@ -1,4 +1,5 @@
-public enum RoomState {
+public enum RoomState
+{
 	None,
 	SinglePlayer,
 	JoiningRandom,
@@ -7,13 +8,15 @@ public enum RoomState {
 	InFriendly
 }
 
-public enum BackgroundMessageInTypes {
+public enum BackgroundMessageInTypes
+{
 	message,
 	createRoom,
 	joinRoom,
 	leaveRoom
 }
 
-public enum BackgroundMessageOutTypes {
+public enum BackgroundMessageOutTypes
+{
 	sendRoomMessage
 }

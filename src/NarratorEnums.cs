@@ -1,4 +1,5 @@
-public enum NarratorMessageID {
+public enum NarratorMessageID
+{
 	NONE = 0,
 	// The "nothing" placeholder under the name NarratorModel tests.
 	NoMessage = NONE,
@@ -41,7 +42,8 @@ public enum NarratorMessageID {
 	IntroCannon
 }
 
-public enum NarratorMessageType {
+public enum NarratorMessageType
+{
 	Hint,
 	Chatter
 }

@@ -1,4 +1,5 @@
-public enum ObjectiveID {
+public enum ObjectiveID
+{
 	objAirStrikeHit,
 	objC4Balloon,
 	objClockKiller,
@@ -19,6 +20,7 @@ public enum ObjectiveID {
 	objWatermelon
 }
 
-public enum ObjectiveCategory {
+public enum ObjectiveCategory
+{
 	Weapon
 }

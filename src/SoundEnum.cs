@@ -1,4 +1,5 @@
-public enum SoundEnum {
+public enum SoundEnum
+{
 	Alarm0,
 	BossBattleStart,
 	BossBattleWon,

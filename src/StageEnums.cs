@@ -1,4 +1,5 @@
-public enum WallID {
+public enum WallID
+{
 	None,
 	Bottom,
 	Top,
@@ -6,8 +7,10 @@ public enum WallID {
 	Right
 }
 
-public enum SplatterAreaOrientation {
+public enum SplatterAreaOrientation
+{
 }
 
-public enum FeatureID {
+public enum FeatureID
+{
 }

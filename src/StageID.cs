@@ -1,4 +1,5 @@
-public enum StageID {
+public enum StageID
+{
 	// Below 1, so that LoadFinisher's fold of IDs above 30 leaves it alone.
 	Tutorial = -1,
 	None = 0,

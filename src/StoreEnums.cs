@@ -1,4 +1,5 @@
-public enum PurchaseType {
+public enum PurchaseType
+{
 	Unknown,
 	CoinWeapon,
 	Customization,
@@ -7,18 +8,21 @@ public enum PurchaseType {
 	WeaponCustomizaion
 }
 
-public enum ResourceType {
+public enum ResourceType
+{
 	Coin,
 	Diamond,
 	Heart
 }
 
-public enum IAPItem {
+public enum IAPItem
+{
 	diamonds1,
 	special1
 }
 
-public enum FundingPanelType {
+public enum FundingPanelType
+{
 	Weapon,
 	Customization,
 	Heart,

@@ -1,18 +1,22 @@
-public enum AlertPanelSize {
+public enum AlertPanelSize
+{
 	Normal
 }
 
-public enum NotificationType {
+public enum NotificationType
+{
 	Alert,
 	Error
 }
 
-public enum LoginPanelMode {
+public enum LoginPanelMode
+{
 	CreateAccount,
 	AccountRecovery
 }
 
-public enum Language {
+public enum Language
+{
 	ChineseSimp,
 	ChineseTrad,
 	Danish,
@@ -32,7 +36,8 @@ public enum Language {
 
 // The game's own, hiding UnityEngine.DeviceType. Android first: this build is the Android one
 // (AnalyticsModel, AdsModel store links); iOS is what WeaponModel tests.
-public enum DeviceType {
+public enum DeviceType
+{
 	Android,
 	iOS
 }

@@ -1,6 +1,7 @@
 // Unlocked and Upgraded are the weapon managers' int level (0 basic, 1 upgraded) that
 // BossScript casts back; Locked lies outside it.
-public enum WeaponLevel {
+public enum WeaponLevel
+{
 	Locked = -1,
 	Unlocked = 0,
 	// WeaponPanelItem's and BossScript's names for Unlocked (owned, not upgraded).
@@ -10,7 +11,8 @@ public enum WeaponLevel {
 }
 
 // Six values, 0..5: they index WeaponPanel's six scroll lists and category toggles.
-public enum WeaponCategory {
+public enum WeaponCategory
+{
 	Animal = 0,
 	Category1,
 	Category2,
@@ -20,7 +22,8 @@ public enum WeaponCategory {
 }
 
 // 1..10 are the map parts (GetRandomMapPart), above 11 the common parts (IsCommonWeaponPart).
-public enum WeaponPartID {
+public enum WeaponPartID
+{
 	None = 0,
 	MapPart1 = 1,
 	MapPart2,
@@ -37,26 +40,30 @@ public enum WeaponPartID {
 	Gold
 }
 
-public enum WeaponCustomizationID {
+public enum WeaponCustomizationID
+{
 	None = 0,
 	Red = 1,
 	Gold = 2
 }
 
-public enum WeaponCustomizationCategory {
+public enum WeaponCustomizationCategory
+{
 	Category0,
 	Category1,
 	Category2,
 	Category3
 }
 
-public enum AimMode {
+public enum AimMode
+{
 	None,
 	AimAtBoss,
 	AutoRotation
 }
 
-public enum CloudMode {
+public enum CloudMode
+{
 	Normal,
 	Rain,
 	Thunder

@@ -1,4 +1,5 @@
-public enum WeaponID {
+public enum WeaponID
+{
 	None = 0,
 	// The same "no weapon": hazards pass None, AttackBoss and objectives test NoWeapon, multiplayer reads 0.
 	NoWeapon = None,

@@ -362,7 +362,7 @@ public class LWFSprite : MonoBehaviour
 		}
 		if (lwfMovie != null)
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": no animation \"" + anim + "\" in " + animationBytesPath);
+			Debug.LogError(gameObject.name + " has no animation \"" + anim + "\" in " + animationBytesPath);
 		}
 		return new LWFAnimationInfo(anim, 0, 0);
 	}
@@ -427,14 +427,14 @@ public class LWFSprite : MonoBehaviour
 
 		if (string.IsNullOrEmpty(animationBytesPath))
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": no animation to load");
+			Debug.LogError(gameObject.name + " has no animation to load");
 			return false;
 		}
 
 		TextAsset movieData = Resources.Load<TextAsset>(animationBytesPath);
 		if (movieData == null)
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": could not load LWF data " + animationBytesPath);
+			Debug.LogError("Could not load LWF data " + animationBytesPath + " for " + gameObject.name);
 			return false;
 		}
 
@@ -493,7 +493,7 @@ public class LWFSprite : MonoBehaviour
 		Texture2D atlas = Resources.Load<Texture2D>(atlasPath);
 		if (atlas == null)
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": could not load texture " + atlasPath);
+			Debug.LogError("Could not load texture " + atlasPath + " for " + gameObject.name);
 			return;
 		}
 		material.mainTexture = atlas;
@@ -510,14 +510,14 @@ public class LWFSprite : MonoBehaviour
 		TextAsset flags = Resources.Load<TextAsset>(path);
 		if (flags == null)
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": no animation table at " + path);
+			Debug.LogError("No animation table at " + path + " for " + gameObject.name);
 			return;
 		}
 
 		Dictionary<string, object> table = Json.Deserialize(flags.text) as Dictionary<string, object>;
 		if (table == null)
 		{
-			Debug.LogError("LWFSprite " + gameObject.name + ": animation table " + path + " is not a JSON object");
+			Debug.LogError("Animation table " + path + " is not a JSON object");
 			return;
 		}
 
@@ -534,7 +534,7 @@ public class LWFSprite : MonoBehaviour
 				Dictionary<string, object> row = entry as Dictionary<string, object>;
 				if (row == null || !row.ContainsKey("animation") || !row.ContainsKey("startFrame") || !row.ContainsKey("frameCount"))
 				{
-					Debug.LogError("LWFSprite: bad animation entry in " + path);
+					Debug.LogError("Bad animation entry in " + path);
 					continue;
 				}
 				string anim = Convert.ToString(row["animation"]);

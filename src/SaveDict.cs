@@ -63,7 +63,7 @@ public class SaveDict
 		}
 		catch (Exception e)
 		{
-			Debug.LogError("SaveDict: \"" + key + "\" cannot be read as " + typeof(T).Name + ": " + e.Message);
+			Debug.LogError("Saved value \"" + key + "\" cannot be read as " + typeof(T).Name + ": " + e.Message);
 			return defaultValue;
 		}
 	}
@@ -83,7 +83,7 @@ public class SaveDict
 			}
 			catch (Exception e)
 			{
-				Debug.LogError("SaveDict: \"" + key + "\" cannot be read as " + typeof(T).Name + ": " + e.Message);
+				Debug.LogError("Saved value \"" + key + "\" cannot be read as " + typeof(T).Name + ": " + e.Message);
 			}
 		}
 
@@ -247,7 +247,7 @@ public class SaveDict
 					}
 					catch (Exception e)
 					{
-						Debug.LogError("SaveDict: list entry " + item + " dropped: " + e.Message);
+						Debug.LogError("List entry " + item + " dropped: " + e.Message);
 					}
 				}
 				return list;
@@ -263,7 +263,7 @@ public class SaveDict
 					}
 					catch (Exception e)
 					{
-						Debug.LogError("SaveDict: dictionary entry " + entry.Key + " dropped: " + e.Message);
+						Debug.LogError("Dictionary entry " + entry.Key + " dropped: " + e.Message);
 					}
 				}
 				return dict;

@@ -85,7 +85,7 @@ public class SaveModel : Singleton<SaveModel>
 
 		if (!isLoaded)
 		{
-			Debug.LogWarning("SaveModel: the save was never loaded, so it is not written.");
+			Debug.LogWarning("The save was never loaded, so it is not written.");
 			return;
 		}
 
@@ -93,7 +93,7 @@ public class SaveModel : Singleton<SaveModel>
 		// lift the lock on the next start.
 		if (Singleton<SecurityModel>.instance != null && Singleton<SecurityModel>.instance.isPlayerLockedOut)
 		{
-			Debug.LogWarning("SaveModel: player is locked out, nothing is saved.");
+			Debug.LogWarning("Player is locked out, nothing is saved.");
 			return;
 		}
 
@@ -296,7 +296,7 @@ public class SaveModel : Singleton<SaveModel>
 
 		if (data == null)
 		{
-			Debug.LogError("SaveModel: " + path + " cannot be read; starting without it.");
+			Debug.LogError(path + " cannot be read; starting without it.");
 			File.Copy(path, path + ".bad", true);
 			return new Dictionary<string, object>();
 		}

@@ -83,7 +83,7 @@ public class SecurityModel : Singleton<SecurityModel>
 			return;
 		}
 		isPlayerLockedOut = true;
-		Debug.LogWarning("SecurityModel: player locked out.");
+		Debug.LogWarning("Player locked out.");
 
 		if (isStarted)
 		{
@@ -123,7 +123,7 @@ public class SecurityModel : Singleton<SecurityModel>
 			}
 			else if (GameModel.isTestMode)
 			{
-				Debug.Log("SecurityModel: server time not available, error " + response.ErrorCode);
+				Debug.Log("Server time not available, error " + response.ErrorCode);
 			}
 			if (syncedServerTimeDelegate != null)
 			{

@@ -1,7 +1,6 @@
 /// <summary>
-/// The player's game-server account. The local player's bosses and multiplayer messages are keyed
-/// by loginName, which stays empty until an account is created or recovered through the login
-/// panel; it is saved, so the account is still there on the next start.
+/// The player's game-server account. Bosses and multiplayer messages are keyed by loginName, which
+/// stays empty until an account is created or recovered.
 /// </summary>
 public class AccountModel : Singleton<AccountModel>, ISavable
 {

@@ -2,12 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// The workshop panel beside the weapons menu, for a weapon that is assembled from parts. Before
-/// assembly it shows the recipe (parts owned against parts needed, a buy button for each missing
-/// part, a sell button for each owned part, the gold taken and the assembly time) and the assemble
-/// button; while the weapon is being assembled it shows the time left and the diamond price of
-/// finishing now. The HUD opens it with Initialize or InitializeSpeedUp; onUpdate lets the weapon's
-/// menu item redraw after each change.
+/// Workshop panel for a weapon assembled from parts: the recipe and the assemble button, or while
+/// it is assembled, the time left and the diamond price of finishing now.
 /// </summary>
 public class AssemblyPanel : MonoBehaviour
 {
@@ -141,7 +137,6 @@ public class AssemblyPanel : MonoBehaviour
 
 			int owned = weaponModel.GetWeaponPartCount(part.weaponPartID);
 			partIcons[i].SetSprite("weaponPartIcon" + part.weaponPartID);
-			// For example 1 owned of 3 needed reads "1/3".
 			partCountTexts[i].text = owned + "/" + part.weaponPartCount;
 
 			// Parts still missing can be bought one at a time for diamonds.
@@ -305,8 +300,7 @@ public class AssemblyPanel : MonoBehaviour
 
 	#region Speed up
 	/// <summary>
-	/// Counts down once a second; when WeaponModel has finished the weapon (its timer ran out or it
-	/// was sped up) the panel closes.
+	/// Counts down once a second; the panel closes when WeaponModel has finished the weapon.
 	/// </summary>
 	private void RefreshSpeedUp()
 	{

@@ -3,10 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Stage and map prefabs that are downloaded as asset bundles instead of shipping in Resources.
-/// A bundle's ID and its one asset's name are the StageID or MapID name. Bundles come from the
-/// address in the GAME_ASSET_BUNDLE_URL environment variable (by default this machine) and are
-/// kept in Unity's download cache.
+/// Stage and map prefabs downloaded as asset bundles instead of shipping in Resources. A bundle's ID
+/// and its one asset's name are the StageID or MapID name.
 /// </summary>
 public class AssetBundleController : Singleton<AssetBundleController>
 {
@@ -40,8 +38,8 @@ public class AssetBundleController : Singleton<AssetBundleController>
 	}
 
 	/// <summary>
-	/// Gets the bundle, loads the asset from it and unloads the bundle, keeping the asset. The
-	/// callback gets null when the bundle or the asset is missing.
+	/// Loads the asset from the bundle and unloads the bundle; the callback gets null when either is
+	/// missing.
 	/// </summary>
 	public void LoadAssetFromBundle(string bundleID, string assetName, Action<object> callback)
 	{

@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Plays the game's sounds: each on an AudioSource of its own, following an object, at a point or
-/// on the controller (2D). One-shots are removed when their clip has played; a source the caller
-/// sets to loop is the caller's to stop or destroy. A missing clip still gets a (silent) source,
-/// so what the caller does with it goes through.
-/// SoundEnum clips are loaded from Resources/Audio/Sound/ by the sound's name.
+/// Plays the game's sounds, each on an AudioSource of its own. One-shots are removed when their clip
+/// has played; a source set to loop is the caller's to stop.
 /// </summary>
 public class AudioController : Singleton<AudioController>
 {
@@ -226,8 +223,7 @@ public class AudioController : Singleton<AudioController>
 	}
 
 	/// <summary>
-	/// Puts a new AudioSource on an object of its own (under attachTo, at position, or on this
-	/// controller), plays clip once on it and returns it.
+	/// A missing clip still gets a (silent) source, so what the caller does with it goes through.
 	/// </summary>
 	private AudioSource Play(AudioClip clip, GameObject attachTo, Vector3 position, bool atPosition, float volume, SoundChannel channel)
 	{
@@ -297,7 +293,6 @@ public class AudioController : Singleton<AudioController>
 		}
 	}
 
-	// Seconds the clip plays at this pitch.
 	private static float ClipLength(AudioClip clip, float pitch)
 	{
 		if (clip == null || clip.frequency <= 0)

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Plays a sound on this object over and over (a buzz, a hum): one of clips, then a random pause
-/// of minPause..maxPause seconds, until StopLoop.
+/// Plays one of clips over and over (a buzz, a hum), with a random pause between, until StopLoop.
 /// </summary>
 public class AudioRepeatScript : MonoBehaviour
 {

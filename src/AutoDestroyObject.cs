@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Destroys its object destroyTime seconds after it comes alive. Usually added at run time, with
-/// destroyTime set straight after.
+/// Destroys its object destroyTime seconds after it comes alive.
 /// </summary>
 public class AutoDestroyObject : MonoBehaviour
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades its sprite's alpha up and down between minAlpha and maxAlpha once every period seconds
-/// (the flashing of the boss battle border). Disabling it leaves the alpha where it is.
+/// Fades its sprite's alpha between minAlpha and maxAlpha once every period seconds (the flashing
+/// boss battle border).
 /// </summary>
 public class AutoSineFadeSprite : MonoBehaviour
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sways its object about where it started (local position), by up to amplitude, once every period
-/// seconds.
+/// Sways its object about where it started, by up to amplitude, once every period seconds.
 /// </summary>
 public class AutoSineMove : MonoBehaviour
 {
@@ -27,9 +26,6 @@ public class AutoSineMove : MonoBehaviour
 		transform.localPosition = startLocalPosition + amplitude * Mathf.Sin(elapsed * 2f * Mathf.PI / period);
 	}
 
-	/// <summary>
-	/// Starts the sway again from the start position (a recycled object).
-	/// </summary>
 	public void Reset()
 	{
 		elapsed = 0f;

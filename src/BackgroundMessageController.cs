@@ -6,9 +6,8 @@ using MiniJSON;
 using Messaging;
 
 /// <summary>
-/// Client of the real-time messaging server (rooms of up to a few players exchanging messages). It connects
-/// when the game starts, under the player's login name, and hands each room message and each answer to a
-/// room request to the handlers of the MessagingMonoBehavior components that accept its in-type and its type.
+/// Client of the real-time messaging server (multiplayer rooms). Room messages and request answers go to
+/// the MessagingMonoBehavior handlers that accept their type.
 /// </summary>
 public class BackgroundMessageController : Singleton<BackgroundMessageController>
 {

@@ -2,9 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// The bird game's item in the store list. A play costs one game ticket; when the player has none
-/// and the free ticket is due, tapping claims it first. The item shows the tickets held and the time
-/// to the next free one.
+/// The bird game's item in the store list. A play costs one game ticket; with none left, a due free
+/// ticket is claimed first.
 /// </summary>
 public class BirdGameButton : MonoBehaviour
 {
@@ -16,9 +15,6 @@ public class BirdGameButton : MonoBehaviour
 	public tk2dTextMesh ticketCountText;
 	public tk2dTextMesh nextTicketText;
 
-	/// <summary>
-	/// The bird game itself, opened over the HUD.
-	/// </summary>
 	public GameObject birdGamePrefab;
 
 	private int shownSecondsLeft = -1;
@@ -87,9 +83,6 @@ public class BirdGameButton : MonoBehaviour
 		UpdateNextTicketTime();
 	}
 
-	/// <summary>
-	/// Counts down to the next free ticket, once a second; once it is due the text says so.
-	/// </summary>
 	private void UpdateNextTicketTime()
 	{
 		if (nextTicketText == null)

@@ -3,9 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Stage 11's bird towers: every few seconds a bird takes off from a random tower and flies across
-/// the stage, away from its tower's side. During the stage finisher the towers send no birds and
-/// the birds in the air hold still, until the finisher is done.
+/// Stage 11's bird towers: every few seconds a bird flies across the stage from a random tower. During
+/// the stage finisher no bird takes off and those in the air hold still.
 /// </summary>
 public class BirdTowerScript : MonoBehaviour
 {
@@ -21,7 +20,6 @@ public class BirdTowerScript : MonoBehaviour
 	public float spawnSecondsMin = 2f;
 	public float spawnSecondsMax = 6f;
 	public float birdSpeed = 4f;
-	// Rises a little as it flies.
 	public float birdClimbSpeed = 0.5f;
 	public float birdLifeTime = 8f;
 

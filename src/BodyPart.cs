@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// One ragdoll part of a boss (head, body, a hand, a foot, or a special part such as a shield): its
-/// rigidbody, the wound overlays drawn on it, the objects stuck to it, its skin and clothes tint, and
-/// whether it is cut loose from the part it hangs on. Derived classes spread wounds to their
-/// neighbours.
+/// One ragdoll part of a boss: its rigidbody, wounds, stuck objects and tint, and whether it is cut
+/// loose. Derived classes spread wounds to their neighbours.
 /// </summary>
 public class BodyPart : MonoBehaviour
 {
@@ -25,8 +23,7 @@ public class BodyPart : MonoBehaviour
 	public BossScript bossScript;
 
 	/// <summary>
-	/// Holds the part's sprites; wounds and attached objects are parented here so they turn, hide and
-	/// show with the part.
+	/// Holds the part's sprites; wounds and attached objects are parented here.
 	/// </summary>
 	public GameObject spritesContainer;
 	public GameObject woundPrefab;
@@ -39,9 +36,6 @@ public class BodyPart : MonoBehaviour
 	/// </summary>
 	public Shader stencilShader;
 
-	/// <summary>
-	/// Given to objects attached with maskToPart, so they are cut to the part's outline.
-	/// </summary>
 	public Shader maskedAttachmentShader;
 
 	public DraggableObject draggableObject;
@@ -202,9 +196,6 @@ public class BodyPart : MonoBehaviour
 	#endregion
 
 	#region Wounds
-	/// <summary>
-	/// The base spread wounds this part itself; derived parts then roll for each neighbour.
-	/// </summary>
 	public virtual void ApplyWoundSpread(WoundID woundID, float woundSpreadChance = 0.5f)
 	{
 		ApplyWound(woundID);
@@ -306,9 +297,6 @@ public class BodyPart : MonoBehaviour
 	#endregion
 
 	#region Healing
-	/// <summary>
-	/// Wounds go, the skin tint returns and a severed part is put back on.
-	/// </summary>
 	public void HealNow()
 	{
 		StopHealing();
@@ -321,8 +309,7 @@ public class BodyPart : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades the wounds out and the skin tint back over time, then heals fully. A time of zero or
-	/// less heals at once.
+	/// Fades the wounds out over time, then heals fully; zero or less heals at once.
 	/// </summary>
 	public void HealOverTime(float time)
 	{
@@ -372,9 +359,6 @@ public class BodyPart : MonoBehaviour
 	#endregion
 
 	#region Colours
-	/// <summary>
-	/// Darkens the skin by the given amounts (alpha included), each channel kept at zero or above.
-	/// </summary>
 	public void SubtractFromSkinColor(Color color)
 	{
 		Color newColor = skinColor - color;
@@ -396,9 +380,6 @@ public class BodyPart : MonoBehaviour
 		TintSprite(skinLWFSprite, color);
 	}
 
-	/// <summary>
-	/// Tints the meshes the LWF sprite has built so far.
-	/// </summary>
 	private static void TintSprite(BossLWFSprite sprite, Color color)
 	{
 		if (sprite == null)
@@ -411,9 +392,6 @@ public class BodyPart : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Puts the stencil-writing shader on the part's own sprites, unless the mask buffer is off.
-	/// </summary>
 	public void SetStencilShader()
 	{
 		if (stencilShader == null || !IsMaskBufferEnabled())
@@ -436,9 +414,8 @@ public class BodyPart : MonoBehaviour
 
 	#region Attached objects
 	/// <summary>
-	/// Sticks an object (bullet hole, splash, blood, a stuck weapon...) to the part, keeping where it
-	/// is in the world, so it moves, hides and shows with the part. With maskToPart it is drawn only
-	/// over the part's outline (decals); particles and stuck objects pass false.
+	/// Sticks an object to the part where it is. With maskToPart it is drawn only over the part's
+	/// outline (decals); particles and stuck objects pass false.
 	/// </summary>
 	public void AttachGameObject(GameObject go, bool maskToPart = true)
 	{
@@ -492,9 +469,8 @@ public class BodyPart : MonoBehaviour
 
 	#region Sever and reconnect
 	/// <summary>
-	/// Cuts the part loose from the neighbour its joint hangs it on. The joint itself stays (dragging
-	/// and the limb limits use it) but is tied to a weightless loose anchor, so the part falls free.
-	/// The body is the trunk the others hang on and is never severed.
+	/// The joint stays (dragging and the limb limits use it) but is tied to a weightless loose anchor.
+	/// The body is never severed.
 	/// </summary>
 	public void SeverBodyPart()
 	{
@@ -526,9 +502,6 @@ public class BodyPart : MonoBehaviour
 		joint.connectedBody = anchorBody;
 	}
 
-	/// <summary>
-	/// Puts a severed part back where it hung on its neighbour and ties the joint to it again.
-	/// </summary>
 	public void ReconnectBodyPart()
 	{
 		if (!bodyPartSevered)
@@ -559,9 +532,6 @@ public class BodyPart : MonoBehaviour
 	#endregion
 
 	#region Placing
-	/// <summary>
-	/// Moves the part at once to a world position, its rigidbody stopped.
-	/// </summary>
 	public void SetBodyPartPosition(Vector3 position)
 	{
 		StopMoving();
@@ -574,8 +544,7 @@ public class BodyPart : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Slides the part to a position local to its parent (the boss) over time, as the finisher lines
-	/// the parts up from the head's local position.
+	/// Slides the part to a position local to the boss, as the finisher lines the parts up.
 	/// </summary>
 	public void SetBodyPartPositionOverTime(Vector3 position, float time)
 	{
@@ -588,9 +557,6 @@ public class BodyPart : MonoBehaviour
 		positionRoutine = StartCoroutine(MoveOverTime(position, time));
 	}
 
-	/// <summary>
-	/// Turns the part to local Euler angles over time, the short way round.
-	/// </summary>
 	public void SetBodyPartRotationOverTime(Vector3 rotation, float time)
 	{
 		if (rotationRoutine != null)

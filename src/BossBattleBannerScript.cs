@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The banner after a won boss battle: "Congratulations" with the banner animation, then the stage
-/// feature the win unlocked, then it goes away by itself (or sooner when tapped).
+/// The banner after a won boss battle: "Congratulations", then the stage feature the win unlocked.
 /// BossBattleController unlocks the feature once the banner is gone.
 /// </summary>
 public class BossBattleBannerScript : MonoBehaviour
@@ -11,7 +10,6 @@ public class BossBattleBannerScript : MonoBehaviour
 	private const float REWARD_DELAY = 1f;
 	private const float SHOW_TIME = 4f;
 	private const float FADE_TIME = 0.3f;
-	// Scale the reward text pops from.
 	private const float REWARD_POP_SCALE = 0.5f;
 
 	public LWFSprite bannerLWF;
@@ -25,9 +23,6 @@ public class BossBattleBannerScript : MonoBehaviour
 	private string reward = string.Empty;
 	private bool closing;
 
-	/// <summary>
-	/// The unlocked feature, shown a moment after the banner comes up.
-	/// </summary>
 	public string rewardText
 	{
 		get { return reward; }

@@ -1,6 +1,5 @@
 /// <summary>
-/// One boss look from the BossCustomizationInfo sheet: its category, its ID within that
-/// category, how it is unlocked and whether it is.
+/// One boss look from the BossCustomizationInfo sheet.
 /// </summary>
 public class BossCustomizationInfo
 {
@@ -30,9 +29,6 @@ public class BossCustomizationInfo
 		this.faceBlemishID = faceBlemishID;
 	}
 
-	/// <summary>
-	/// Marks the look as bought; BossCustomizationModel saves every unlocked look.
-	/// </summary>
 	public void SetToUnlocked()
 	{
 		isUnlocked = true;

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Where one boss part picture is stamped on the boss sheet, read from the
-/// BossCustomizationLayout atlas description. The picture's name and size are not kept: the
-/// stamping code finds the picture by its layout key and takes the size from the picture.
+/// Where one boss part picture is stamped on the boss sheet, from the BossCustomizationLayout atlas
+/// description.
 /// </summary>
 public class BossCustomizationLayout
 {

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The boss shields itself: it cannot be hurt while the state lasts, and a shield part put round its
-/// body soaks up the hits (SheildSphereCollisionProxy). The state ends after DEFEND_TIME, or at once
-/// when the shield is broken.
+/// The boss shields itself and cannot be hurt; the state ends after DEFEND_TIME, or at once when the
+/// shield is broken.
 /// </summary>
 public class BossDefendActionState : BossActionState
 {

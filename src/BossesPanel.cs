@@ -2,13 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The bosses tab of the main menu. Its top row holds the player's custom bosses (one slot per map,
-/// ten at most; BossController adds one as boss battles open new maps); below, one list of looks
-/// per customization category, with a preview of the boss beside them.
-/// Picking a custom boss makes it the player's boss; the picked one can be named and given a voice.
-/// Tapping a look puts it on the boss: an owned look on a custom boss is kept (and sent to the
-/// room); any other look is only tried on, and goes when the tab closes or the boss respawns. A look
-/// not owned can be bought with gold, diamonds, or by having enough boss trophies.
+/// The bosses tab of the main menu: the player's custom bosses, and the looks of each category. An
+/// owned look tapped on a custom boss is kept; any other is only tried on until the tab closes.
 /// </summary>
 public class BossesPanel : Singleton<BossesPanel>
 {
@@ -52,7 +47,6 @@ public class BossesPanel : Singleton<BossesPanel>
 
 	private List<CustomBossesItem> customBossItems;
 	private Dictionary<CustomBossesItem, CustomBossState> customBossStates = new Dictionary<CustomBossesItem, CustomBossState>();
-	// Custom bosses won since the player last picked them.
 	private HashSet<int> newCustomBosses = new HashSet<int>();
 
 	private void Start()
@@ -92,9 +86,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		UpdatePreview();
 	}
 
-	/// <summary>
-	/// Frees the icons and previews, and takes off the looks that were only tried on.
-	/// </summary>
 	public void BossTabClose()
 	{
 		if (!isOpen)
@@ -239,9 +230,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		}
 	}
 
-	/// <summary>
-	/// The coin funding panel has taken the diamonds for this look.
-	/// </summary>
 	public void BoughtThoughPanel(BossCustomizationCategory category, int customization)
 	{
 		UnlockLook(category, customization);
@@ -308,9 +296,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		RefreshCategoryItems(category);
 	}
 
-	/// <summary>
-	/// One item per look of the category, in the sheet's menu order, numbered from 1.
-	/// </summary>
 	private void BuildCategoryItems(BossCustomizationCategory category)
 	{
 		List<BossCustomizationInfo> infos = Singleton<BossCustomizationModel>.instance.GetOrderedCustomizationInfoFrom(category);
@@ -326,9 +311,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		categoryItems[category] = items;
 	}
 
-	/// <summary>
-	/// Owned state, prices (trophy progress changes) and which look the boss wears now.
-	/// </summary>
 	private void RefreshCategoryItems(BossCustomizationCategory category)
 	{
 		BossCustomizationModel model = Singleton<BossCustomizationModel>.instance;
@@ -463,9 +445,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		}
 	}
 
-	/// <summary>
-	/// Asks for a new name for the picked custom boss.
-	/// </summary>
 	private void RenameButtonClicked()
 	{
 		if (customBossIndex == -1)
@@ -497,9 +476,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		SendCustomizationChange(bossModel.GetCustomBoss(customBossIndex));
 	}
 
-	/// <summary>
-	/// Gives the picked custom boss the next voice, in BossVoiceID order (numbered from 1).
-	/// </summary>
 	private void VoiceButtonClicked()
 	{
 		if (customBossIndex == -1)
@@ -534,9 +510,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		}
 	}
 
-	/// <summary>
-	/// BossModel has just added a custom boss: its slot opens, marked new.
-	/// </summary>
 	public void AddCustomBossItem()
 	{
 		newCustomBosses.Add(Singleton<BossModel>.instance.GetCustomBossCount() - 1);
@@ -647,9 +620,6 @@ public class BossesPanel : Singleton<BossesPanel>
 		return null;
 	}
 
-	/// <summary>
-	/// Lets the room see the player's boss with its new look.
-	/// </summary>
 	private void SendCustomizationChange(BossInfo bossInfo)
 	{
 		GameController gameController = Singleton<GameController>.instance;

@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The boss's speech bubble. BossScript sets the text, places the bubble above the head and fades it
-/// in, then fades it out after a while; in between the bubble follows the head. The bubble is not a
-/// child of the boss, so it removes itself once the boss it belongs to is gone. A hidden bubble is
-/// only see-through, never inactive, so that it keeps watching its boss.
+/// The boss's speech bubble, following the head. It is not the boss's child, so it removes itself once
+/// its boss is gone; a hidden bubble is only see-through, so that it keeps watching.
 /// </summary>
 public class BubbleScript : MonoBehaviour
 {
@@ -64,7 +62,6 @@ public class BubbleScript : MonoBehaviour
 	{
 		if (hadBossTransform && bossTransform == null)
 		{
-			// The boss was destroyed: nothing left to speak for.
 			Destroy(gameObject);
 			return;
 		}

@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The boss chews on something that got into it (a parasite): a dumb face, a sputter and the head
-/// bobbing up and down until the chewing is over, about as long as the parasite takes to pop out.
+/// The boss chews on a parasite that got into it, its head bobbing until the parasite pops out.
 /// </summary>
 public class ChewBossActionState : BossActionState
 {
-	/// <summary>
-	/// Seconds between two bobs of the head.
-	/// </summary>
 	private const float CHEW_INTERVAL = 0.2f;
 
 	/// <summary>

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Something an explosion can set off (a weapon with canDetonateOtherObject calls Detonate): after
-/// detonationDelay it goes off, as the weapon on the same object if there is one, otherwise with
-/// its own effect, and is then recycled or destroyed.
+/// Something an explosion can set off: after detonationDelay it goes off, as the weapon on the same
+/// object if there is one, otherwise with its own effect.
 /// </summary>
 public class DetonatableObject : MonoBehaviour
 {

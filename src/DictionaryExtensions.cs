@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 public static class DictionaryExtensions
 {
-	/// <summary>
-	/// Copies every entry of source into target; a key already in target takes the source's value.
-	/// </summary>
 	public static void AddRange<TKey, TValue>(this Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source)
 	{
 		if (source == null)

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Lets a finger drag an object's Rigidbody: a touch that begins on the object holds it, the body is
-/// pulled towards the finger every physics step, and letting go throws it with the speed it has. A
-/// boss part being dragged tells its boss, so the boss does not stand itself up meanwhile.
+/// Lets a finger drag an object's Rigidbody and throw it on release. A dragged boss part tells its
+/// boss, so the boss does not stand itself up meanwhile.
 /// </summary>
 public class DraggableObject : MonoBehaviour
 {
@@ -25,9 +24,6 @@ public class DraggableObject : MonoBehaviour
 
 	public bool isBeingDragged { get; private set; }
 
-	/// <summary>
-	/// The body's own drag, given back when it is let go.
-	/// </summary>
 	public float origDrag { get; private set; }
 
 	protected Rigidbody draggedRigidbody;
@@ -188,9 +184,6 @@ public class DraggableObject : MonoBehaviour
 		bodyPart.bossScript.SetBeingDragged(anyHeld);
 	}
 
-	/// <summary>
-	/// Lets go of a held object as if the finger were lifted where it last was.
-	/// </summary>
 	public void ResetTouch()
 	{
 		if (isBeingDragged)
@@ -201,8 +194,7 @@ public class DraggableObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turns dragging on or off; with a time above zero the change comes only after that many
-	/// seconds. Turning it off lets go of a held object.
+	/// With a time above zero the change comes only after that many seconds.
 	/// </summary>
 	public void SetDraggable(bool draggable, float disableTime = 0f)
 	{

@@ -14,10 +14,8 @@ public enum DroppedItemType
 }
 
 /// <summary>
-/// A pickup dropped on the stage: a coin, diamond, heart or boss trophy (GotchaBall and the coins
-/// build on it). StageController hands every touch to ItemTouched; a touch close enough collects the
-/// item, which flies to its counter on the HUD and then pays out. An item left alone collects itself
-/// after autoCollectTime, so nothing dropped is lost.
+/// A pickup dropped on the stage (coin, diamond, heart, boss trophy). A touch collects it and it flies
+/// to its HUD counter; an item left alone collects itself after autoCollectTime.
 /// </summary>
 public class DroppedItem : MonoBehaviour
 {
@@ -52,8 +50,7 @@ public class DroppedItem : MonoBehaviour
 	private Coroutine flyRoutine;
 
 	/// <summary>
-	/// Places the item, pops it out with a random push and lets it be collected. count is how much
-	/// of its kind it holds.
+	/// count is how much of its kind the item holds.
 	/// </summary>
 	public virtual void Initialize(Vector3 position, int count)
 	{
@@ -96,9 +93,6 @@ public class DroppedItem : MonoBehaviour
 		return new Vector3(Random.Range(-3f, 3f), Random.Range(10f, 15f), 0f);
 	}
 
-	/// <summary>
-	/// Collects the item if the touch landed within touchRadius of it.
-	/// </summary>
 	public void ItemTouched(Vector3 position)
 	{
 		if (collecting || !gameObject.activeInHierarchy)
@@ -118,9 +112,6 @@ public class DroppedItem : MonoBehaviour
 		Collect();
 	}
 
-	/// <summary>
-	/// Starts the flight to the HUD; the item pays out when it arrives.
-	/// </summary>
 	public void Collect()
 	{
 		if (collecting)
@@ -139,8 +130,7 @@ public class DroppedItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pays out every item on the stage at once, those in flight included (the stage is about to
-	/// go). Pooled items that are switched off stay listed for later.
+	/// Pays out every item on the stage at once, as the stage is about to go.
 	/// </summary>
 	public static void CollectAllItemsNow()
 	{
@@ -344,17 +334,13 @@ public class DroppedItem : MonoBehaviour
 		return icon != null ? icon : counter.transform;
 	}
 
-	/// <summary>
-	/// Takes the collected item off the stage.
-	/// </summary>
 	protected virtual void RemoveItem()
 	{
 		Destroy(gameObject);
 	}
 
 	/// <summary>
-	/// Clears the item when its object is recycled or destroyed by its owner: no longer listed,
-	/// timers and flight stopped, physics as before.
+	/// Clears the item when its object is recycled or destroyed by its owner.
 	/// </summary>
 	public void OnDestroyCoin()
 	{

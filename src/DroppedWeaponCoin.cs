@@ -1,10 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The pick-up side of a thrown coin weapon: the coin can be tapped while it is on the stage and
-/// then flies to the gold counter like a dropped coin. The weapon moves and times the coin itself,
-/// so it is neither placed, launched nor collected automatically here, and once collected it goes
-/// back to the weapon's pool instead of being destroyed.
+/// The pick-up side of a thrown coin weapon. The weapon moves and times the coin, and a collected coin
+/// goes back to the weapon's pool.
 /// </summary>
 public class DroppedWeaponCoin : DroppedCoin
 {

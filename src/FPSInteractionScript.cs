@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Stage prop behind the boss that first-person guns can shoot (collider tagged "FPSInteraction"):
-/// each hit shows hitPrefab and takes damage off its health; at zero it breaks, showing
-/// breakPrefab and hiding itself.
+/// Stage prop behind the boss that first-person guns can shoot (tagged "FPSInteraction"); it breaks
+/// when its health is gone.
 /// </summary>
 public class FPSInteractionScript : MonoBehaviour
 {

@@ -2,17 +2,13 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The HUD's quick weapon bar: its "Button" child slides out a row of the weapons used last, most
-/// recent first, and tapping one selects it without opening the main menu. The HUD keeps the panel
-/// hidden until a weapon is unlocked; opening it the first time ends the narrator's favourites hint.
+/// The HUD's quick weapon bar: the weapons used last, most recent first; tapping one selects it
+/// without opening the main menu.
 /// </summary>
 public class FavouritesPanelScript : MonoBehaviour
 {
 	private const float SLIDE_TIME = 0.2f;
 
-	/// <summary>
-	/// The child named "Button" that opens and closes the row.
-	/// </summary>
 	public tk2dUIItem button;
 	public GameObject slotsContainer;
 	public Vector3 slotsOpenPosition;

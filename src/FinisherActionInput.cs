@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One timed finisher prompt on the HUD. FinisherController creates one per action type and moves
-/// it on screen for each prompt of that type. A Tap prompt is done by tapping it, a Swipe prompt by
-/// swiping in its direction (MultiTapFinisherActionInput handles mashing). When done, it pays its
-/// reward and reports to FinisherController.FinisherActionCompleted; when its time runs out it
-/// reports FinisherActionTimedOut.
+/// One timed finisher prompt on the HUD, done by a tap or by a swipe in its direction. FinisherController
+/// creates one per action type and moves it on screen for each prompt of that type.
 /// </summary>
 public class FinisherActionInput : MonoBehaviour
 {
@@ -47,9 +44,6 @@ public class FinisherActionInput : MonoBehaviour
 	private bool completeAfterAnimation;
 	private Vector3 failOutPosition;
 
-	/// <summary>
-	/// Called once after the prompt is created; it leaves the prompt inactive where it is.
-	/// </summary>
 	public virtual void Initialize(FinisherController owner, FinisherActionType type)
 	{
 		ownerFinisherController = owner;
@@ -62,8 +56,7 @@ public class FinisherActionInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the prompt up at inPosition (a Tap prompt moved on by its "pos" parameter, a Swipe prompt
-	/// turned to its "dir") and starts its timer.
+	/// A Tap prompt is moved on by its "pos" parameter, a Swipe prompt turned to its "dir".
 	/// </summary>
 	public virtual void ActivateActionInput(Vector3 inPosition, float actionTime, float actionReward, Dictionary<string, object> parameters)
 	{
@@ -101,9 +94,6 @@ public class FinisherActionInput : MonoBehaviour
 		ListenToTouches(true);
 	}
 
-	/// <summary>
-	/// Takes the prompt down and parks it at outPosition.
-	/// </summary>
 	public virtual void DeactivateActionInput(Vector3 outPosition)
 	{
 		isActive = false;
@@ -136,10 +126,6 @@ public class FinisherActionInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The prompt is done: it plays anim (if the input animation has it) and then pays out through
-	/// ActionComplete.
-	/// </summary>
 	protected void CompleteActionWithAnimation(FinisherInputAnimations anim)
 	{
 		if (!isActive)
@@ -159,9 +145,6 @@ public class FinisherActionInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Pays the prompt's reward and tells the controller, which takes the prompt down.
-	/// </summary>
 	protected virtual void ActionComplete()
 	{
 		int reward = (int)actionReward;

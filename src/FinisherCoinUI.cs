@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The "+coins" number that pops up where a finisher prompt was completed: it rises, fades out
-/// over the second half of its life and then removes itself.
+/// The "+coins" number that pops up where a finisher prompt was completed.
 /// </summary>
 public class FinisherCoinUI : MonoBehaviour
 {
@@ -13,8 +12,7 @@ public class FinisherCoinUI : MonoBehaviour
 	/// </summary>
 	public float riseDistance = 1f;
 	/// <summary>
-	/// Depth step per prompt still waiting in the group, so the later (newer) numbers of a group
-	/// are drawn over the earlier ones.
+	/// Depth step per prompt still waiting in the group, so the newer numbers are drawn over the earlier.
 	/// </summary>
 	public float depthStepPerRemainingPrompt = 0.1f;
 
@@ -57,7 +55,6 @@ public class FinisherCoinUI : MonoBehaviour
 
 		if (coinsText != null)
 		{
-			// Fully visible for the first half, then fades to nothing.
 			Color color = startColor;
 			color.a = startColor.a * Mathf.Clamp(2f - 2f * progress, 0f, 1f);
 			coinsText.color = color;

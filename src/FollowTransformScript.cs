@@ -14,9 +14,6 @@ public class FollowTransformScript : MonoBehaviour
 	private Vector3 offset;
 	private bool hasOffset;
 
-	/// <summary>
-	/// Follows t from now on, keeping the offset the object has from it at this moment.
-	/// </summary>
 	public void SetFollowTransform(Transform t)
 	{
 		target = t;

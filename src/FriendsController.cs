@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps the party (the other players in the player's multiplayer room, with what each sent on
-/// joining) and opens the friends panel that shows it. MultiplayerController adds and removes the
-/// players; the party empties whenever the player is back to playing alone.
+/// Keeps the party (the other players in the player's multiplayer room) and opens the friends panel.
+/// The party empties whenever the player is back to playing alone.
 /// </summary>
 public class FriendsController : Singleton<FriendsController>
 {
@@ -64,9 +63,6 @@ public class FriendsController : Singleton<FriendsController>
 		ShowFriendsPanel(true);
 	}
 
-	/// <summary>
-	/// The panel is made the first time it is shown and kept afterwards.
-	/// </summary>
 	public void ShowFriendsPanel(bool show)
 	{
 		if (show)
@@ -83,9 +79,6 @@ public class FriendsController : Singleton<FriendsController>
 		}
 	}
 
-	/// <summary>
-	/// Login names of the party, in joining order.
-	/// </summary>
 	public List<string> GetPartyMembers()
 	{
 		return new List<string>(partyOrder);

@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The friends panel: who is in the player's room, the room's ID to give to friends, a button that
-/// opens a friends' room, one that joins a friend's room by its ID, and the random matching switch.
-/// It slides in and out of the screen; FriendsController shows and hides it.
+/// The friends panel: who is in the player's room, its ID to give to friends, joining a friend's room
+/// by its ID, and the random matching switch.
 /// </summary>
 public class FriendsPanel : MonoBehaviour
 {
@@ -56,9 +55,6 @@ public class FriendsPanel : MonoBehaviour
 		GHTool.MoveTo(gameObject, hiddenPosition, SLIDE_TIME);
 	}
 
-	/// <summary>
-	/// Redraws the party, the room ID and state and the random matching switch.
-	/// </summary>
 	public void Refresh()
 	{
 		FriendsController friends = Singleton<FriendsController>.instance;

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// Tweens (move, rotate, scale, fade, pulse, shake over time with EZ GUI's easing curves), sprite
-/// swaps and small conversions.
-/// Tweens work on local position, local euler angles and local scale. A new tween of the same kind
-/// on an object replaces the one running there; a tween stops when its object is destroyed.
+/// Tweens with EZ GUI's easing curves, sprite swaps and small conversions. A new tween of the same kind
+/// on an object replaces the one running there.
 /// </summary>
 public static class GHTool
 {
@@ -92,12 +90,8 @@ public static class GHTool
 	}
 
 	/// <summary>
-	/// Slides the object to its UILocationInfo "in" place (the iPad one on iPads) with that info's
-	/// easing, duration and delay.
-	/// The place is in screen units of the camera that shows the object: (0, 0) is the centre of
-	/// the screen, x = ±1 its right/left edge, y = ±1 its top/bottom edge. The info's anchor names
-	/// the point of the object (by its collider's bounds) that is put there, so a wall anchored
-	/// CenterRight at x = -1.01 lies just outside the left edge.
+	/// Slides the object to its UILocationInfo "in" place, in screen units: (0, 0) is the centre, ±1 the
+	/// edges. The info's anchor names the point of the object that is put there.
 	/// </summary>
 	public static void MoveIn(GameObject go)
 	{
@@ -121,9 +115,6 @@ public static class GHTool
 
 	#region Rotate
 
-	/// <summary>
-	/// Turns the shorter way round to the given local euler angles.
-	/// </summary>
 	public static void RotateTo(GameObject go, Vector3 euler, float time)
 	{
 		Transform t = go.transform;
@@ -167,8 +158,7 @@ public static class GHTool
 	}
 
 	/// <summary>
-	/// Rocks the object's euler angles by ±magnitude, oscillations times over duration, after
-	/// delay, and leaves it as it was.
+	/// Rocks the object's euler angles by ±magnitude and leaves it as it was.
 	/// </summary>
 	public static void Shake(GameObject go, Vector3 magnitude, float oscillations, float duration, float delay)
 	{
@@ -246,8 +236,7 @@ public static class GHTool
 	#region Fade
 
 	/// <summary>
-	/// Fades the alpha of the object's tk2d sprites and text meshes and EZ GUI texts (or, with none
-	/// of those, its renderer's material); an object with nothing to fade has its children faded.
+	/// An object with nothing to fade has its children faded.
 	/// </summary>
 	public static void FadeTo(GameObject go, float alpha, float time)
 	{
@@ -367,9 +356,6 @@ public static class GHTool
 		sprite.SetSprite(spriteName);
 	}
 
-	/// <summary>
-	/// Sets the picture of the tk2d sprite on the object, or else of the first one below it.
-	/// </summary>
 	public static void ChangeSprite(GameObject go, string spriteName)
 	{
 		tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
@@ -448,9 +434,6 @@ public static class GHTool
 		}
 	}
 
-	/// <summary>
-	/// Every occurrence of find in source becomes replace.
-	/// </summary>
 	public static string ReplaceStringInString(string source, string find, string replace)
 	{
 		if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(find))
@@ -460,9 +443,6 @@ public static class GHTool
 		return source.Replace(find, replace ?? string.Empty);
 	}
 
-	/// <summary>
-	/// Component-wise a / b.
-	/// </summary>
 	public static Vector3 DivideBy(Vector3 a, Vector3 b)
 	{
 		return new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
@@ -512,7 +492,6 @@ public static class GHTool
 
 		if (time <= 0f && delay <= 0f)
 		{
-			// Nothing to animate: the change is made now.
 			begin();
 			if (onStart != null)
 			{
@@ -644,7 +623,6 @@ public static class GHTool
 		return new Vector3(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t, from.z + (to.z - from.z) * t);
 	}
 
-	// The signed turn of at most half a circle that takes angle from to angle to.
 	private static float ShortestAngle(float from, float to)
 	{
 		float delta = (to - from) % 360f;
@@ -659,7 +637,6 @@ public static class GHTool
 		return delta;
 	}
 
-	// Where an object goes to put its anchor point at screenPos (in screen units, see MoveIn).
 	private static Vector3 ScreenAnchoredPosition(GameObject go, Vector3 screenPos, UILocationInfo.Anchor anchor)
 	{
 		Camera cam = ViewingCamera(go);

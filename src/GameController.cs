@@ -35,7 +35,7 @@ public class GameController : Singleton<GameController>
 	public Action<int, int> BossFinisherActionCompleted;
 
 	/// <summary>
-	/// The start of the game: hot-updates the data sheets, loads the last stage, then plays the intro
+	/// The start of the game: updates the data sheets, loads the last stage, then plays the intro
 	/// tutorial the first time or brings back the last boss.
 	/// </summary>
 	void Start()

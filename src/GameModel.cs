@@ -50,9 +50,6 @@ public class GameModel : Singleton<GameModel>
 		return longSide / shortSide < IPAD_MAX_ASPECT;
 	}
 
-	/// <summary>
-	/// The shader LWF sprites are drawn with, found once.
-	/// </summary>
 	public static Shader GetLWFShader()
 	{
 		if (lwfShader == null)

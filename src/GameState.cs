@@ -1,8 +1,6 @@
 /// <summary>
-/// Only Map (MapController) and InGame (StageController) are ever set. Game, PlayingGame, Menu and
-/// mainMenu name the same in-game state: the HUD answers InGame as Game, a boss battle runs on through
-/// an open menu (HUD keeps the menu as its own flag, mainMenuOpen), and weapons are picked from that
-/// menu while a stage is loaded.
+/// Only Map and InGame are ever set; Game, PlayingGame, Menu and mainMenu name the same in-game state
+/// (the HUD keeps an open menu as its own flag).
 /// </summary>
 public enum GameState
 {

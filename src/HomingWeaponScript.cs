@@ -10,9 +10,6 @@ public class HomingWeaponScript : WeaponScript
 	public BodyPartType bodyPartToHomeTo = BodyPartType.Head;
 	public float maximumSpeed = 10f;
 	public float maxSeekRotationSpeed = 3f;
-	/// <summary>
-	/// Turns the sprite to face where it flies.
-	/// </summary>
 	public bool lookRotation = true;
 
 	protected Rigidbody thisRigidbody;

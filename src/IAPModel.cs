@@ -4,9 +4,8 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// In-app purchases of diamonds through Google Play. The store's products give the prices shown, the
-/// list prices until it has answered. A purchase is granted only when the store reports it paid. The
-/// player's purchase count and spending are saved; a player who has bought nothing is shown ads.
+/// In-app purchases of diamonds through Google Play; a purchase is granted only when the store reports
+/// it paid. A player who has bought nothing is shown ads.
 /// </summary>
 public class IAPModel : Singleton<IAPModel>, ISavable
 {
@@ -72,9 +71,6 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 		iapSpendingInUSD = saveDict.GetValueOrDefault<float>("iapSpendingInUSD", 0f);
 	}
 
-	/// <summary>
-	/// Diamonds an item gives.
-	/// </summary>
 	public static int GetIAPAmount(IAPItem item)
 	{
 		switch (item)
@@ -132,9 +128,6 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 		return iapPurchaseCount == 0;
 	}
 
-	/// <summary>
-	/// Asks the store to sell the item; the diamonds come when it reports the purchase paid.
-	/// </summary>
 	public void PurchaseIAP(IAPItem item, PurchaseType purchaseType, string itemName)
 	{
 		purchasingItem = item;
@@ -144,8 +137,7 @@ public class IAPModel : Singleton<IAPModel>, ISavable
 	}
 
 	/// <summary>
-	/// Developer check of the store setup: asks the store for the products again; each one it lists
-	/// is logged.
+	/// Developer check of the store setup: each product the store lists is logged.
 	/// </summary>
 	public void TestAndroidIAP()
 	{

@@ -4,17 +4,8 @@ using MiniJSON;
 using UnityEngine;
 
 /// <summary>
-/// The game's component around an LWF movie. It loads the movie from Resources (animationBytesPath,
-/// its atlas from animationTextureFolder), plays the movie's labelled clips by name (now, after the
-/// current one through a queue, or as the default), steps the frames every Update and reports the
-/// start and the end of each clip through animationStartDelegate / animationCompleteDelegate.
-///
-/// The clips of a movie (label, first frame, frame count) come from its clip table, a JSON text
-/// asset at animationFlagsPath (or "AnimationFlags" beside the movie):
-///   { "frameRate": 30, "totalFrames": 120,
-///     "animations": [ { "animation": "Idle", "startFrame": 0, "frameCount": 20 }, ... ],
-///     "trackedItem": [ { "frame": 12, "x": 0.1, "y": 0.4, "z": 0, "rotation": 35 }, ... ] }
-/// frameRate, totalFrames and trackedItem (where the movie's tracked item is on a frame) are optional.
+/// The game's component around an LWF movie: plays its labelled clips by name, now or queued. The clips
+/// come from a JSON table at animationFlagsPath (or "AnimationFlags" beside the movie).
 /// </summary>
 public class LWFSprite : MonoBehaviour
 {
@@ -78,9 +69,6 @@ public class LWFSprite : MonoBehaviour
 		get { return clip; }
 	}
 
-	/// <summary>
-	/// Name of the clip last started (kept after it ends); empty before any clip.
-	/// </summary>
 	public string currentAnimation
 	{
 		get { return currentAnimationName; }
@@ -101,7 +89,6 @@ public class LWFSprite : MonoBehaviour
 	}
 
 	/// <summary>
-	/// (Re)loads the movie from the current paths, e.g. after the texture folder was changed.
 	/// A clip asked for before the movie was there starts over once it is loaded.
 	/// </summary>
 	public virtual void Initialize()
@@ -160,10 +147,6 @@ public class LWFSprite : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Plays frameCount frames from startFrame, loops times (0 = until something else plays), as
-	/// an unnamed clip.
-	/// </summary>
 	public void PlayLoopedClip(int startFrame, int frameCount, int loops)
 	{
 		animationQueue.Clear();
@@ -198,9 +181,6 @@ public class LWFSprite : MonoBehaviour
 		PlayLoopedClip(0, totalFrames, 0);
 	}
 
-	/// <summary>
-	/// Pauses on the frame shown; the clip and the queue are kept.
-	/// </summary>
 	public void Stop()
 	{
 		playing = false;
@@ -331,9 +311,6 @@ public class LWFSprite : MonoBehaviour
 		return animationInfos.ContainsKey(anim.ToString());
 	}
 
-	/// <summary>
-	/// The clip's frames in the loaded movie, or null when the movie has no such clip.
-	/// </summary>
 	public LWFAnimationInfo GetLWFAnimationInfo(Enum anim)
 	{
 		return GetLWFAnimationInfo(anim.ToString());
@@ -399,9 +376,6 @@ public class LWFSprite : MonoBehaviour
 		return Vector3.zero;
 	}
 
-	/// <summary>
-	/// The tracked item's rotation on the frame shown, as Euler angles.
-	/// </summary>
 	public Vector3 GetTrackeItemRotation()
 	{
 		Vector3 rotation;
@@ -467,8 +441,7 @@ public class LWFSprite : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The movie draws through a MeshRenderer on this object, textured with the atlas named like
-	/// the movie file in animationTextureFolder.
+	/// The atlas is named like the movie file, in animationTextureFolder.
 	/// </summary>
 	private void SetUpRenderer()
 	{

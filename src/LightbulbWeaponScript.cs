@@ -11,9 +11,6 @@ public class LightbulbWeaponScript : WeaponScript
 	/// </summary>
 	public int[] hitsToPowerUp = new int[] { 3, 2 };
 	public float poweredUpTime = 8f;
-	/// <summary>
-	/// Shown only while the bulb is lit.
-	/// </summary>
 	public GameObject poweredUpGlow;
 	public AudioClip powerUpSound;
 

@@ -3,10 +3,8 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// The loading screen shown while a stage or map loads: a curtain that drops in front of the view
-/// (LoadingAnimationInDone, the load can start behind it) and drops on out of the view when asked to
-/// hide (LoadingAnimationOutDone, the HUD then destroys it). A hide asked for while the curtain is
-/// still coming in waits for it, and the curtain stays down a moment so it never just flashes.
+/// The loading screen: a curtain drops in front of the view while a stage or map loads, and on out of
+/// it when hidden. It stays down a moment so it never just flashes.
 /// </summary>
 public class LoadingAnimationScript : MonoBehaviour
 {
@@ -68,7 +66,6 @@ public class LoadingAnimationScript : MonoBehaviour
 		state = LoadingState.MovingIn;
 		Transform moving = GetCurtain();
 		shownPosition = moving.localPosition;
-		// Starts one screen height above where it rests.
 		yield return StartCoroutine(Slide(moving, shownPosition + Vector3.up * GetScreenHeight(), shownPosition));
 
 		state = LoadingState.Shown;

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Device notifications while the game is in the background: a weapon's assembly finishing and the
-/// crown boss appearing. RegisterLocalNotifications asks the device for permission (once granted it
-/// is remembered); the notifications are scheduled when the app goes to the background and
-/// cancelled when it comes back. This build has no device notification service, so the schedule
-/// is only kept here.
+/// Device notifications of a weapon's assembly finishing and of the crown boss, scheduled when the app
+/// goes to the background and cancelled when it comes back.
 /// </summary>
 public class LocalNotificationController : Singleton<LocalNotificationController>
 {

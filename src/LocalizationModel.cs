@@ -34,10 +34,6 @@ public class LocalizationModel : Singleton<LocalizationModel>
 	private Language language = Language.English;
 	private Dictionary<string, InfoDocRow> rows;
 
-	/// <summary>
-	/// Setting it keeps the choice for the next start and tells everyone through
-	/// GameController.LanguageChangedDelegate.
-	/// </summary>
 	public Language currentLanguage
 	{
 		get { return language; }
@@ -97,9 +93,8 @@ public class LocalizationModel : Singleton<LocalizationModel>
 	}
 
 	/// <summary>
-	/// Gives the text mesh a font that has the current language's letters. With useRegularFont a
-	/// Latin-script text takes the game's regular font; without, it keeps its own styled font, which
-	/// is only replaced for scripts it lacks.
+	/// Without useRegularFont a text keeps its own styled font, unless the language's script needs
+	/// another.
 	/// </summary>
 	public void SetFont(tk2dTextMesh textMesh, bool useRegularFont = true)
 	{

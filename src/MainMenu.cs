@@ -1,10 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The frame of the main menu: its background, title and the pieces that belong to one tab only.
-/// The HUD moves the three tab panels in and out and calls the matching Set...Layout when a tab
-/// comes on; the tab buttons themselves are the toggle group under "Top/Tabs" (weapons, bosses,
-/// store).
+/// The frame of the main menu: its background, title and the pieces of one tab only. The HUD calls the
+/// matching Set...Layout when a tab comes on.
 /// </summary>
 public class MainMenu : MonoBehaviour
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// A talk bubble over a boss on the map ("Fight Me!"): it pops up above the boss it is parented to,
-/// stays a few seconds and shrinks away, destroying itself.
+/// A talk bubble over a boss on the map ("Fight Me!") that pops up for a few seconds.
 /// </summary>
 public class MapBubbleScript : MonoBehaviour
 {

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A building on a map: the stage it leads to, and the spots where that stage's bosses stand. When
-/// the map comes up it places the stage's bosses on those spots (MapController decides which bosses
-/// show) and marks the building locked while its stage is.
+/// A building on a map: the stage it leads to and the spots where that stage's bosses stand. It shows
+/// as locked while its stage is.
 /// </summary>
 public class MapBuildingScript : MonoBehaviour
 {

@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The strip of map buttons under the map, one per map in the MapInfo sheet in MapID order. It can
-/// be moved down out of the way (the narrator does so while it shows a tutorial) and back up, also
-/// by the player with its handle.
+/// The strip of map buttons under the map, one per map in MapID order. It can be moved down out of the
+/// way (the narrator does so for a tutorial) and back up.
 /// </summary>
 public class MapSelectorScript : MonoBehaviour
 {
@@ -47,7 +46,7 @@ public class MapSelectorScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Redraws every button (lock, current map); the map now shown counts as viewed.
+	/// The map now shown counts as viewed.
 	/// </summary>
 	public void UpdateAllButtons()
 	{

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Short messages over the HUD: text notifications stacked down from the top centre, each fading
-/// after a few seconds, and the fairy's reward pop-ups with a countdown badge for timed bonuses.
-/// The prefabs are set in the inspector.
+/// Short messages over the HUD: text notifications stacked from the top, each fading after a few
+/// seconds, and the fairy's reward pop-ups.
 /// </summary>
 public class NotificationModel : Singleton<NotificationModel>
 {
@@ -21,9 +20,6 @@ public class NotificationModel : Singleton<NotificationModel>
 	public List<FairyNotificationScript> allFairyNotifications = new List<FairyNotificationScript>();
 	public List<FairyTimerNotificationScript> allFairyTimeNotifications = new List<FairyTimerNotificationScript>();
 
-	/// <summary>
-	/// Newest first.
-	/// </summary>
 	private List<CenterNotificationContainer> allCenterNotifications = new List<CenterNotificationContainer>();
 
 	void Update()
@@ -50,9 +46,6 @@ public class NotificationModel : Singleton<NotificationModel>
 		}
 	}
 
-	/// <summary>
-	/// Shows text (a localization key or plain text) in the centre of the HUD.
-	/// </summary>
 	public void CreateNotification(string text)
 	{
 		GameObject notificationGO = Instantiate(centerNotificationPrefab) as GameObject;

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Entry point for the weapons and stage props that count towards objectives. Progress counts
-/// only once objectives are open to the player; a newly completed objective lights the HUD's
-/// objective check mark.
+/// Entry point for the weapons and stage props that count towards objectives. Nothing counts until
+/// objectives are open to the player.
 /// </summary>
 public class ObjectiveController : Singleton<ObjectiveController>
 {

@@ -47,9 +47,6 @@ public class ObjectiveInfo
 		return isCompleted() && !isCollected;
 	}
 
-	/// <summary>
-	/// Progress is kept between 0 and the total.
-	/// </summary>
 	public void SetProgress(int progress)
 	{
 		if (progress < 0)

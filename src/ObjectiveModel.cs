@@ -2,16 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the objectives from the ObjectiveInfo sheet and the player's progress on them. A few
-/// objectives are active at a time, taken in sheet order; only active ones gain progress. A
-/// completed objective stays active until its rewards are collected, then the next one in the
-/// sheet takes its place.
+/// The objectives of the ObjectiveInfo sheet and the player's progress. A few are active at a time, in
+/// sheet order; a completed one stays until its rewards are collected, then the next takes its place.
 /// </summary>
 public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 {
-	/// <summary>
-	/// How many objectives are offered at once.
-	/// </summary>
 	public const int ACTIVE_OBJECTIVE_COUNT = 3;
 
 	private List<ObjectiveInfo> allObjectiveInfo;
@@ -155,9 +150,6 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 		}
 	}
 
-	/// <summary>
-	/// Null for an objective that is not in the sheet.
-	/// </summary>
 	public ObjectiveInfo GetObjectiveInfo(ObjectiveID objectiveID)
 	{
 		Initialize();
@@ -186,9 +178,6 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 		return activeObjectives.Contains(objectiveID);
 	}
 
-	/// <summary>
-	/// How many active objectives wait for their rewards to be collected.
-	/// </summary>
 	public int GetCollectableCount()
 	{
 		Initialize();
@@ -217,9 +206,6 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 		return info.isCompleted();
 	}
 
-	/// <summary>
-	/// Sets the progress of an active, unfinished objective. True only when this call completes it.
-	/// </summary>
 	public bool SetProgress(ObjectiveID objectiveID, int progress)
 	{
 		ObjectiveInfo info = GetProgressableObjective(objectiveID);
@@ -245,10 +231,6 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 		return info;
 	}
 
-	/// <summary>
-	/// Pays the rewards of a completed active objective and offers the next one in its place.
-	/// False when the objective is not collectable.
-	/// </summary>
 	public bool CollectObjective(ObjectiveID objectiveID)
 	{
 		ObjectiveInfo info = GetObjectiveInfo(objectiveID);
@@ -284,8 +266,7 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 	}
 
 	/// <summary>
-	/// Completes an active objective for its skip price in diamonds; the rewards still have to be
-	/// collected. Without enough diamonds the diamond funding panel opens and false is returned.
+	/// Completes an active objective for diamonds; the rewards still have to be collected.
 	/// </summary>
 	public bool SkipObjective(ObjectiveID objectiveID)
 	{
@@ -307,9 +288,6 @@ public class ObjectiveModel : Singleton<ObjectiveModel>, ISavable
 		return true;
 	}
 
-	/// <summary>
-	/// Clears all progress and collections and offers the first objectives again.
-	/// </summary>
 	public void ResetObjectives()
 	{
 		Initialize();

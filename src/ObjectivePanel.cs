@@ -3,9 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// The objectives panel: one card per objective on offer. Tapping a card's button collects a
-/// completed objective (the rewards fly off and the next objective takes its place) or skips an
-/// unfinished one for diamonds.
+/// The objectives panel: one card per objective on offer, whose button collects a completed objective
+/// or skips an unfinished one for diamonds.
 /// </summary>
 public class ObjectivePanel : PanelScript
 {
@@ -96,9 +95,6 @@ public class ObjectivePanel : PanelScript
 		isCollecting = false;
 	}
 
-	/// <summary>
-	/// One card per objective on offer, stacked from the top.
-	/// </summary>
 	private void BuildContainers()
 	{
 		foreach (ObjectiveContainer old in containers)

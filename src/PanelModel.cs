@@ -4,9 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Creates the game's pop-up panels from their prefabs under Resources/Prefabs/Panels, fills them in
-/// and wires their buttons to the caller's handlers, and keeps the list of panels that are open.
-/// Panels are placed under the HUD, in front of it, each new one in front of those already open.
+/// Creates the game's pop-up panels from Resources/Prefabs/Panels and keeps the list of those open.
+/// Each new panel is placed in front of the HUD and of the panels already open.
 /// </summary>
 public class PanelModel : Singleton<PanelModel>
 {
@@ -73,8 +72,8 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Number of panels on screen. Panels destroyed without going through RemovePanel (a prefab
-	/// without a PanelScript) drop out here, as Unity's null check turns true for them.
+	/// Panels destroyed without going through RemovePanel drop out here, as Unity's null check turns
+	/// true for them.
 	/// </summary>
 	private static int GetOpenPanelCount()
 	{
@@ -114,9 +113,8 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// message and title are localization keys or text already localized (a missing key reads as
-	/// itself); a null title keeps the prefab's. needToAutoExpand goes to SetDescription, whose
-	/// parameter of the same name and default it is.
+	/// message and title are localization keys or text already localized; a null title keeps the
+	/// prefab's.
 	/// </summary>
 	public AlertPanelScript CreateConfirmationPanel(AlertPanelScript.YesButtonDelegate yesDelegate, AlertPanelScript.NoButtonDelegate noDelegate, AlertPanelScript.CloseButtonDelegate closeDelegate, string message, string title = null, bool needToAutoExpand = true)
 	{
@@ -163,7 +161,6 @@ public class PanelModel : Singleton<PanelModel>
 	public void CreateMapLockedPanel(MapInfo mapInfo)
 	{
 		LocalizationModel localization = LocalizationModel.instance;
-		// For example 3 trophies against 10 needed: "... 10 ..." then "3 / 10".
 		string message = GHTool.ReplaceStringInString(localization.GetLocalizedString("MAP_LOCKED_DESC"), "[XXX]", mapInfo.badgesRequired.ToString());
 		message += "\n" + (int)Singleton<PlayerModel>.instance.bossTrophies + " / " + mapInfo.badgesRequired;
 		AlertPanelScript panel = CreateAlertPanel(message, AlertPanelSize.Normal);
@@ -180,9 +177,6 @@ public class PanelModel : Singleton<PanelModel>
 		CreateCoinFundingPanelScript().InitializeWeaponPanel(weapon);
 	}
 
-	/// <summary>
-	/// Not enough gold to paint a weapon: coinNeeded is the shortfall.
-	/// </summary>
 	public void CreateCoinFundingPanel(int coinNeeded)
 	{
 		CreateCoinFundingPanelScript().InitializeEditPanel(coinNeeded);
@@ -194,8 +188,7 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Not enough gold for a boss customization: the panel sells it for diamonds and reports back
-	/// through BossesPanel.BoughtThoughPanel.
+	/// Not enough gold for a boss customization: the panel sells it for diamonds.
 	/// </summary>
 	public void CreateCustomizationFundingPanel(BossCustomizationCategory category, int customization)
 	{
@@ -203,8 +196,8 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Not enough diamonds: offers the diamond pack through the store. The purchase type and item
-	/// name are what the diamonds were wanted for, passed on for the purchase records.
+	/// Not enough diamonds: offers the diamond pack. The purchase type and item name are what the
+	/// diamonds were wanted for.
 	/// </summary>
 	public void CreateDiamondFundingPanel(int diamondNeeded, PurchaseType purchaseType, string itemName)
 	{
@@ -226,9 +219,8 @@ public class PanelModel : Singleton<PanelModel>
 
 	#region Rewards
 	/// <summary>
-	/// diamonds and hearts are the whole reward of the level; droppedDiamonds and droppedHearts are
-	/// the share PlayerModel did not credit, which falls from the boss as pickups once the panel is
-	/// closed.
+	/// droppedDiamonds and droppedHearts are the share of the reward not credited, which falls from the
+	/// boss as pickups once the panel is closed.
 	/// </summary>
 	public void CreateLevelUpPanel(int level, float prevBonusEarnRate, float bonusEarnRate, int diamonds, int hearts, int droppedDiamonds, int droppedHearts)
 	{
@@ -337,8 +329,7 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Slides up the panel of a map boss: its rewards and a play button for its stage. Only one is
-	/// up at a time; it sits under the tapped boss, kept inside the screen.
+	/// Only one map boss panel is up at a time, under the tapped boss and kept inside the screen.
 	/// </summary>
 	public void CreateMapBuildingInfoPanel(Vector3 position, StageID stage, BossID boss)
 	{
@@ -367,8 +358,7 @@ public class PanelModel : Singleton<PanelModel>
 
 	#region Text input and login
 	/// <summary>
-	/// description and label are localization keys. submit gets the panel so it can read the text;
-	/// cancel runs on the no button.
+	/// description and label are localization keys.
 	/// </summary>
 	public TextInputPanelScript CreateTextInputPanel(string description, string label, Action<TextInputPanelScript> submit, Action<TextInputPanelScript> cancel)
 	{
@@ -378,12 +368,8 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Opens the account panel, a text input for the login name. description and label replace the
-	/// panel's texts (localization keys; null keeps the mode's own). CreateAccount signs the player
-	/// up under the name: the save is uploaded under it, and onSuccess runs once the server took
-	/// it; AccountRecovery brings the account's save back to this device, and onSuccess runs once it
-	/// is loaded. onFail runs when the name is refused, the server cannot be reached or has no
-	/// readable save, or the player cancels.
+	/// The account panel: CreateAccount uploads the save under the entered name, AccountRecovery
+	/// downloads and loads the account's save. onFail runs on a refusal, a failure or a cancel.
 	/// </summary>
 	public void CreateLoginPanel(LoginPanelMode mode, string description = null, string label = null, Action onSuccess = null, Action onFail = null)
 	{
@@ -418,8 +404,8 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// The server refused the player's session: the player confirms the account name (filled in
-	/// already) and onRelogin runs, which retries what was refused. Cancelling drops the retry.
+	/// The server refused the player's session: once the player confirms the account name, onRelogin
+	/// retries what was refused.
 	/// </summary>
 	public void CreateReloginPanel(Action onRelogin)
 	{
@@ -449,9 +435,6 @@ public class PanelModel : Singleton<PanelModel>
 		return panel;
 	}
 
-	/// <summary>
-	/// The trimmed name when it is a valid login name, else null after telling the player.
-	/// </summary>
 	private string GetEnteredLoginName(TextInputPanelScript panel)
 	{
 		string loginName = panel.GetTextInput();
@@ -484,8 +467,7 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Signs up by uploading the save under the new name; if the server does not take it, the
-	/// player keeps the name they had.
+	/// If the server does not take the save, the player keeps the name they had.
 	/// </summary>
 	private void CreateAccount(string loginName, Action onSuccess, Action onFail)
 	{
@@ -515,8 +497,7 @@ public class PanelModel : Singleton<PanelModel>
 	}
 
 	/// <summary>
-	/// Downloads the save uploaded under loginName and plays on with it under that name. When the
-	/// server does not give it or it cannot be read, the player stays as they were.
+	/// When the server does not give the save or it cannot be read, the player stays as they were.
 	/// </summary>
 	private void RecoverAccount(string loginName, Action onSuccess, Action onFail)
 	{
@@ -563,7 +544,7 @@ public class PanelModel : Singleton<PanelModel>
 
 	/// <summary>
 	/// The panel is counted as open from here on, so two panels made in the same frame do not share
-	/// a depth; its PanelScript adds it again (once) on Start and removes it when it goes.
+	/// a depth.
 	/// </summary>
 	private GameObject InstantiatePanel(GameObject prefab)
 	{

@@ -47,9 +47,6 @@ public class RecycleObject : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Takes the object out of the pool, placed and turned as given, and returns it.
-	/// </summary>
 	public GameObject Get(Vector3 position, Quaternion rotation)
 	{
 		CancelInvoke("RecycleNow");

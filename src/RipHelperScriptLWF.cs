@@ -26,7 +26,7 @@ public class RipHelperScriptLWF : MonoBehaviour
 	}
 
 	/// <summary>
-	/// damage is the fraction of HP lost: 0 shows no rips, 1 (or more, on overkill) the most.
+	/// damage is the fraction of HP lost.
 	/// </summary>
 	public void SetDamage(float damage)
 	{

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The glow of the stage 11 ruins: its sprites brighten and dim together between minAlpha and
-/// maxAlpha once every period seconds.
+/// The glow of the stage 11 ruins, brightening and dimming once every period seconds.
 /// </summary>
 public class RuinsGlowScript : MonoBehaviour
 {

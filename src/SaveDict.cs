@@ -6,11 +6,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 /// <summary>
-/// The save data of one ISavable: values by key. A model adds its values as they are; when the save
-/// is written they become plain JSON values (enums by name, DateTime as DateTime.ToBinary, obscured
-/// numbers as numbers, BossInfo as its GetDict, lists as arrays, dictionaries as objects keyed by the
-/// key's text). Reading converts back to the type the model asks for, so the same SaveDict works
-/// whether it was just filled by GetSaveDict or read from the save file.
+/// The save data of one ISavable: values by key, written as plain JSON values (enums by name). Reading
+/// converts back to the type asked for, whether the values are fresh or read from the save file.
 /// </summary>
 public class SaveDict
 {
@@ -21,10 +18,6 @@ public class SaveDict
 		values = new Dictionary<string, object>();
 	}
 
-	/// <summary>
-	/// Wraps the values read back from the save file (MiniJSON's dictionaries, lists, longs,
-	/// doubles, strings and bools).
-	/// </summary>
 	public SaveDict(Dictionary<string, object> savedValues)
 	{
 		if (savedValues != null)
@@ -37,17 +30,13 @@ public class SaveDict
 		}
 	}
 
-	/// <summary>
-	/// A key added twice keeps the last value.
-	/// </summary>
 	public void Add(string key, object value)
 	{
 		values[key] = value;
 	}
 
 	/// <summary>
-	/// Returns defaultValue when the key is missing or null, or when the stored value cannot be
-	/// read as T (that is logged).
+	/// defaultValue also when the stored value cannot be read as T (that is logged).
 	/// </summary>
 	public T GetValueOrDefault<T>(string key, T defaultValue)
 	{
@@ -69,8 +58,7 @@ public class SaveDict
 	}
 
 	/// <summary>
-	/// Like GetValueOrDefault, but a missing value gives a new empty T: an empty list or
-	/// dictionary, 0 for numbers, an empty string.
+	/// A missing value gives a new empty T: an empty list or dictionary, 0, an empty string.
 	/// </summary>
 	public T GetValueOrEmpty<T>(string key)
 	{
@@ -90,9 +78,6 @@ public class SaveDict
 		return (T)CreateEmpty(typeof(T));
 	}
 
-	/// <summary>
-	/// The values as plain JSON values, ready for MiniJSON.
-	/// </summary>
 	public Dictionary<string, object> ToSaveData()
 	{
 		Dictionary<string, object> saveData = new Dictionary<string, object>();

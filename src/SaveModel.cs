@@ -7,19 +7,14 @@ using MiniJSON;
 using UnityEngine;
 
 /// <summary>
-/// Reads and writes the save file: one JSON object holding each ISavable's SaveDict under its type
-/// name, gzipped, in the documents folder. BossModel's custom bosses go in a second file of the same
-/// form. The save is loaded in Awake, before the other models wake, so it must be the first
-/// component on Models; it is written on Save, when the app is paused and when it quits.
+/// Reads and writes the save file, gzipped JSON. It loads in Awake before the other models wake, so it
+/// must be the first component on Models.
 /// </summary>
 public class SaveModel : Singleton<SaveModel>
 {
 	private const string SAVE_FILE_NAME = "save.dat";
 	private const string SECONDARY_SAVE_FILE_NAME = "save2.dat";
 
-	/// <summary>
-	/// The objects whose ISavable components are saved.
-	/// </summary>
 	private static readonly string[] SAVABLE_HOLDERS = { "Models", "Controllers" };
 
 	private List<ISavable> allSavables = new List<ISavable>();
@@ -33,9 +28,6 @@ public class SaveModel : Singleton<SaveModel>
 	private bool isLoaded = false;
 	private bool isSavePending = false;
 
-	/// <summary>
-	/// The documents folder, ending with a separator so that file names can be appended.
-	/// </summary>
 	public static string GetDocumentPath()
 	{
 		return Application.persistentDataPath + "/";
@@ -71,8 +63,8 @@ public class SaveModel : Singleton<SaveModel>
 	}
 
 	/// <summary>
-	/// Writes the save file and the secondary file. With writeNow false the write is put off to the
-	/// end of the frame, so several requests in one frame give one write.
+	/// With writeNow false the write is put off to the end of the frame, so several requests in one
+	/// frame give one write.
 	/// </summary>
 	public void Save(bool writeNow)
 	{
@@ -115,7 +107,7 @@ public class SaveModel : Singleton<SaveModel>
 	}
 
 	/// <summary>
-	/// Writes BossModel's custom bosses, which are kept apart from the main save.
+	/// BossModel's custom bosses are kept apart from the main save.
 	/// </summary>
 	public void WriteSecondarySaveFile()
 	{
@@ -133,8 +125,7 @@ public class SaveModel : Singleton<SaveModel>
 	}
 
 	/// <summary>
-	/// The save file as base64 text of its gzipped bytes, as the cloud upload sends it; empty when
-	/// there is no save file yet.
+	/// The save file as base64 text of its gzipped bytes; empty when there is none yet.
 	/// </summary>
 	public string GetEncryptedStringFromSaveFile()
 	{
@@ -147,8 +138,7 @@ public class SaveModel : Singleton<SaveModel>
 	}
 
 	/// <summary>
-	/// Takes a save in the form GetEncryptedStringFromSaveFile gives (a downloaded one) as the save
-	/// file and loads it into every savable, as at start. A save that cannot be read changes
+	/// Loads a downloaded save into every savable, as at start. A save that cannot be read changes
 	/// nothing and gives false.
 	/// </summary>
 	public bool LoadSaveFromEncryptedString(string save)
@@ -235,9 +225,8 @@ public class SaveModel : Singleton<SaveModel>
 	}
 
 	/// <summary>
-	/// Every savable gets a SaveDict, an empty one when the file or its entry is missing, so that
-	/// each model sets up its starting values. A model that throws is logged and the others still
-	/// load.
+	/// Every savable gets a SaveDict, an empty one when its entry is missing, so that each model sets up
+	/// its starting values.
 	/// </summary>
 	private void LoadSaveFiles()
 	{
@@ -303,9 +292,6 @@ public class SaveModel : Singleton<SaveModel>
 		return data;
 	}
 
-	/// <summary>
-	/// The JSON object in gzipped save bytes; null, or an exception, when they are not a save.
-	/// </summary>
 	private static Dictionary<string, object> ReadSaveData(byte[] save)
 	{
 		using (MemoryStream memoryStream = new MemoryStream(save))

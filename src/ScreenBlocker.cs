@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A full-screen blocker that swallows touches while the game waits for something (a server
-/// answer, a download). Every waiter takes a ticket with Add and gives it back with Remove; the
-/// blocker shows while at least one ticket is out.
+/// A full-screen blocker that swallows touches while the game waits. It shows while any ticket taken
+/// with Add is not yet given back with Remove.
 /// </summary>
 public class ScreenBlocker : MonoBehaviour
 {
@@ -18,7 +17,6 @@ public class ScreenBlocker : MonoBehaviour
 
 	private void Awake()
 	{
-		// Nobody waits yet.
 		UpdateBlocker();
 	}
 

@@ -5,10 +5,8 @@ using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 /// <summary>
-/// The clock that timed rewards trust, and the lock-out of a player whose save was copied from
-/// another device. The clock is the server's time, taken at a sync and moved on by a monotonic
-/// stopwatch, so changing the device clock has no effect; until a sync succeeds it is the
-/// device's clock and IsSyncedToServer is false, which the callers check before granting anything.
+/// The clock that timed rewards trust (the server's time, moved on by a stopwatch), and the lock-out of
+/// a player whose save was copied from another device.
 /// </summary>
 public class SecurityModel : Singleton<SecurityModel>
 {
@@ -64,17 +62,13 @@ public class SecurityModel : Singleton<SecurityModel>
 		return DateTime.UtcNow;
 	}
 
-	/// <summary>
-	/// The same moment in the device's time zone.
-	/// </summary>
 	public DateTime GetCurrentTime()
 	{
 		return GetCurrentTimeUTC().ToLocalTime();
 	}
 
 	/// <summary>
-	/// Stops the player from playing this save: a panel says so and a screen blocker that is never
-	/// removed takes every touch. Called before the scene runs, it is shown at Start.
+	/// A panel says so and a screen blocker that is never removed takes every touch.
 	/// </summary>
 	public void LockPlayerOut()
 	{

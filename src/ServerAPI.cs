@@ -4,9 +4,7 @@ using System.Text;
 using BestHTTP;
 
 /// <summary>
-/// The game server's calls. Each sends one request through BestHTTP and hands the callback a
-/// ServerResponse; when nothing answers the response is a failed one. The server's address comes
-/// from the GAME_SERVER_URL environment variable, by default this machine.
+/// The game server's calls. Each hands the callback a ServerResponse, a failed one when nothing answers.
 /// </summary>
 public static class ServerAPI
 {
@@ -72,9 +70,6 @@ public static class ServerAPI
 		return url;
 	}
 
-	/// <summary>
-	/// The player's login name goes with every call, and the fields as the query.
-	/// </summary>
 	private static void Send(string path, Dictionary<string, string> fields, Action<ServerResponse> callback)
 	{
 		Send(path, GetLoginName(), fields, callback);

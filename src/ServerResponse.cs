@@ -4,10 +4,8 @@ using System.Globalization;
 using MiniJSON;
 
 /// <summary>
-/// A game-server answer: a JSON object. It is a success when the request got a 2xx answer whose
-/// body is an object without "success": false; "error_code" names what went wrong (e.g. "401",
-/// login expired), and "0" means no answer at all. Nested objects are read as ServerResponses of
-/// their own.
+/// A game-server answer, a JSON object. "error_code" names what went wrong ("401": login expired, "0":
+/// no answer at all).
 /// </summary>
 public class ServerResponse
 {
@@ -66,9 +64,6 @@ public class ServerResponse
 		return new ServerResponse(IsSuccess, ErrorCode, value as Dictionary<string, object>);
 	}
 
-	/// <summary>
-	/// The value under key as text, or null when it is missing.
-	/// </summary>
 	public string GetString(string key)
 	{
 		object value;

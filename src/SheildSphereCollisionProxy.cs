@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The breakable bubble of a boss shield (BodyPartShield). Hits on the shield part are passed here;
-/// once they add up to shieldHealth the shield bursts and is removed, which also ends the boss's
-/// defence.
+/// The breakable bubble of a boss shield. Once the hits on it add up to shieldHealth it bursts, which
+/// also ends the boss's defence.
 /// </summary>
 public class SheildSphereCollisionProxy : MonoBehaviour
 {

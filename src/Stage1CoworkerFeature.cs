@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The coworkers of stage 1 (Feature1Coworkers): every so often one of them throws a piece of office
-/// junk (a Stage1ThrownWeapon) at the head of the player's boss. The narrator stops the throwing
-/// during the intro.
+/// The coworkers of stage 1: every so often one of them throws office junk at the head of the player's
+/// boss.
 /// </summary>
 public class Stage1CoworkerFeature : MonoBehaviour
 {

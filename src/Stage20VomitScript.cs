@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Stage 20 vomit: a boss part hit by the vomit particles makes the boss disgusted, takes a little
-/// damage and drops a coin. Particles land many times a second, so hits count at most once per
-/// hitCooldown.
+/// Stage 20 vomit disgusts the boss it hits. Particles land many times a second, so hits count at most
+/// once per hitCooldown.
 /// </summary>
 public class Stage20VomitScript : MonoBehaviour
 {

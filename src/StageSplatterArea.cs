@@ -20,9 +20,6 @@ public class StageSplatterArea : MonoBehaviour
 
 	private Queue<GameObject> splatters = new Queue<GameObject>();
 
-	/// <summary>
-	/// Makes a splat from prefab on the area, or returns null when the position is not over it.
-	/// </summary>
 	public GameObject CreateSplatterObject(GameObject prefab, Vector3 position, Quaternion rotation, bool adjust)
 	{
 		if (prefab == null || !ContainsPoint(position))
@@ -34,9 +31,6 @@ public class StageSplatterArea : MonoBehaviour
 		return splatter;
 	}
 
-	/// <summary>
-	/// Takes an existing object as a splat of the area when it lies over it.
-	/// </summary>
 	public bool AttachSplatterObject(GameObject go, bool adjust)
 	{
 		if (go == null || !ContainsPoint(go.transform.position))
@@ -48,8 +42,7 @@ public class StageSplatterArea : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With adjust, the splat is laid flat on the area: just in front of it, turned only in the
-	/// screen plane.
+	/// With adjust, the splat is laid flat just in front of the area.
 	/// </summary>
 	private void AddSplatter(GameObject splatter, bool adjust)
 	{

@@ -2,18 +2,14 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// The store tab of the main menu: hearts for gold, the diamond pack and the starter pack through
-/// the app store, free diamonds from the offer wall, rating the game, and the bird game button. Its
-/// items sit in a scroll list that is shown only while the store tab is on.
+/// The store tab of the main menu: hearts, the diamond and starter packs, free diamonds from the offer
+/// wall, rating the game and the bird game.
 /// </summary>
 public class StorePanel : MonoBehaviour
 {
 	// Hearts that one purchase gives (PlayerModel.BuyHearts).
 	private const int HEARTS_PER_PURCHASE = 5;
 
-	/// <summary>
-	/// The store's scroll list (the items, the bird game button among them).
-	/// </summary>
 	public GameObject storeScollList;
 
 	[Header("Hearts")]
@@ -83,7 +79,7 @@ public class StorePanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by the HUD whenever the store tab toggles; the list is refreshed each time it shows.
+	/// Called by the HUD whenever the store tab toggles.
 	/// </summary>
 	public void ShowScrollList(tk2dUIToggleButton toggle)
 	{
@@ -117,9 +113,6 @@ public class StorePanel : MonoBehaviour
 		UpdateStarterPackTime();
 	}
 
-	/// <summary>
-	/// The starter pack is offered until its expiry time, with the time left counting down.
-	/// </summary>
 	private void UpdateStarterPackTime()
 	{
 		if (starterPackItem == null)

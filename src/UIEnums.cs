@@ -34,8 +34,8 @@ public enum Language
 	Turkish
 }
 
-// The game's own, hiding UnityEngine.DeviceType. Android first: this build is the Android one
-// (AnalyticsModel, AdsModel store links); iOS is what WeaponModel tests.
+// The game's own, hiding UnityEngine.DeviceType. Android first, the game's platform (AnalyticsModel,
+// AdsModel store links); iOS is what WeaponModel tests.
 public enum DeviceType
 {
 	Android,

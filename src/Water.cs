@@ -1,10 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A 2D water surface: a row of nodes along the top of the water that bob on springs and pass their
-/// motion on to their neighbours, so a splash runs out as waves. The surface sits meshTopOffset above
-/// the object (it rises and falls as the water volume moves) and is drawn by an optional
-/// LineRenderer; the splash detectors (WaterDetector children) are kept on it.
+/// A 2D water surface: a row of nodes that bob on springs and pass their motion on to their neighbours,
+/// so a splash runs out as waves.
 /// </summary>
 public class Water : MonoBehaviour
 {
@@ -67,9 +65,6 @@ public class Water : MonoBehaviour
 		speeds[node] += velocity;
 	}
 
-	/// <summary>
-	/// Moves the surface to offset above the object, taking the detectors along.
-	/// </summary>
 	public void SetTopOffset(float offset)
 	{
 		meshTopOffset = offset;

@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The local player's weapons: selects the current weapon (its manager comes from
-/// Prefabs/Weapons/&lt;WeaponID&gt;WeaponManagerPrefab), routes the stage's touches to it, keeps its
-/// level and customization in step with WeaponModel, and tracks every weapon object in the scene so
-/// that ResetWeapons can clear them.
+/// The local player's weapons: selects the current weapon's manager, routes the stage's touches to it,
+/// and tracks every weapon object in the scene so that ResetWeapons can clear them.
 /// </summary>
 public class WeaponController : Singleton<WeaponController>
 {
@@ -66,8 +64,7 @@ public class WeaponController : Singleton<WeaponController>
 	#region Selection
 
 	/// <summary>
-	/// Makes weaponID the current weapon at its owned level and customization, and tells the game
-	/// (WeaponChangedDelegate) and the multiplayer room. Choosing the current weapon again reselects it.
+	/// Choosing the current weapon again reselects it.
 	/// </summary>
 	public void SelectWeapon(WeaponID weaponID)
 	{
@@ -248,9 +245,7 @@ public class WeaponController : Singleton<WeaponController>
 	}
 
 	/// <summary>
-	/// Clears every weapon object from the scene: weapons end as they do when their time is up
-	/// (recycled or destroyed), other pooled objects go back to their pool, the rest are destroyed.
-	/// The selected weapon stays selected.
+	/// Clears every weapon object from the scene; the selected weapon stays selected.
 	/// </summary>
 	public void ResetWeapons()
 	{

@@ -24,9 +24,6 @@ public class WeaponCustomizationInfo
 		this.isUnlocked = isUnlocked;
 	}
 
-	/// <summary>
-	/// Marks the paint as bought; WeaponCustomizationModel saves every unlocked paint.
-	/// </summary>
 	public void SetToUnlocked()
 	{
 		isUnlocked = true;

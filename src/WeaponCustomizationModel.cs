@@ -133,9 +133,6 @@ public class WeaponCustomizationModel : Singleton<WeaponCustomizationModel>, ISa
 		}
 	}
 
-	/// <summary>
-	/// Returns null (and logs) for a paint that is not in the sheet.
-	/// </summary>
 	public WeaponCustomizationInfo GetCustomizationInfo(WeaponCustomizationID id)
 	{
 		Initialize();

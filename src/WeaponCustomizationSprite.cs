@@ -1,11 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Puts a weapon paint on one renderer: a weapon's "_gradient" overlay sprite, a paint swatch in the
-/// paint list, or an effect such as the plank's splinters. A paint is a material in Resources
-/// (paintMaterialFolder + the WeaponCustomizationID name); the renderer keeps its own texture (the
-/// sprite's atlas) and takes the paint's shader and colour. tk2d puts the collection's material
-/// back whenever the sprite changes, which is why weapons apply their paint again after SetSprite.
+/// Puts a weapon paint on one renderer. tk2d puts the collection's material back whenever the sprite
+/// changes, which is why weapons apply their paint again after SetSprite.
 /// </summary>
 public class WeaponCustomizationSprite : MonoBehaviour
 {

@@ -62,9 +62,6 @@ public class WeaponInfo
 		get { return Singleton<WeaponModel>.instance.GetWeaponLevel(weaponID); }
 	}
 
-	/// <summary>
-	/// The paint currently applied to this weapon.
-	/// </summary>
 	public WeaponCustomizationID customization
 	{
 		get { return Singleton<WeaponModel>.instance.GetCustomization(weaponID); }

@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// One selected weapon: turns the touches routed to it into weapons made from weaponPrefab, keeps
-/// its cooldowns, level and customization, and pools recyclable weapons. A deselected manager stays
-/// alive while weapons it made are still out, then destroys itself. Per-level arrays are indexed by
-/// weaponLevel (0 basic, 1 upgraded).
+/// One selected weapon: turns touches into weapons made from weaponPrefab and pools them. A deselected
+/// manager lives on while its weapons are out. Per-level arrays are indexed by weaponLevel.
 /// </summary>
 public class WeaponManager : MonoBehaviour
 {
@@ -97,9 +95,6 @@ public class WeaponManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Pooled weapons belong to the manager and go with it.
-	/// </summary>
 	protected virtual void OnDestroy()
 	{
 		isDestroyed = true;
@@ -179,9 +174,6 @@ public class WeaponManager : MonoBehaviour
 		weaponLevel = (level == WeaponLevel.Upgraded) ? 1 : 0;
 	}
 
-	/// <summary>
-	/// Paints the manager's own sprites and every weapon it has out.
-	/// </summary>
 	public virtual void ApplyCustomization(WeaponCustomizationID customizationID)
 	{
 		currentCustomization = customizationID;
@@ -209,9 +201,8 @@ public class WeaponManager : MonoBehaviour
 	#region Touch
 
 	/// <summary>
-	/// Fires on a tap (touch end) or, when auto fire is on, every cooldown while the touch is held
-	/// past coolDownInitialAutoFire. The weapon appears at the touch and is launched along the swipe,
-	/// or at the closest boss for a slow touch when autoAim is on.
+	/// Fires on a tap or, with auto fire, every cooldown while the touch is held. A slow touch aims at
+	/// the closest boss when autoAim is on.
 	/// </summary>
 	public virtual void TouchAction(TouchableObject touchedObject, int touchIndex, TouchType touchType, Vector3 position)
 	{
@@ -300,9 +291,7 @@ public class WeaponManager : MonoBehaviour
 	#region Weapons
 
 	/// <summary>
-	/// Takes a weapon from the pool or makes one from weaponPrefab, at the current level and
-	/// customization, and keeps track of it. Returns null when the count limit or a missing prefab
-	/// prevents it.
+	/// Null when the count limit or a missing prefab prevents it.
 	/// </summary>
 	public virtual WeaponScript CreateWeapon(Vector3 spawnPos, Quaternion rotation)
 	{
@@ -420,9 +409,6 @@ public class WeaponManager : MonoBehaviour
 
 	#region Helpers
 
-	/// <summary>
-	/// The count limit of the current level; no entry means no limit.
-	/// </summary>
 	protected int GetMaximumCount()
 	{
 		if (maximumCount == null || maximumCount.Length == 0)

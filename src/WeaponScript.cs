@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Base of every weapon object: it hits the boss's body parts, walls and other objects, sends the
-/// damage and gold of its level to the boss, explodes, and recycles or destroys itself when its
-/// time is up. Per-level arrays are indexed by weaponLevel (0 basic, 1 upgraded).
+/// Base of every weapon object: it hits the boss, walls and objects, explodes, and recycles or destroys
+/// itself. Per-level arrays are indexed by weaponLevel (0 basic, 1 upgraded).
 /// </summary>
 public class WeaponScript : MonoBehaviour
 {
@@ -266,9 +265,6 @@ public class WeaponScript : MonoBehaviour
 
 	#region Touch and drag
 
-	/// <summary>
-	/// Touches routed to this weapon by its manager; a tap can keep it alive.
-	/// </summary>
 	public virtual void TouchAction(TouchableObject touchedObject, int touchIndex, TouchType touchType, Vector3 position)
 	{
 		if (touchType == TouchType.Began && resetDestroyTimerOnTap)
@@ -364,9 +360,6 @@ public class WeaponScript : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>
-	/// Damage and gold of the current level, scaled by the multipliers, go to the body part's boss.
-	/// </summary>
 	protected virtual void SendBossDamage(BodyPart bodyPart, float coinMultiplier, float damageMultiplier, BossActionStateID actionState)
 	{
 		if (bodyPart == null || bodyPart.bossScript == null)
@@ -421,9 +414,6 @@ public class WeaponScript : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>
-	/// Leaves a remain (stain, stuck piece...) on the body part, in front of it, and returns it.
-	/// </summary>
 	protected virtual GameObject CreateRemains(BodyPart bodyPart, Vector3 position, GameObject remainPrefab)
 	{
 		if (bodyPart == null || remainPrefab == null)
@@ -446,18 +436,14 @@ public class WeaponScript : MonoBehaviour
 
 	#region Explosion
 
-	/// <summary>
-	/// The weapon's own explosion at its position, with its explosion settings.
-	/// </summary>
 	public virtual GameObject DoExplosion()
 	{
 		return DoExplosion(explosionPSPrefab, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, transform.position, explosionDamagesBoss, explosionForceMode);
 	}
 
 	/// <summary>
-	/// Shows the effect, plays the explosion sound, pushes and spins the bodies in the radius, hurts
-	/// the bosses in it when damagesBoss, sets off detonatable objects when allowed, and destroys the
-	/// weapon when destroyOnExplosion. Returns the effect object (null when there is none).
+	/// Pushes the bodies in the radius, hurts the bosses in it when damagesBoss and sets off detonatable
+	/// objects. Returns the effect object (null when there is none).
 	/// </summary>
 	public virtual GameObject DoExplosion(GameObject iExplosionPrefab, float iForce, float iTorque, float iRadius, float iUpwardMult, Vector3 iPosition, bool damagesBoss, ForceMode iForceMode = ForceMode.Force)
 	{
@@ -603,10 +589,6 @@ public class WeaponScript : MonoBehaviour
 		return Mathf.Max(0, Mathf.Min(level, length - 1));
 	}
 
-	/// <summary>
-	/// The entry of a per-level array for a weapon level (the last one when the array is shorter),
-	/// 0 for no array.
-	/// </summary>
 	internal static float GetLevelValue(float[] values, int level)
 	{
 		if (values == null || values.Length == 0)

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Destroys its object destroyTime seconds after the time was last set. A time of zero or less
-/// keeps the object, so a prefab can carry the component idle (a fireball's trail) until its owner
-/// lets go of the object and sets how long it may linger.
+/// Destroys its object destroyTime seconds after the time was last set; zero or less keeps it, so a
+/// prefab can carry the component idle (a fireball's trail).
 /// </summary>
 public class destroyThisTimed : MonoBehaviour
 {

@@ -7,31 +7,22 @@ public class EconomyTests : GameScene
 	PlayerModel player { get { return PlayerModel.instance; } }
 	WeaponModel weapons { get { return WeaponModel.instance; } }
 
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	// A weapon menu item with the parts its prefab gives it.
 	static WeaponPanelItem MenuItem(WeaponID weapon)
 	{
-		var go = new GameObject("WeaponPanelItem");
-		go.SetActive(false);
-		var item = go.AddComponent<WeaponPanelItem>();
-		item.selectButton = Part<UIButton>(go, "select");
-		item.weaponNameText = Part<tk2dTextMesh>(go, "name");
-		item.weaponIcon = Part<tk2dSprite>(go, "icon");
-		item.priceText = Part<tk2dTextMesh>(Part<Transform>(go, "price").gameObject, "priceText");
-		item.assemblyTimerText = Part<tk2dTextMesh>(go, "timer");
-		item.coinIcon = Part<Transform>(go, "coin").gameObject;
-		item.upgradeIcon = Part<Transform>(go, "upgrade").gameObject;
-		item.upgradedStar = Part<Transform>(go, "star").gameObject;
-		item.assemblyIcon = Part<Transform>(go, "assembly").gameObject;
-		item.newIcon = Part<Transform>(go, "new").gameObject;
-		item.lockedIcon = Part<Transform>(go, "locked").gameObject;
-		go.SetActive(true);
+		WeaponPanelItem item = SceneObject<WeaponPanelItem>("WeaponPanelItem", (i, go) => {
+			i.selectButton = Part<UIButton>(go, "select");
+			i.weaponNameText = Part<tk2dTextMesh>(go, "name");
+			i.weaponIcon = Part<tk2dSprite>(go, "icon");
+			i.priceText = Part<tk2dTextMesh>(Part<Transform>(go, "price").gameObject, "priceText");
+			i.assemblyTimerText = Part<tk2dTextMesh>(go, "timer");
+			i.coinIcon = Part<Transform>(go, "coin").gameObject;
+			i.upgradeIcon = Part<Transform>(go, "upgrade").gameObject;
+			i.upgradedStar = Part<Transform>(go, "star").gameObject;
+			i.assemblyIcon = Part<Transform>(go, "assembly").gameObject;
+			i.newIcon = Part<Transform>(go, "new").gameObject;
+			i.lockedIcon = Part<Transform>(go, "locked").gameObject;
+		});
 		item.Initialize(weapon);
 		return item;
 	}

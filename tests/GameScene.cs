@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 /// <summary>
@@ -54,5 +56,35 @@ public abstract class GameScene
 	{
 		Engine.Quit();
 		Start();
+	}
+
+	// A child object with a component, as a prefab gives its parts.
+	protected static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		return Prefabs.Child(parent, name).AddComponent<T>();
+	}
+
+	// An object of the scene, woken once its parts are set.
+	protected static T SceneObject<T>(string name, Action<T, GameObject> setUp) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		setUp(component, go);
+		go.SetActive(true);
+		return component;
+	}
+
+	// A private method, run as the button, panel or loader that is scene data would run it.
+	protected static void Call(object target, string method, params object[] args)
+	{
+		try
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
 	}
 }

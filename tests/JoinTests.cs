@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 using Xunit;
 
@@ -33,43 +32,12 @@ public class JoinTests : GameScene
 		stages.gotchaBallPrefab = DropPrefab<GotchaBall>(DroppedItemType.Coin);
 	}
 
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	// A prefab: kept out of the scene (under an inactive holder), while its copies come alive.
 	static T Prefab<T>(string name) where T : Component
 	{
 		var holder = new GameObject("Prefabs");
 		holder.SetActive(false);
 		return Part<T>(holder, name);
-	}
-
-	// An object of the scene, woken once its parts are set.
-	static T SceneObject<T>(string name, Action<T, GameObject> setUp) where T : Component
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		T component = go.AddComponent<T>();
-		setUp(component, go);
-		go.SetActive(true);
-		return component;
-	}
-
-	// A private handler, run as the button or panel that is scene data would run it.
-	static void Call(object target, string method, params object[] args)
-	{
-		try
-		{
-			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-		catch (TargetInvocationException e)
-		{
-			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-		}
 	}
 
 	static GameObject DropPrefab<T>(DroppedItemType type) where T : DroppedItem

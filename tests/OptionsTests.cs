@@ -3,13 +3,6 @@ using Xunit;
 
 public class OptionsTests : GameScene
 {
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	// A clickable toggle button, as the panels' prefabs give them.
 	static tk2dUIToggleButton Toggle(GameObject parent, string name)
 	{
@@ -36,14 +29,12 @@ public class OptionsTests : GameScene
 	[Fact]
 	public void ChosenLanguageAndNotificationsStayAfterARestart()
 	{
-		var go = new GameObject("OptionPanelPrefab(Clone)");
-		go.SetActive(false);
-		var panel = go.AddComponent<OptionsPanelScript>();
-		panel.title = Part<tk2dTextMesh>(go, "title");
-		panel.pushNotificationsText = Part<tk2dTextMesh>(go, "pushText");
-		panel.pushNotificationsToggle = Toggle(go, "push");
-		panel.languageGroup = Choices(go, System.Enum.GetValues(typeof(Language)).Length);
-		go.SetActive(true);
+		var panel = SceneObject<OptionsPanelScript>("OptionPanelPrefab(Clone)", (p, go) => {
+			p.title = Part<tk2dTextMesh>(go, "title");
+			p.pushNotificationsText = Part<tk2dTextMesh>(go, "pushText");
+			p.pushNotificationsToggle = Toggle(go, "push");
+			p.languageGroup = Choices(go, System.Enum.GetValues(typeof(Language)).Length);
+		});
 		Engine.Step();
 		Language told = Language.English;
 		GameController.instance.LanguageChangedDelegate += language => told = language;
@@ -61,12 +52,10 @@ public class OptionsTests : GameScene
 	[Fact]
 	public void ChosenBloodIsWhatWeaponsUseAfterARestart()
 	{
-		var go = new GameObject("BloodPanel(Clone)");
-		go.SetActive(false);
-		var panel = go.AddComponent<BloodPanelScript>();
-		panel.title = Part<tk2dTextMesh>(go, "title");
-		panel.bloodGroup = Choices(go, System.Enum.GetValues(typeof(BloodID)).Length);
-		go.SetActive(true);
+		var panel = SceneObject<BloodPanelScript>("BloodPanel(Clone)", (p, go) => {
+			p.title = Part<tk2dTextMesh>(go, "title");
+			p.bloodGroup = Choices(go, System.Enum.GetValues(typeof(BloodID)).Length);
+		});
 		Engine.Step();
 		Click(panel.bloodGroup, (int)BloodID.Red);
 

@@ -22,7 +22,7 @@ public static class Prefabs
 		return Child(shelf, name);
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	public static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;

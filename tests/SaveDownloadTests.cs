@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Web;
 using UnityEngine;
 using Xunit;
@@ -19,8 +18,7 @@ public class SaveDownloadTests : GameScene, IDisposable
 		bool? succeeded = null;
 		// The HUD's screen blocker is scene data.
 		HUD.instance.screenBlocker = new GameObject("ScreenBlocker").AddComponent<ScreenBlocker>();
-		typeof(PanelModel).GetMethod("RecoverAccount", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(PanelModel.instance,
-			new object[] { loginName, (Action)(() => succeeded = true), (Action)(() => succeeded = false) });
+		Call(PanelModel.instance, "RecoverAccount", loginName, (Action)(() => succeeded = true), (Action)(() => succeeded = false));
 		Assert.True(RunUntil(() => succeeded.HasValue));
 		return succeeded.Value;
 	}

@@ -28,13 +28,6 @@ public class StoreTests : GameScene, IDisposable
 		GoogleIAB.TestPurchasesPaid = false;
 	}
 
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	static AlertPanelScript OpenPanel(string name)
 	{
 		foreach (AlertPanelScript panel in HUD.instance.GetComponentsInChildren<AlertPanelScript>())

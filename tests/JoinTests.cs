@@ -15,40 +15,10 @@ public class JoinTests : GameScene
 	// The HUD's parts and the prefabs that these jobs use, as the scene gives them.
 	public JoinTests()
 	{
-		HUD hud = HUD.instance;
-		hud.hudCamera = Part<Camera>(hud.gameObject, "HUDCamera");
-		hud.heartButton = Part<tk2dUIItem>(hud.gameObject, "heartButton");
-		Part<tk2dSprite>(hud.heartButton.gameObject, "heartIcon");
-		hud.currentGold = Part<Transform>(hud.gameObject, "currentGold").gameObject;
-		Part<Transform>(hud.currentGold, "goldIcon");
-		hud.currentDiamond = Part<Transform>(hud.gameObject, "currentDiamond").gameObject;
-		Part<Transform>(hud.currentDiamond, "diamondsIcon");
-
-		BossController.instance.bossPrefab = BossPrefab();
-		StageController stages = StageController.instance;
-		stages.coinPrefab = DropPrefab<DroppedCoin>(DroppedItemType.Coin);
-		stages.diamondPrefab = DropPrefab<DroppedItem>(DroppedItemType.Diamond);
-		stages.trophyPrefab = DropPrefab<DroppedItem>(DroppedItemType.BossTrophy);
-		stages.gotchaBallPrefab = DropPrefab<GotchaBall>(DroppedItemType.Coin);
+		Prefabs.Scene();
 	}
 
-	// A prefab: kept out of the scene (under an inactive holder), while its copies come alive.
-	static T Prefab<T>(string name) where T : Component
-	{
-		var holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		return Part<T>(holder, name);
-	}
-
-	static GameObject DropPrefab<T>(DroppedItemType type) where T : DroppedItem
-	{
-		T item = Prefab<T>(type.ToString());
-		item.itemType = type;
-		item.flyToHUDTime = 0f;
-		return item.gameObject;
-	}
-
-	// What was dropped, but the trophy (counted when it was won), is picked up.
+	// What was dropped, but the trophy (counted when it was won), is picked up and flies to its counter.
 	static void PickUpDrops()
 	{
 		foreach (DroppedItem item in DroppedItem.allDroppedItems.ToArray())
@@ -58,40 +28,7 @@ public class JoinTests : GameScene
 				item.Collect();
 			}
 		}
-	}
-
-	// The boss ragdoll that BossController.bossPrefab gives, with its speech bubble.
-	static GameObject BossPrefab()
-	{
-		BossScript boss = Prefab<BossScript>("Boss");
-		GameObject go = boss.gameObject;
-		boss.head = Part<BodyPartHead>(go, "head");
-		boss.body = Part<BodyPartBody>(go, "body");
-		boss.leftHand = Part<BodyPartHand>(go, "leftHand");
-		boss.rightHand = Part<BodyPartHand>(go, "rightHand");
-		boss.leftFoot = Part<BodyPartFoot>(go, "leftFoot");
-		boss.rightFoot = Part<BodyPartFoot>(go, "rightFoot");
-		foreach (BodyPart part in go.GetComponentsInChildren<BodyPart>(true))
-		{
-			part.gameObject.AddComponent<Rigidbody>();
-		}
-		boss.bossActionMachine = Part<BossActionMachine>(go, "actions");
-		boss.bossActionMachine.ownerBossScript = boss;
-		boss.bossLWFSprite = Part<BossLWFSprite>(go, "lwf");
-		Part<MeshRenderer>(boss.bossLWFSprite.gameObject, "mesh");
-		BubbleScript bubble = Prefab<BubbleScript>("Bubble");
-		bubble.bubbleText = Part<tk2dTextMesh>(bubble.gameObject, "text");
-		boss.bubblePrefab = bubble.gameObject;
-		return go;
-	}
-
-	// Loads a stage as StageController does with the stage prefab from Resources or a bundle.
-	static void LoadStage(StageID id)
-	{
-		var prefab = new GameObject(id.ToString());
-		prefab.SetActive(false);
-		prefab.AddComponent<StageScript>().stageID = id;
-		Call(StageController.instance, "LoadStageFromPrefab", prefab);
+		Engine.Run(1f);
 	}
 
 	[Fact]
@@ -121,9 +58,9 @@ public class JoinTests : GameScene
 		Assert.Equal(BossState.Unlocked, info.bossState);
 		panel.InitializePanel(BossID.JasonGameshop, StageID.Stage2);
 
-		// The stage comes from Resources, and the finisher's animation is scene data.
-		Assert.Throws<ArgumentException>(() => panel.playButton.SimulateClick());
-		LoadStage(StageID.Stage2);
+		// The stage comes from Resources.
+		Prefabs.Stage(StageID.Stage2);
+		panel.playButton.SimulateClick();
 		Engine.Step();
 		BossScript boss = BossController.instance.GetLocalBoss();
 		Assert.Same(info, boss.currentBossInfo);
@@ -145,7 +82,7 @@ public class JoinTests : GameScene
 	[Fact]
 	public void AFairysChestPaysAReward()
 	{
-		FairyScript fairy = Prefab<FairyScript>("Fairy");
+		FairyScript fairy = Prefabs.Make("Fairy").AddComponent<FairyScript>();
 		GameObject go = fairy.gameObject;
 		fairy.fairyButton = Part<TouchableObject>(go, "button");
 		fairy.presentBody = Part<Rigidbody>(go, "present");
@@ -157,11 +94,11 @@ public class JoinTests : GameScene
 		chest.chestCollider = chest.gameObject.AddComponent<BoxCollider>();
 		chest.chestJoint = chest.gameObject.AddComponent<FixedJoint>();
 		FairyController.instance.fairyPrefab = go;
-		FairyNotificationScript notification = Prefab<FairyNotificationScript>("FairyNotification");
+		FairyNotificationScript notification = Prefabs.Make("FairyNotification").AddComponent<FairyNotificationScript>();
 		notification.fairyText = Part<tk2dTextMesh>(notification.gameObject, "text");
 		notification.fairyIcon = Part<tk2dSprite>(notification.gameObject, "icon");
 		NotificationModel.instance.fairyNotificationPrefab = notification.gameObject;
-		FairyTimerNotificationScript timer = Prefab<FairyTimerNotificationScript>("FairyTimerNotification");
+		FairyTimerNotificationScript timer = Prefabs.Make("FairyTimerNotification").AddComponent<FairyTimerNotificationScript>();
 		timer.fairyText = Part<tk2dTextMesh>(timer.gameObject, "text");
 		timer.fairyIcon = Part<tk2dSprite>(timer.gameObject, "icon");
 		NotificationModel.instance.fairyTimerNotificationPrefab = timer.gameObject;
@@ -182,7 +119,7 @@ public class JoinTests : GameScene
 	public void AGrenadeExplodesOnTheWall()
 	{
 		FPSGrenadeScript grenade = SceneObject<FPSGrenadeScript>("Grenade", (g, go) => {
-			g.explosionPSOnWallPrefab = new[] { Prefab<ParticleSystem>("WallExplosion").gameObject };
+			g.explosionPSOnWallPrefab = new[] { Prefabs.Make("WallExplosion").AddComponent<ParticleSystem>().gameObject };
 		});
 		grenade.InitWeapon(0);
 		grenade.LaunchWeapon(Vector3.zero, Vector3.right);

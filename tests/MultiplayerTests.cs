@@ -21,11 +21,8 @@ public class MultiplayerTests : GameScene, IDisposable
 	{
 		AccountModel.instance.loginName = "player";
 		Multiplayer.SetRandomMatching(true);
-		var prefab = new GameObject("Stage1");
-		prefab.SetActive(false);
-		prefab.AddComponent<StageScript>().stageID = StageID.Stage1;
-		typeof(StageController).GetMethod("LoadStageFromPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
-			.Invoke(StageController.instance, new object[] { prefab });
+		Prefabs.Scene();
+		Prefabs.LoadStage(StageID.Stage1);
 		Assert.True(RunUntil(() => Multiplayer.roomState == RoomState.InRandom));
 	}
 

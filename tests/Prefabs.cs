@@ -55,14 +55,16 @@ public static class Prefabs
 
 	/// <summary>
 	/// The scene's inspector fields the jobs need: the HUD's (in place of the host's HUD, which has
-	/// none), and the boss, coin and finisher prefabs. Returns the HUD.
+	/// none), and the boss, drop and finisher prefabs. Returns the HUD.
 	/// </summary>
 	public static HUD Scene()
 	{
 		BossController.instance.bossPrefab = Boss();
-		StageController.instance.coinPrefab = Make("CoinPrefab");
-		StageController.instance.coinPrefab.AddComponent<Rigidbody>();
-		StageController.instance.coinPrefab.AddComponent<DroppedCoin>();
+		StageController stages = StageController.instance;
+		stages.coinPrefab = Drop<DroppedCoin>("CoinPrefab", DroppedItemType.Coin);
+		stages.diamondPrefab = Drop<DroppedItem>("DiamondPrefab", DroppedItemType.Diamond);
+		stages.trophyPrefab = Drop<DroppedItem>("TrophyPrefab", DroppedItemType.BossTrophy);
+		stages.gotchaBallPrefab = Drop<GotchaBall>("GotchaBallPrefab", DroppedItemType.Coin);
 		FinisherController finisher = FinisherController.instance;
 		finisher.finisherLWFGOPrefab = Make("FinisherLWF");
 		finisher.finisherLWFGOPrefab.AddComponent<FinisherLWFSprite>();
@@ -76,14 +78,30 @@ public static class Prefabs
 		return hud;
 	}
 
+	static GameObject Drop<T>(string name, DroppedItemType type) where T : DroppedItem
+	{
+		GameObject go = Make(name);
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<T>().itemType = type;
+		return go;
+	}
+
+	/// <summary>
+	/// A stage's prefab at the path StageController loads it from.
+	/// </summary>
+	public static void Stage(StageID id)
+	{
+		GameObject stage = Make(id.ToString());
+		Filled<StageScript>(stage).stageID = id;
+		Resources.Ship("Prefabs/Stages/" + id, stage);
+	}
+
 	/// <summary>
 	/// Loads a stage from its prefab, as the map's PLAY does.
 	/// </summary>
 	public static void LoadStage(StageID id)
 	{
-		GameObject stage = Make(id.ToString());
-		Filled<StageScript>(stage).stageID = id;
-		Resources.Ship("Prefabs/Stages/" + id, stage);
+		Stage(id);
 		StageController.instance.LoadStage(id);
 	}
 
@@ -100,8 +118,8 @@ public static class Prefabs
 	}
 
 	/// <summary>
-	/// The boss ragdoll: BossScript with its action machine, LWF sprite, speech bubble and six body
-	/// parts.
+	/// The boss ragdoll: BossScript with its action machine, LWF sprite (and its mesh), speech bubble
+	/// and six body parts.
 	/// </summary>
 	static GameObject Boss()
 	{
@@ -110,6 +128,7 @@ public static class Prefabs
 		boss.bossActionMachine = go.AddComponent<BossActionMachine>();
 		boss.bossActionMachine.ownerBossScript = boss;
 		boss.bossLWFSprite = Child(go, "BossLWF").AddComponent<BossLWFSprite>();
+		Child(boss.bossLWFSprite.gameObject, "mesh").AddComponent<MeshRenderer>();
 		boss.bubblePrefab = Make("BubblePrefab");
 		Filled<BubbleScript>(boss.bubblePrefab);
 		boss.head = Part<BodyPartHead>(go, BodyPartType.Head, 0f, 1f);

@@ -10,15 +10,7 @@ public class BundleTests : GameScene, IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_ASSET_BUNDLE_URL", server.url + "bundles/");
 		// The confirmation panel's prefab, with its texts and its yes and no buttons.
-		var panel = new GameObject("AlertPanelNormal");
-		panel.SetActive(false);
-		AlertPanelScript alert = panel.AddComponent<AlertPanelScript>();
-		alert.title = panel.AddComponent<tk2dTextMesh>();
-		alert.description = panel.AddComponent<tk2dTextMesh>();
-		alert.yesButton = new GameObject("yes").AddComponent<tk2dUIItem>();
-		alert.noButton = new GameObject("no").AddComponent<tk2dUIItem>();
-		alert.yesButton.transform.parent = alert.noButton.transform.parent = panel.transform;
-		Resources.Ship("Prefabs/Panels/AlertPanelNormal", panel);
+		Prefabs.AlertPanel("AlertPanelNormal");
 	}
 
 	public void Dispose() { server.Dispose(); }
@@ -35,11 +27,8 @@ public class BundleTests : GameScene, IDisposable
 	{
 		server.answers["/bundles/Stage3"] = "bundle";
 		// The HUD's heart button, which a stage load lights up.
-		var heart = new GameObject("heartButton");
-		HUD.instance.heartButton = heart.AddComponent<tk2dUIItem>();
-		var icon = new GameObject("heartIcon");
-		icon.AddComponent<tk2dSprite>();
-		icon.transform.parent = heart.transform;
+		HUD.instance.heartButton = Part<tk2dUIItem>(HUD.instance.gameObject, "heartButton");
+		Part<tk2dSprite>(HUD.instance.heartButton.gameObject, "heartIcon");
 
 		Assert.False(AssetBundleController.isCached("Stage3"));
 		// The finisher's animations that a stage load brings are scene data, which fails after the stage is asked for.
@@ -58,7 +47,7 @@ public class BundleTests : GameScene, IDisposable
 	[Fact]
 	public void RefusingAMapDownloadLiftsTheLoadingScreen()
 	{
-		var prefab = new GameObject("LoadingScreen");
+		GameObject prefab = Prefabs.Make("LoadingScreen");
 		prefab.AddComponent<LoadingAnimationScript>();
 		HUD.instance.loadingGamePrefab = prefab;
 		// As the map button does: the loading screen comes down, then the last map is loaded.

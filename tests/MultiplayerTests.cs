@@ -48,16 +48,12 @@ public class MultiplayerTests : GameScene, IDisposable
 		EnterStage();
 		// What the scene's prefabs and HUD fields would give.
 		HUD hud = Singleton<HUD>.instance;
-		hud.multiplayerCounter = new GameObject("MultiplayerCounter");
-		hud.multiplayerCounterText = hud.multiplayerCounter.AddComponent<tk2dTextMesh>();
-		hud.hudCamera = hud.gameObject.AddComponent<Camera>();
-		var notification = new GameObject("CenterNotification");
+		GameObject notification = Prefabs.Make("CenterNotification");
 		var container = notification.AddComponent<CenterNotificationContainer>();
 		container.containerText = notification.AddComponent<tk2dTextMesh>();
 		container.bgSprite = notification.AddComponent<tk2dSlicedSprite>();
 		NotificationModel.instance.centerNotificationPrefab = notification;
-		var simulator = new GameObject("TouchSimulator");
-		simulator.SetActive(false);
+		GameObject simulator = Prefabs.Make("TouchSimulator");
 		simulator.AddComponent<TouchSimulator>();
 		typeof(TouchSimulator).GetField("_simulatorPrefab", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, simulator);
 

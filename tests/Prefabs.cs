@@ -97,6 +97,16 @@ public static class Prefabs
 	}
 
 	/// <summary>
+	/// An alert panel's prefab, with its texts and buttons, at the path PanelModel loads it from.
+	/// </summary>
+	public static void AlertPanel(string name)
+	{
+		GameObject panel = Make(name);
+		Filled<AlertPanelScript>(panel);
+		Resources.Ship("Prefabs/Panels/" + name, panel);
+	}
+
+	/// <summary>
 	/// Loads a stage from its prefab, as the map's PLAY does.
 	/// </summary>
 	public static void LoadStage(StageID id)

@@ -8,19 +8,9 @@ public class StoreTests : GameScene, IDisposable
 
 	public StoreTests()
 	{
-		// The alert panel prefabs as the scene gives them: a title, a text and two buttons.
-		foreach (string name in new[] { "DiamondFundingPanel", "AlertPanelNormal" })
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			var panel = go.AddComponent<AlertPanelScript>();
-			panel.title = Part<tk2dTextMesh>(go, "title");
-			panel.description = Part<tk2dTextMesh>(go, "description");
-			panel.yesButton = Part<tk2dUIItem>(go, "yes");
-			panel.yesButtonText = Part<tk2dTextMesh>(panel.yesButton.gameObject, "text");
-			panel.noButton = Part<tk2dUIItem>(go, "no");
-			Resources.Ship("Prefabs/Panels/" + name, go);
-		}
+		// The alert panel prefabs as the scene gives them.
+		Prefabs.AlertPanel("DiamondFundingPanel");
+		Prefabs.AlertPanel("AlertPanelNormal");
 	}
 
 	public void Dispose()

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -35,15 +34,11 @@ public class JoinTests : GameScene
 	public void PlayOnAMapBossStartsItsBattleAndAWinPaysItsRewards()
 	{
 		// The battle's HUD and red border, which it loads from Resources.
-		BossBattleHUD battleHUD = SceneObject<BossBattleHUD>("BossBattleHUD", (h, go) => {
-			h.hpBar = Part<tk2dSprite>(go, "hp");
-			h.timerBar = Part<tk2dSprite>(go, "timer");
-			h.bossName = Part<tk2dTextMesh>(go, "name");
-			h.timerText = Part<tk2dTextMesh>(go, "timerText");
-		});
+		GameObject battleHUD = Prefabs.Make("BossBattleHUD");
+		Prefabs.Filled<BossBattleHUD>(battleHUD);
+		Resources.Ship("Prefabs/HUD/BossBattleHUD", battleHUD);
+		Resources.Ship("Prefabs/BossBattleRedBorder", Prefabs.Make("BossBattleRedBorder"));
 		BossBattleController battles = BossBattleController.instance;
-		battles.GetType().GetField("bossBattleHUD", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, battleHUD);
-		battles.GetType().GetField("bossBattleRedBorder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battles, new GameObject("BossBattleRedBorder"));
 		MapBossInfoPanelScript panel = SceneObject<MapBossInfoPanelScript>("MapBossInfoPanel", (p, go) => {
 			p.title = Part<tk2dTextMesh>(go, "title");
 			p.description = Part<tk2dTextMesh>(go, "description");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Messaging;
 using MiniJSON;
 using UnityEngine;
@@ -55,7 +54,7 @@ public class MultiplayerTests : GameScene, IDisposable
 		NotificationModel.instance.centerNotificationPrefab = notification;
 		GameObject simulator = Prefabs.Make("TouchSimulator");
 		simulator.AddComponent<TouchSimulator>();
-		typeof(TouchSimulator).GetField("_simulatorPrefab", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, simulator);
+		Resources.Ship("TouchSimulator", simulator);
 
 		friend.JoinRandomRoom(new RoomSettings { MaxUsers = MultiplayerController.MAX_PLAYERS, TrackUsers = true, Type = "1" });
 		// The game sends its player's data as JSON text.

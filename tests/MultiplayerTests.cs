@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Messaging;
 using MiniJSON;
 using UnityEngine;
@@ -21,11 +20,8 @@ public class MultiplayerTests : GameScene, IDisposable
 	{
 		AccountModel.instance.loginName = "player";
 		Multiplayer.SetRandomMatching(true);
-		var prefab = new GameObject("Stage1");
-		prefab.SetActive(false);
-		prefab.AddComponent<StageScript>().stageID = StageID.Stage1;
-		typeof(StageController).GetMethod("LoadStageFromPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
-			.Invoke(StageController.instance, new object[] { prefab });
+		Prefabs.Scene();
+		Prefabs.LoadStage(StageID.Stage1);
 		Assert.True(RunUntil(() => Multiplayer.roomState == RoomState.InRandom));
 	}
 
@@ -51,18 +47,14 @@ public class MultiplayerTests : GameScene, IDisposable
 		EnterStage();
 		// What the scene's prefabs and HUD fields would give.
 		HUD hud = Singleton<HUD>.instance;
-		hud.multiplayerCounter = new GameObject("MultiplayerCounter");
-		hud.multiplayerCounterText = hud.multiplayerCounter.AddComponent<tk2dTextMesh>();
-		hud.hudCamera = hud.gameObject.AddComponent<Camera>();
-		var notification = new GameObject("CenterNotification");
+		GameObject notification = Prefabs.Make("CenterNotification");
 		var container = notification.AddComponent<CenterNotificationContainer>();
 		container.containerText = notification.AddComponent<tk2dTextMesh>();
 		container.bgSprite = notification.AddComponent<tk2dSlicedSprite>();
 		NotificationModel.instance.centerNotificationPrefab = notification;
-		var simulator = new GameObject("TouchSimulator");
-		simulator.SetActive(false);
+		GameObject simulator = Prefabs.Make("TouchSimulator");
 		simulator.AddComponent<TouchSimulator>();
-		typeof(TouchSimulator).GetField("_simulatorPrefab", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, simulator);
+		Resources.Ship("TouchSimulator", simulator);
 
 		friend.JoinRandomRoom(new RoomSettings { MaxUsers = MultiplayerController.MAX_PLAYERS, TrackUsers = true, Type = "1" });
 		// The game sends its player's data as JSON text.

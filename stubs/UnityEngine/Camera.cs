@@ -18,12 +18,7 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
 
-        float? aspectField;
-        public float aspect
-        {
-            get { return aspectField ?? (float)Screen.width / Screen.height; }
-            set { aspectField = value; }
-        }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // The first enabled camera tagged MainCamera.
         public static Camera main

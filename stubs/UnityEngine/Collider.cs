@@ -15,15 +15,11 @@ namespace UnityEngine
             extentsField = size * 0.5f;
         }
 
-        public Vector3 center { get { return centerField; } set { centerField = value; } }
+        public Vector3 center { get { return centerField; } }
 
-        public Vector3 size { get { return extentsField * 2f; } set { extentsField = value * 0.5f; } }
+        public Vector3 size { get { return extentsField * 2f; } }
 
-        public Vector3 min
-        {
-            get { return centerField - extentsField; }
-            set { SetMinMax(value, centerField + extentsField); }
-        }
+        public Vector3 min { get { return centerField - extentsField; } }
 
         internal Vector3 max { get { return centerField + extentsField; } }
 

@@ -250,11 +250,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeCall call in invokes.ToArray())

@@ -14,16 +14,9 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true)
         {
             Engine.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         internal GameObject(string name, bool unregistered)
@@ -54,7 +47,7 @@ namespace UnityEngine
             }
         }
 
-        public bool active { get { return activeSelf; } set { SetActive(value); } }
+        public bool active { get { return activeSelf; } }
 
         public void SetActive(bool value)
         {
@@ -171,14 +164,6 @@ namespace UnityEngine
                 if (matches) return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] found = FindGameObjectsWithTag(tag);
-            return found.Length > 0 ? found[0] : null;
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

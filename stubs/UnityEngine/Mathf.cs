@@ -29,11 +29,6 @@ namespace UnityEngine
             return value < min ? min : value > max ? max : value;
         }
 
-        internal static int Clamp(int value, int min, int max)
-        {
-            return value < min ? min : value > max ? max : value;
-        }
-
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0f, 1f); }
 
         static float DeltaAngle(float current, float target)

@@ -50,14 +50,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object target) { }
-
         // Called by the engine when the object goes away; GameObject and Component tear down their parts.
         internal virtual void OnEngineDestroy() { destroyed = true; }
 
@@ -70,13 +62,6 @@ namespace UnityEngine
         {
             return (T)Clone(original, position, rotation, null);
         }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, null, null, parent);
-        }
-
-        public static Object Instantiate(Object original) { return Clone(original, null, null, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {

@@ -89,8 +89,6 @@ namespace UnityEngine
             this = FromToRotation(fromDirection, toDirection);
         }
 
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;

@@ -60,11 +60,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return sharedMaterialField; }
-            set { sharedMaterialField = value; ownMaterial = false; }
-        }
+        public Material sharedMaterial { get { return sharedMaterialField; } }
 
         // The first read makes this renderer's own copy of the shared material (a new material if
         // it has none); later reads give that copy.
@@ -79,11 +75,6 @@ namespace UnityEngine
                     ownMaterial = true;
                 }
                 return sharedMaterialField;
-            }
-            set
-            {
-                sharedMaterialField = value;
-                ownMaterial = true;
             }
         }
     }

@@ -11,7 +11,6 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
 
         public string text { get; private set; } = "";
@@ -32,7 +31,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 
     public static class Resources

@@ -37,11 +37,7 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
 
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
+        public Vector3 position { get { return transform.position; } }
 
         public Quaternion rotation
         {

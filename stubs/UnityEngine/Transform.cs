@@ -19,10 +19,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         public Transform root { get { return parentField == null ? this : parentField.root; } }
 
         public Transform parent
@@ -61,23 +57,6 @@ namespace UnityEngine
         {
             if (parentField != null) parentField.children.Remove(this);
             parentField = null;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children()) child.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (parentField != null) SetSiblingIndex(parentField.children.Count - 1); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField == null) return;
-            parentField.children.Remove(this);
-            parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
         }
 
         public bool IsChildOf(Transform parent)
@@ -133,23 +112,9 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
+        public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value, Vector3.up); }
-        }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 position)
         {
@@ -165,8 +130,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public void Translate(Vector3 translation) { position += rotation * translation; }
@@ -181,9 +144,5 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up); }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 }

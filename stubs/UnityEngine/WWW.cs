@@ -6,7 +6,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -55,8 +54,6 @@ namespace UnityEngine
         public string error { get { return isDone ? errorField : null; } }
 
         public byte[] bytes { get { return isDone ? download.Result : new byte[0]; } }
-
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         // A new texture of the downloaded image each time; data that is no image this stand-in reads
         // gives a blank 8x8 texture, as Unity gives a small placeholder image.

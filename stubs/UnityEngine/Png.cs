@@ -1,6 +1,6 @@
 // The stand-in's own PNG writer and reader behind Texture2D.EncodeToPNG and LoadImage (Unity itself
-// has no such public type). It writes 8-bit RGBA, non-interlaced images and reads non-interlaced
-// 8-bit grey, grey+alpha, RGB, RGBA and palette images with any of the five row filters.
+// has no such public type). It writes 8-bit RGBA, non-interlaced images with unfiltered rows, and reads
+// back only such images: the PNGs read here are the game's own cache files.
 // PNG rows run top to bottom; Unity's pixel rows run bottom to top, so rows are flipped both ways.
 using System;
 using System.IO;
@@ -102,13 +102,13 @@ namespace UnityEngine
             }
         }
 
+        // Reads what Encode writes: 8-bit RGBA, not interlaced, every row unfiltered.
         static bool Decode(byte[] data, ref int width, ref int height, ref Color32[] pixels)
         {
             if (data == null || data.Length < Signature.Length) return false;
             for (int i = 0; i < Signature.Length; i++) if (data[i] != Signature[i]) return false;
 
-            int w = 0, h = 0, colorType = -1;
-            byte[] palette = null, paletteAlpha = null;
+            int w = 0, h = 0;
             var idat = new MemoryStream();
             int pos = Signature.Length;
             bool ended = false;
@@ -119,40 +119,20 @@ namespace UnityEngine
                 int body = pos + 8;
                 if (body + length + 4 > data.Length) return false;
                 if (Crc(data, pos + 4, length + 4) != ReadUInt(data, body + length)) return false;
-                switch (type)
+                if (type == "IHDR")
                 {
-                    case "IHDR":
-                        w = checked((int)ReadUInt(data, body));
-                        h = checked((int)ReadUInt(data, body + 4));
-                        int bitDepth = data[body + 8];
-                        colorType = data[body + 9];
-                        int interlace = data[body + 12];
-                        if (bitDepth != 8 || interlace != 0 || w <= 0 || h <= 0) return false;
-                        if (colorType != 0 && colorType != 2 && colorType != 3 && colorType != 4 && colorType != 6) return false;
-                        break;
-                    case "PLTE":
-                        palette = new byte[length];
-                        Array.Copy(data, body, palette, 0, length);
-                        break;
-                    case "tRNS":
-                        paletteAlpha = new byte[length];
-                        Array.Copy(data, body, paletteAlpha, 0, length);
-                        break;
-                    case "IDAT":
-                        idat.Write(data, body, length);
-                        break;
-                    case "IEND":
-                        ended = true;
-                        break;
+                    w = checked((int)ReadUInt(data, body));
+                    h = checked((int)ReadUInt(data, body + 4));
+                    if (data[body + 8] != 8 || data[body + 9] != 6 || data[body + 12] != 0 || w <= 0 || h <= 0) return false;
                 }
+                else if (type == "IDAT") idat.Write(data, body, length);
+                else if (type == "IEND") ended = true;
                 pos = body + length + 4;
             }
-            if (colorType < 0 || (colorType == 3 && palette == null)) return false;
-            if ((long)w * h * 4 > int.MaxValue) return false;
+            if (w == 0 || (long)w * h * 4 > int.MaxValue) return false;
 
-            int channels = colorType == 0 ? 1 : colorType == 2 ? 3 : colorType == 3 ? 1 : colorType == 4 ? 2 : 4;
-            int stride = w * channels;
-            var raw = new byte[h * (stride + 1)];
+            int stride = w * 4 + 1;
+            var raw = new byte[h * stride];
             idat.Position = 0;
             using (var z = new ZLibStream(idat, CompressionMode.Decompress))
             {
@@ -161,66 +141,18 @@ namespace UnityEngine
                 if (read < raw.Length) return false;
             }
 
-            var image = new byte[h * stride];
-            for (int row = 0; row < h; row++)
-            {
-                int filter = raw[row * (stride + 1)];
-                int src = row * (stride + 1) + 1, dst = row * stride, prev = dst - stride;
-                for (int i = 0; i < stride; i++)
-                {
-                    int a = i >= channels ? image[dst + i - channels] : 0;
-                    int b = row > 0 ? image[prev + i] : 0;
-                    int c = row > 0 && i >= channels ? image[prev + i - channels] : 0;
-                    int x = raw[src + i];
-                    switch (filter)
-                    {
-                        case 0: break;
-                        case 1: x += a; break;
-                        case 2: x += b; break;
-                        case 3: x += (a + b) / 2; break;
-                        case 4: x += Paeth(a, b, c); break;
-                        default: return false;
-                    }
-                    image[dst + i] = (byte)x;
-                }
-            }
-
             var result = new Color32[w * h];
             for (int row = 0; row < h; row++)
             {
+                int p = row * stride;
+                if (raw[p++] != 0) return false;
                 int y = h - 1 - row;
-                for (int x = 0; x < w; x++)
-                {
-                    int p = row * stride + x * channels;
-                    Color32 color;
-                    switch (colorType)
-                    {
-                        case 0: color = new Color32(image[p], image[p], image[p], 255); break;
-                        case 2: color = new Color32(image[p], image[p + 1], image[p + 2], 255); break;
-                        case 3:
-                            int index = image[p];
-                            if (index * 3 + 2 >= palette.Length) return false;
-                            byte alpha = paletteAlpha != null && index < paletteAlpha.Length ? paletteAlpha[index] : (byte)255;
-                            color = new Color32(palette[index * 3], palette[index * 3 + 1], palette[index * 3 + 2], alpha);
-                            break;
-                        case 4: color = new Color32(image[p], image[p], image[p], image[p + 1]); break;
-                        default: color = new Color32(image[p], image[p + 1], image[p + 2], image[p + 3]); break;
-                    }
-                    result[y * w + x] = color;
-                }
+                for (int x = 0; x < w; x++, p += 4) result[y * w + x] = new Color32(raw[p], raw[p + 1], raw[p + 2], raw[p + 3]);
             }
             width = w;
             height = h;
             pixels = result;
             return true;
-        }
-
-        static int Paeth(int a, int b, int c)
-        {
-            int p = a + b - c;
-            int pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-            if (pa <= pb && pa <= pc) return a;
-            return pb <= pc ? b : c;
         }
     }
 }

@@ -16,16 +16,10 @@ namespace UnityEngine
         public string text { get; private set; } = "";
 
         public override string ToString() { return text; }
-        public byte[] bytes { get; private set; } = new byte[0];
 
         internal static TextAsset Read(string file)
         {
-            byte[] data = File.ReadAllBytes(file);
-            return new TextAsset(System.Text.Encoding.UTF8.GetString(data))
-            {
-                bytes = data,
-                name = Path.GetFileNameWithoutExtension(file)
-            };
+            return new TextAsset(System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(file))) { name = Path.GetFileNameWithoutExtension(file) };
         }
     }
 

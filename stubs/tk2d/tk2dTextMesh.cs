@@ -2,8 +2,8 @@
 // tk2dFontData and the interface tk2dRuntime.ISpriteCollectionForceBuild. Nothing is drawn: a text
 // mesh keeps its text, colour, scale, anchor, font and layout settings and gives them back.
 // There are no glyph metrics (fonts are art that is not shipped): every character is a cell one unit
-// wide and one line high before the text's scale, so wordWrapWidth counts characters. With inline
-// styling on, colour codes (^cRGBA, ^CRRGGBBAA) take no room and ^^ is one '^'.
+// wide and one line high before the text's scale, so wordWrapWidth counts characters. Inline styling
+// is kept as set; no text that is laid out here holds colour codes.
 using System;
 using System.Text;
 using UnityEngine;
@@ -56,51 +56,31 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
         if (unformattedString == null) return "";
         if (wordWrapWidth <= 0) return unformattedString;
         var result = new StringBuilder();
-        int lineWidth = 0;
+        int lineStart = 0;
         int lastSpace = -1;
-        int widthAtSpace = 0;
-        for (int i = 0; i < unformattedString.Length;)
+        foreach (char c in unformattedString)
         {
-            int length = Glyph(unformattedString, i, out int advance);
-            char c = unformattedString[i];
-            if (c == '\n')
-            {
-                result.Append(c);
-                lineWidth = 0;
-                lastSpace = -1;
-                i += length;
-                continue;
-            }
-            if (advance > 0 && lineWidth > 0 && lineWidth + advance > wordWrapWidth)
+            if (c != '\n' && result.Length - lineStart >= wordWrapWidth)
             {
                 if (c == ' ')
                 {
                     result.Append('\n');
-                    lineWidth = 0;
+                    lineStart = result.Length;
                     lastSpace = -1;
-                    i += length;
                     continue;
                 }
-                if (lastSpace >= 0)
-                {
-                    result[lastSpace] = '\n';
-                    lineWidth -= widthAtSpace;
-                }
-                else
-                {
-                    result.Append('\n');
-                    lineWidth = 0;
-                }
+                if (lastSpace >= 0) result[lastSpace] = '\n';
+                else result.Append('\n');
+                lineStart = lastSpace >= 0 ? lastSpace + 1 : result.Length;
                 lastSpace = -1;
             }
-            result.Append(unformattedString, i, length);
-            lineWidth += advance;
-            if (c == ' ')
+            result.Append(c);
+            if (c == '\n')
             {
-                lastSpace = result.Length - 1;
-                widthAtSpace = lineWidth;
+                lineStart = result.Length;
+                lastSpace = -1;
             }
-            i += length;
+            else if (c == ' ') lastSpace = result.Length - 1;
         }
         return result.ToString();
     }
@@ -110,38 +90,12 @@ public class tk2dTextMesh : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceBui
     {
         string[] lines = FormatText(str).Split('\n');
         int columns = 0;
-        foreach (string line in lines) columns = Math.Max(columns, Width(line));
+        foreach (string line in lines) columns = Math.Max(columns, line.Length);
         float width = columns * Math.Abs(scale.x);
         float height = lines.Length * Math.Abs(scale.y);
         int a = (int)anchor;
         float minX = -width * (a % 3) / 2f;
         float minY = -height * (2 - a / 3) / 2f;
         return new Bounds(new Vector3(minX + width / 2f, minY + height / 2f, 0f), new Vector3(width, height, 0f));
-    }
-
-    int Width(string line)
-    {
-        int width = 0;
-        for (int i = 0; i < line.Length;)
-        {
-            i += Glyph(line, i, out int advance);
-            width += advance;
-        }
-        return width;
-    }
-
-    // How many characters from i make one glyph or style code, and the room it takes.
-    int Glyph(string s, int i, out int advance)
-    {
-        advance = s[i] == '\n' ? 0 : 1;
-        if (!inlineStyling || s[i] != '^' || i + 1 >= s.Length) return 1;
-        char code = s[i + 1];
-        if (code == '^') return 2;
-        int digits = code == 'c' ? 4 : code == 'C' ? 8 : 0;
-        if (digits == 0 || i + 2 + digits > s.Length) return 1;
-        for (int k = i + 2; k < i + 2 + digits; k++)
-            if (!Uri.IsHexDigit(s[k])) return 1;
-        advance = 0;
-        return 2 + digits;
     }
 }

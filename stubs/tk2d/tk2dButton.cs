@@ -1,6 +1,5 @@
 // Stand-in for 2D Toolkit's legacy tk2dButton. The toolkit finds a press by a raycast from
-// viewCamera, which hits nothing in Unity's stand-in; a press comes through SimulateClick (the
-// stand-in's own way in, not a toolkit member), which raises ButtonPressedEvent.
+// viewCamera, which hits nothing in Unity's stand-in, so ButtonPressedEvent is never raised.
 using UnityEngine;
 
 public class tk2dButton : MonoBehaviour
@@ -9,11 +8,9 @@ public class tk2dButton : MonoBehaviour
 
     public Camera viewCamera;
 
-    public event ButtonHandlerDelegate ButtonPressedEvent;
-
-    // A touch that went down and up on the button.
-    public void SimulateClick()
+    public event ButtonHandlerDelegate ButtonPressedEvent
     {
-        if (ButtonPressedEvent != null) ButtonPressedEvent(this);
+        add { }
+        remove { }
     }
 }

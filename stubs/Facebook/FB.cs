@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK's FB: nobody is signed in. Init succeeds at once and calls back; a login calls back
-// with a failure and leaves IsLoggedIn false; a Graph call answers an error text. Only a test may set TestUserId
-// (and TestAccessToken): logins then succeed as that user, who is granted the permissions asked for, and
+// with a failure and leaves IsLoggedIn false; a Graph call answers an error text. Only a test may set TestUserId:
+// logins then succeed as that user, who is granted the permissions asked for (with no access token), and
 // "/me/permissions" lists them.
 using System;
 using System.Collections.Generic;
@@ -8,9 +8,8 @@ using Facebook;
 
 public static class FB
 {
-    // Test hooks: nothing in the program sets them.
+    // Test hook: nothing in the program sets it.
     public static string TestUserId;
-    public static string TestAccessToken;
 
     private static readonly List<string> grantedPermissions = new List<string>();
 
@@ -25,7 +24,7 @@ public static class FB
 
     public static string AccessToken
     {
-        get { return IsLoggedIn && TestAccessToken != null ? TestAccessToken : string.Empty; }
+        get { return string.Empty; }
     }
 
     public static void Init(InitDelegate onInitComplete)

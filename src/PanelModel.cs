@@ -148,14 +148,12 @@ public class PanelModel : Singleton<PanelModel>
 	public void CreateMapDownloadPanel(MapID map, AlertPanelScript.YesButtonDelegate onDownload)
 	{
 		string message = GHTool.ReplaceStringInString(LocalizationModel.instance.GetLocalizedString("MAP_DOWNLOAD_DESC"), "[XXX]", ((int)map).ToString());
-		CreateConfirmationPanel(onDownload,
-			delegate(PanelScript panelScript) {
-				Singleton<HUD>.instance.HideLoadingScreen();
-			},
-			delegate(PanelScript panelScript) {
-				Singleton<HUD>.instance.HideLoadingScreen();
-			},
-			message, "MAP_DOWNLOAD");
+		CreateConfirmationPanel(onDownload, HideLoadingScreen, HideLoadingScreen, message, "MAP_DOWNLOAD");
+	}
+
+	private void HideLoadingScreen(PanelScript panelScript)
+	{
+		Singleton<HUD>.instance.HideLoadingScreen();
 	}
 
 	public void CreateMapLockedPanel(MapInfo mapInfo)

@@ -383,23 +383,18 @@ public class WeaponScript : MonoBehaviour
 	/// </summary>
 	protected virtual bool CollideWall(Collider wall, Vector3 position)
 	{
-		if (canCollideWallTime > Time.time)
-		{
-			return false;
-		}
-		canCollideWallTime = Time.time + collisionWallCooldown;
-
-		GameObject wallPS = RandomPrefab(explosionPSOnWallPrefab);
-		DoExplosion(wallPS, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, position, explosionDamagesBoss, explosionForceMode);
-
-		PlaySounds(collideWallSounds, transform.position);
-		return true;
+		return ExplodeOnWall(position);
 	}
 
 	/// <summary>
 	/// A hit on something that is neither boss nor wall explodes and sounds as a wall hit does.
 	/// </summary>
 	protected virtual bool CollideOther(Collider other, Vector3 position)
+	{
+		return ExplodeOnWall(position);
+	}
+
+	private bool ExplodeOnWall(Vector3 position)
 	{
 		if (canCollideWallTime > Time.time)
 		{

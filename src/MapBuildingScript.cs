@@ -34,6 +34,12 @@ public class MapBuildingScript : MonoBehaviour
 		{
 			if (bossPositions[i] != null && stageInfo.bosses[i] != BossID.None)
 			{
+				// A boss whose rule was met since it was last placed is unlocked now.
+				BossInfo bossInfo = Singleton<BossModel>.instance.GetBossInfo(stageInfo.bosses[i]);
+				if (bossInfo != null && bossInfo.bossState == BossState.Locked)
+				{
+					bossInfo.SetUpBossState();
+				}
 				MapBossScript mapBoss = mapController.CreateMapBoss(stageInfo.bosses[i], buildingStage, bossPositions[i]);
 				// The boss's animation, look and idle routine; numbered 1..3 by building and spot.
 				if (mapBoss != null)

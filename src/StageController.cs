@@ -242,10 +242,10 @@ public class StageController : Singleton<StageController>, ISavable {
 		}
 		
 		Singleton<HUD>.instance.HideLoadingScreen();
+		Singleton<GameController>.instance.ChangeGameState(GameState.InGame);
 		if (stageLoadedDelegate != null) {
 			stageLoadedDelegate(true);
 		}
-		Singleton<GameController>.instance.ChangeGameState(GameState.InGame);
 	}
 
 	public void DefeatBattleBoss(BossID bossID) {

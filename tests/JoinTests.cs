@@ -39,23 +39,22 @@ public class JoinTests : GameScene
 		Resources.Ship("Prefabs/HUD/BossBattleHUD", battleHUD);
 		Resources.Ship("Prefabs/BossBattleRedBorder", Prefabs.Make("BossBattleRedBorder"));
 		BossBattleController battles = BossBattleController.instance;
-		MapBossInfoPanelScript panel = SceneObject<MapBossInfoPanelScript>("MapBossInfoPanel", (p, go) => {
-			p.title = Part<tk2dTextMesh>(go, "title");
-			p.description = Part<tk2dTextMesh>(go, "description");
-			p.rewardsText = Part<tk2dTextMesh>(go, "rewards");
-			p.playButtonText = Part<tk2dTextMesh>(go, "playText");
-			p.playButton = Part<tk2dUIItem>(go, "play");
-			p.rewardImagesHUD = new[] { Part<tk2dSprite>(go, "hud1"), Part<tk2dSprite>(go, "hud2"), Part<tk2dSprite>(go, "hud3") };
-			p.rewardImagesWeaponPart = new[] { Part<tk2dSprite>(go, "part1"), Part<tk2dSprite>(go, "part2"), Part<tk2dSprite>(go, "part3") };
-			p.rewardTexts = new[] { Part<tk2dTextMesh>(go, "text1"), Part<tk2dTextMesh>(go, "text2"), Part<tk2dTextMesh>(go, "text3") };
-		});
+		// Boss3, on stage 3, needs two trophies; one is won before the map is opened.
+		player.AddBossTrophy();
+		Prefabs.Map(MapID.Map1, StageID.Stage2, StageID.Stage3);
+		MapController.instance.LoadLastMap(false);
+		// Its buildings place their bosses, which then start.
+		Engine.Run(0.1f);
 		BossInfo info = BossModel.instance.GetBossInfo(BossID.JasonGameshop);
+		BossInfo boss3 = BossModel.instance.GetBossInfo(BossID.Boss3);
 		Assert.Equal(BossState.Unlocked, info.bossState);
-		panel.InitializePanel(BossID.JasonGameshop, StageID.Stage2);
+		Assert.Equal(BossState.Locked, boss3.bossState);
 
 		// The stage comes from Resources.
 		Prefabs.Stage(StageID.Stage2);
-		panel.playButton.SimulateClick();
+		Array.Find(UnityEngine.Object.FindObjectsOfType<MapBossScript>(), b => b.transform.parent.parent.name == "Stage2").mapBossButton.SimulateClick();
+		Engine.Step();
+		UnityEngine.Object.FindObjectsOfType<MapBossInfoPanelScript>()[0].playButton.SimulateClick();
 		Engine.Step();
 		BossScript boss = BossController.instance.GetLocalBoss();
 		Assert.Same(info, boss.currentBossInfo);
@@ -72,6 +71,11 @@ public class JoinTests : GameScene
 		Assert.True(player.gold >= gold + info.rewardCount2);
 		Assert.Equal(diamonds + info.rewardCount3, (int)player.diamonds);
 		Assert.True(WeaponModel.instance.GetWeaponPartCount(info.rewardID1) > parts);
+
+		// Back on the map, the second trophy has unlocked Boss3.
+		MapController.instance.LoadLastMap(false);
+		Engine.Step();
+		Assert.Equal(BossState.Unlocked, boss3.bossState);
 	}
 
 	[Fact]
@@ -101,13 +105,14 @@ public class JoinTests : GameScene
 		FairyController.instance.TestFairy();
 		Engine.Step();
 		FairyScript shown = UnityEngine.Object.FindObjectOfType<FairyScript>();
-		int gold = player.gold;
+		int hearts = player.hearts;
 		shown.Touched(0, TouchType.Began, shown.transform.position);
-		// A roll that lands on the coins.
-		UnityEngine.Random.InitState(1);
+		// Below level 8 there are no videos: a roll that lands past the coins and diamonds gives
+		// the hearts, not the movie's diamonds.
+		UnityEngine.Random.InitState(2);
 		Engine.Run(4f);
 		PickUpDrops();
-		Assert.Equal(gold + 25, (int)player.gold);
+		Assert.Equal(hearts + 2, (int)player.hearts);
 	}
 
 	[Fact]

@@ -63,6 +63,7 @@ public static class Prefabs
 		StageController stages = StageController.instance;
 		stages.coinPrefab = Drop<DroppedCoin>("CoinPrefab", DroppedItemType.Coin);
 		stages.diamondPrefab = Drop<DroppedItem>("DiamondPrefab", DroppedItemType.Diamond);
+		stages.heartPrefab = Drop<DroppedItem>("HeartPrefab", DroppedItemType.Heart);
 		stages.trophyPrefab = Drop<DroppedItem>("TrophyPrefab", DroppedItemType.BossTrophy);
 		stages.gotchaBallPrefab = Drop<GotchaBall>("GotchaBallPrefab", DroppedItemType.Coin);
 		FinisherController finisher = FinisherController.instance;
@@ -94,6 +95,43 @@ public static class Prefabs
 		GameObject stage = Make(id.ToString());
 		Filled<StageScript>(stage).stageID = id;
 		Resources.Ship("Prefabs/Stages/" + id, stage);
+	}
+
+	/// <summary>
+	/// A map's prefab with a building a stage, where the stage's first boss stands, and the map's
+	/// selector, boss and boss panel, at the paths MapController and PanelModel load them from.
+	/// </summary>
+	public static void Map(MapID id, params StageID[] stages)
+	{
+		GameObject map = Make(id.ToString());
+		map.AddComponent<MapScript>().mapID = id;
+		foreach (StageID stage in stages)
+		{
+			MapBuildingScript building = Child(map, stage.ToString()).AddComponent<MapBuildingScript>();
+			building.buildingStage = stage;
+			building.bossPositions = new[] { Child(building.gameObject, "spot").AddComponent<MapBossPositionScript>() };
+		}
+		Resources.Ship("Prefabs/Maps/" + id, map);
+		GameObject selector = Make("MapSelector");
+		Filled<MapSelectorScript>(selector, "mapButtonPrefab").mapButtonPrefab = Make("MapButton");
+		Filled<MapSelectorButtonScript>(selector.GetComponent<MapSelectorScript>().mapButtonPrefab);
+		Resources.Ship("Prefabs/Maps/MapSelector", selector);
+		GameObject boss = Make("MapBossPrefab");
+		Filled<MapBossScript>(boss);
+		Resources.Ship("Prefabs/Maps/MapBossPrefab", boss);
+
+		GameObject panel = Make("MapBuildingInfoPanel");
+		MapBossInfoPanelScript script = Filled<MapBossInfoPanelScript>(panel);
+		script.rewardImagesHUD = Parts<tk2dSprite>(panel, "hud");
+		script.rewardImagesWeaponPart = Parts<tk2dSprite>(panel, "part");
+		script.rewardTexts = Parts<tk2dTextMesh>(panel, "text");
+		Resources.Ship("Prefabs/Panels/MapBuildingInfoPanel", panel);
+	}
+
+	// A panel's three reward slots.
+	static T[] Parts<T>(GameObject panel, string name) where T : Component
+	{
+		return new[] { Child(panel, name + 1).AddComponent<T>(), Child(panel, name + 2).AddComponent<T>(), Child(panel, name + 3).AddComponent<T>() };
 	}
 
 	/// <summary>

@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Lets an object be pooled instead of destroyed: Recycle hides it and hands it to callback (its
-/// owner queues it), Get brings it back at a new place.
+/// owner queues it), Get brings it back at a new place, a projectile re-armed.
 /// </summary>
 public class RecycleObject : MonoBehaviour
 {
@@ -55,6 +55,11 @@ public class RecycleObject : MonoBehaviour
 		transform.position = position;
 		transform.rotation = rotation;
 		gameObject.SetActive(true);
+		ProjectileWeaponScript projectile = GetComponent<ProjectileWeaponScript>();
+		if (projectile != null)
+		{
+			projectile.Reset();
+		}
 		return gameObject;
 	}
 

@@ -8,7 +8,7 @@ public class BossTests : GameScene
 	{
 		Prefabs.Scene();
 		BossScript boss = BossController.instance.SpawnLastBoss();
-		Prefabs.WeaponManager<WeaponManager, WeaponScript>(WeaponID.Pencil);
+		Prefabs.WeaponManager<WeaponManager, ProjectileWeaponScript>(WeaponID.Pencil).weaponPrefab.AddComponent<RecycleObject>();
 		WeaponController.instance.SelectWeapon(WeaponID.Pencil);
 		StageController.instance.DropCoins(2, Vector2.zero);
 		Engine.Run(0.5f);
@@ -26,6 +26,18 @@ public class BossTests : GameScene
 		// The coins fly to the gold counter, then count.
 		Engine.Run(1f);
 		Assert.Equal((int)(gold + PlayerModel.instance.beginnerBonus + 2), (int)PlayerModel.instance.gold);
+
+		// Done with, the pencil goes back to the pool; the next tap throws it again, and it sticks
+		// to the wall it flies into.
+		weapon.GetComponent<WeaponScript>().DestroyWeapon();
+		Engine.Run(1f);
+		TouchAt(TouchPhase.Began, 568, 320);
+		TouchAt(TouchPhase.Ended, 568, 320);
+		Assert.True(weapon.activeSelf);
+		Engine.Run(0.2f);
+		var wall = new GameObject("Wall") { tag = GHConst.TAG_WALL }.AddComponent<BoxCollider>();
+		weapon.SendMessage("OnCollisionEnter", new Collision { collider = wall, relativeVelocity = 10f * Vector3.left });
+		Assert.Same(wall.transform, weapon.transform.parent);
 	}
 
 	[Fact]

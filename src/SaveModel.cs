@@ -160,6 +160,16 @@ public class SaveModel : Singleton<SaveModel>
 		}
 		WriteSaveFile(GetSaveFilePath(), data);
 		LoadSaveFiles();
+		// The counters show the loaded values, as each Add tells them.
+		PlayerModel player = Singleton<PlayerModel>.instance;
+		player.AddGold(0);
+		player.AddDiamond(0);
+		player.AddHeart(0);
+		player.AddXP(0);
+		if (Singleton<GameController>.instance.BossTrophyUpdatedDelegate != null)
+		{
+			Singleton<GameController>.instance.BossTrophyUpdatedDelegate((int)player.bossTrophies, 0);
+		}
 		return true;
 	}
 

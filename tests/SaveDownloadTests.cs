@@ -39,11 +39,14 @@ public class SaveDownloadTests : GameScene, IDisposable
 		Directory.Delete(dataPath, true);
 		Start();
 		Assert.Equal(0, (int)PlayerModel.instance.gold);
+		// The HUD's gold counter.
+		CurrentGold counter = SceneObject<CurrentGold>("CurrentGold", (c, go) => c.goldText = go.AddComponent<tk2dTextMesh>());
 		lock (server.answers)
 			server.answers["/load"] = "{\"data\": \"" + HttpUtility.ParseQueryString(server.requests.Find(u => u.AbsolutePath == "/save").Query)["data"] + "\"}";
 
 		Assert.True(Recover("joe_1"));
 		Assert.Equal(1234, (int)PlayerModel.instance.gold);
+		Assert.Equal("1234", counter.goldText.text);
 		Assert.Equal("joe_1", AccountModel.instance.loginName);
 	}
 

@@ -5,7 +5,7 @@
 public class AccountModel : Singleton<AccountModel>, ISavable
 {
 	public string loginName = string.Empty;
-	public string facebookID = string.Empty;
+	public string facebookID { get { return FacebookController.GetUserID(); } }
 
 	public SaveDict GetSaveDict()
 	{

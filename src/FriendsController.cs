@@ -85,21 +85,6 @@ public class FriendsController : Singleton<FriendsController>
 	}
 
 	/// <summary>
-	/// The Facebook name the player sent, or their login name when they sent none.
-	/// </summary>
-	public string GetDisplayName(string loginName)
-	{
-		object name;
-		Dictionary<string, object> data;
-		if (party.TryGetValue(loginName, out data) && data != null && data.TryGetValue("facebook_name", out name)
-			&& name != null && name.ToString().Length > 0)
-		{
-			return name.ToString();
-		}
-		return loginName;
-	}
-
-	/// <summary>
 	/// 0 when the player sent no trophy count.
 	/// </summary>
 	public int GetBossTrophies(string loginName)

@@ -62,7 +62,7 @@ public class FriendsPanel : MonoBehaviour
 		for (int i = 0; i < partyNameTexts.Length; i++)
 		{
 			bool used = i < members.Count;
-			partyNameTexts[i].text = used ? friends.GetDisplayName(members[i]) : string.Empty;
+			partyNameTexts[i].text = used ? members[i] : string.Empty;
 			if (i < partyTrophyTexts.Length)
 			{
 				partyTrophyTexts[i].text = used ? friends.GetBossTrophies(members[i]).ToString() : string.Empty;

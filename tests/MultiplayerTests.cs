@@ -11,7 +11,12 @@ public class MultiplayerTests : GameScene, IDisposable
 	// A second player, on the same messaging server.
 	readonly MessagingConnection friend = MessagingServer.Connect("friend");
 
-	public void Dispose() { friend.Close(); }
+	public void Dispose()
+	{
+		friend.Close();
+		FB.TestUserId = null;
+		FB.LogOut();
+	}
 
 	static MultiplayerController Multiplayer { get { return MultiplayerController.instance; } }
 
@@ -55,20 +60,32 @@ public class MultiplayerTests : GameScene, IDisposable
 		GameObject simulator = Prefabs.Make("TouchSimulator");
 		simulator.AddComponent<TouchSimulator>();
 		Resources.Ship("TouchSimulator", simulator);
+		GameObject panel = Prefabs.Make("FriendsPanel");
+		Prefabs.Filled<FriendsPanel>(panel).partyNameTexts = new[] { Prefabs.Child(panel, "name").AddComponent<tk2dTextMesh>() };
+		panel.GetComponent<FriendsPanel>().partyTrophyTexts = new tk2dTextMesh[0];
+		Resources.Ship("Prefabs/HUD/FriendsPanel", panel);
+		FB.TestUserId = "9876";
+		FacebookController.instance.Login();
+		BossController.instance.SpawnLastBoss();
 
 		friend.JoinRandomRoom(new RoomSettings { MaxUsers = MultiplayerController.MAX_PLAYERS, TrackUsers = true, Type = "1" });
 		// The game sends its player's data as JSON text.
 		Send("init_player", Json.Serialize(new Dictionary<string, object> { { "facebook_name", "Friend" } }));
 		Assert.True(RunUntil(() => Multiplayer.NetworkPlayerExist("friend")));
 		Assert.Equal(2, Multiplayer.playerCount);
-		Assert.Equal("Friend", FriendsController.instance.GetDisplayName("friend"));
+		// The party shows the login name that keys it.
+		FriendsController.instance.ShowFriendsPanel();
+		Assert.Equal("friend", FriendsController.instance.friendsPanel.partyNameTexts[0].text);
 		Assert.Equal("1", hud.multiplayerCounterText.text);
 
 		// Its touches are played on this device, and this player's weapon reaches it.
 		Send("touch_began", new Dictionary<string, object> { { "x", 1.5 }, { "y", -2 }, { "ID", 3 }, { "index", 0 } });
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TouchSimulator>().Any(s => s.transform.position == new Vector3(1.5f, -2f, -10f))));
 		Multiplayer.SelectWeapon(WeaponID.Pencil);
-		var weapon = Received().Single(m => (string)m["type"] == "equip_weapon");
+		var frames = Received();
+		var init = Json.Deserialize((string)frames.First(m => (string)m["type"] == "init_player")["data"]) as Dictionary<string, object>;
+		Assert.Equal("9876", init["facebook_id"]);
+		var weapon = frames.Single(m => (string)m["type"] == "equip_weapon");
 		Assert.Equal((long)WeaponID.Pencil, ((Dictionary<string, object>)weapon["data"])["WeaponID"]);
 
 		friend.LeaveRoom(Multiplayer.GetCurrentRoomId());

@@ -43,14 +43,14 @@ public class LocalNotificationController : Singleton<LocalNotificationController
 	}
 
 	/// <summary>
-	/// Nothing is scheduled before permission was asked or when the player turned push
+	/// Nothing is scheduled on iOS before permission was asked, or when the player turned push
 	/// notifications off in the options.
 	/// </summary>
 	private void ScheduleNotifications()
 	{
 		CancelNotifications();
 
-		if (PlayerPrefs.GetInt(REGISTERED_PREF_KEY, 0) == 0 || !Singleton<PlayerModel>.instance.optionPushNotifications)
+		if (GameModel.deviceType == DeviceType.iOS && PlayerPrefs.GetInt(REGISTERED_PREF_KEY, 0) == 0 || !Singleton<PlayerModel>.instance.optionPushNotifications)
 		{
 			return;
 		}

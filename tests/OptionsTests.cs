@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +28,14 @@ public class OptionsTests : GameScene
 		group.ToggleBtns[index].GetComponent<tk2dUIItem>().SimulateClick();
 	}
 
+	// The notifications scheduled as the game goes to the background.
+	static int ScheduledInTheBackground()
+	{
+		Call(LocalNotificationController.instance, "OnApplicationPause", true);
+		object scheduled = typeof(LocalNotificationController).GetField("scheduledNotifications", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(LocalNotificationController.instance);
+		return ((ICollection)scheduled).Count;
+	}
+
 	[Fact]
 	public void ChosenLanguageAndNotificationsStayAfterARestart()
 	{
@@ -39,10 +49,19 @@ public class OptionsTests : GameScene
 		Language told = Language.English;
 		GameController.instance.LanguageChangedDelegate += language => told = language;
 
+		// Push is on at first: a weapon being assembled is told of on the device.
+		WeaponInfo info = WeaponModel.instance.GetWeaponInfo(WeaponID.SplatoonGun);
+		foreach (WeaponPart part in info.weaponParts)
+			WeaponModel.instance.UpdateWeaponPartCountByOffset(part.weaponPartID, part.weaponPartCount);
+		PlayerModel.instance.AddGold(info.unlockCost);
+		WeaponModel.instance.AssembleWeapon(WeaponID.SplatoonGun);
+		Assert.NotEqual(0, ScheduledInTheBackground());
+
 		Click(panel.languageGroup, (int)Language.French);
 		panel.pushNotificationsToggle.GetComponent<tk2dUIItem>().SimulateClick();
 		Assert.Equal(Language.French, told);
 		Assert.False(PlayerModel.instance.optionPushNotifications);
+		Assert.Equal(0, ScheduledInTheBackground());
 
 		Restart();
 		Assert.Equal(Language.French, LocalizationModel.instance.currentLanguage);

@@ -358,9 +358,9 @@ public class PlayerModel : Singleton<PlayerModel>, ISavable {
 			hearts += numOfHeartReward;
 			diamonds += numOfDiamondReward;
 
-			SetBeginnerBonus();
 			float prevBonusEarnRate = bonusEarnRate;
 			level = level + 1;
+			SetBeginnerBonus();
 			UpdateBonusEarnRate();
 
 			Singleton<PanelModel>.instance.CreateLevelUpPanel((int)level, prevBonusEarnRate, bonusEarnRate, numOfDiamondReward + numOfDroppedDiamond, numOfHeartReward + numOfDroppedHeart, numOfDroppedDiamond, numOfDroppedHeart);

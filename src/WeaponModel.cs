@@ -627,8 +627,8 @@ public class WeaponModel : Singleton<WeaponModel>, ISavable
 
     /// <summary>
     /// The cost grows with the base-10 log of the minutes left. With a multiplier of 10, 100
-    /// minutes gives round(2 × 10) = 20 diamonds, and 10 minutes gives 10. At exactly one minute
-    /// left the cost is 0.
+    /// minutes gives round(2 × 10) = 20 diamonds, and 10 minutes gives 10. At one minute left or
+    /// less the cost is 0.
     /// </summary>
     public int GetAssemblySpeedUpDiamondCost(WeaponID iWeaponID)
     {
@@ -637,7 +637,7 @@ public class WeaponModel : Singleton<WeaponModel>, ISavable
             var currentTimeUTC = Singleton<GameController>.instance.GetCurrentTimeUTC();
             float minutesLeft = (float)(weaponAssemblyTimers[iWeaponID] - currentTimeUTC).TotalMinutes;
             float rawCost = Mathf.Log10(minutesLeft) * ServerVarsModel.speedUpCostMultiplier;
-            int roundedCost = Mathf.RoundToInt(rawCost);
+            int roundedCost = Mathf.Max(0, Mathf.RoundToInt(rawCost));
             return roundedCost;
         }
         return 0;

@@ -2,7 +2,8 @@
 // by itself (Controllers, Models, the main camera, each other singleton on an object of its name), then
 // runs the player loop on commands read from standard input, the device's stand-in:
 //   tap X Y   a touch at screen point (X, Y): Began this frame, Ended the next
-//   wait S    run S seconds
+//   wait S    run S seconds of the clock: frames keep the fixed game time step and are paced to real time
+//             as on the device, so what arrives within S seconds is handled within them
 // At the end of input it stops as Unity stops (OnApplicationPause, OnApplicationQuit) and exits 0.
 using System;
 using System.Collections.Generic;
@@ -91,7 +92,12 @@ public static class Program
 			}
 			else if (words[0] == "wait" && words.Length == 2)
 			{
-				Engine.Run(Number(words[1]));
+				// A frame runs once the clock has passed its end, as game time follows real time in Unity.
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				int frames = Mathf.RoundToInt(Number(words[1]) / Engine.FrameTime);
+				for (int frame = 1; frame <= frames; )
+					if (clock.Elapsed.TotalSeconds >= frame * Engine.FrameTime) { Engine.Step(); frame++; }
+					else System.Threading.Thread.Sleep(1);
 			}
 			else
 			{

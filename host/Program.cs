@@ -16,7 +16,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Boot();
+		Boot(Environment.TickCount);
 		Run(Console.In);
 		return 0;
 	}
@@ -33,9 +33,11 @@ public static class Program
 	// models wake); the rest follow by name.
 	static readonly string[] first = { "InstanceController", "GameController", "CryptoController", "SaveModel" };
 
-	public static void Boot()
+	// Unity seeds Random from the clock at start; tests boot with seed 0, so their rolls repeat.
+	public static void Boot(int seed = 0)
 	{
 		Engine.Reset();
+		UnityEngine.Random.InitState(seed);
 		Type[] types = typeof(GameController).Assembly.GetTypes()
 			.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t))
 			.OrderBy(t => Array.IndexOf(first, t.Name) < 0 ? first.Length : Array.IndexOf(first, t.Name))

@@ -1,10 +1,8 @@
-/// <summary>
-/// The game's native plug-in on the device.
-/// </summary>
+// Stand-in for the game's native device plug-in: there is no device here, so the advertising ID is empty.
 public static class GHPlugin
 {
-	public static string GetAdvertisingID()
-	{
-		return string.Empty;
-	}
+    public static string GetAdvertisingID()
+    {
+        return string.Empty;
+    }
 }

@@ -2,7 +2,8 @@
 // by itself (Controllers, Models, the main camera, each other singleton on an object of its name), then
 // runs the player loop on commands read from standard input, the device's stand-in:
 //   tap X Y   a touch at screen point (X, Y): Began this frame, Ended the next
-//   wait S    run S seconds
+//   wait S    run S seconds of the clock: frames keep the fixed game time step and are paced to real time
+//             as on the device, so what arrives within S seconds is handled within them
 // At the end of input it stops as Unity stops (OnApplicationPause, OnApplicationQuit) and exits 0.
 using System;
 using System.Collections.Generic;
@@ -15,7 +16,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Boot();
+		Boot(Environment.TickCount);
 		Run(Console.In);
 		return 0;
 	}
@@ -32,9 +33,11 @@ public static class Program
 	// models wake); the rest follow by name.
 	static readonly string[] first = { "InstanceController", "GameController", "CryptoController", "SaveModel" };
 
-	public static void Boot()
+	// Unity seeds Random from the clock at start; tests boot with seed 0, so their rolls repeat.
+	public static void Boot(int seed = 0)
 	{
 		Engine.Reset();
+		UnityEngine.Random.InitState(seed);
 		Type[] types = typeof(GameController).Assembly.GetTypes()
 			.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t))
 			.OrderBy(t => Array.IndexOf(first, t.Name) < 0 ? first.Length : Array.IndexOf(first, t.Name))
@@ -91,7 +94,12 @@ public static class Program
 			}
 			else if (words[0] == "wait" && words.Length == 2)
 			{
-				Engine.Run(Number(words[1]));
+				// A frame runs once the clock has passed its end, as game time follows real time in Unity.
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				int frames = Mathf.RoundToInt(Number(words[1]) / Engine.FrameTime);
+				for (int frame = 1; frame <= frames; )
+					if (clock.Elapsed.TotalSeconds >= frame * Engine.FrameTime) { Engine.Step(); frame++; }
+					else System.Threading.Thread.Sleep(1);
 			}
 			else
 			{

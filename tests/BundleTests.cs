@@ -26,19 +26,17 @@ public class BundleTests : GameScene, IDisposable
 	public void AStageIsDownloadedOnceThenTakenFromTheCache()
 	{
 		server.answers["/bundles/Stage3"] = "bundle";
-		// The HUD's heart button, which a stage load lights up.
-		HUD.instance.heartButton = Part<tk2dUIItem>(HUD.instance.gameObject, "heartButton");
-		Part<tk2dSprite>(HUD.instance.heartButton.gameObject, "heartIcon");
+		// The HUD and the finisher's animations, which a stage load brings.
+		Prefabs.Scene();
 
 		Assert.False(AssetBundleController.isCached("Stage3"));
-		// The finisher's animations that a stage load brings are scene data, which fails after the stage is asked for.
-		Assert.Throws<ArgumentException>(() => StageController.instance.LoadStage(StageID.Stage3));
+		StageController.instance.LoadStage(StageID.Stage3);
 		OpenPanel().yesButton.SimulateClick();
 		Assert.True(RunUntil(() => AssetBundleController.isCached("Stage3")));
 		Engine.Run(0.5f);
 
 		// Cached, it is loaded without asking and without a download.
-		Assert.Throws<ArgumentException>(() => StageController.instance.LoadStage(StageID.Stage3));
+		StageController.instance.LoadStage(StageID.Stage3);
 		Assert.Null(OpenPanel());
 		Engine.Run(0.5f);
 		lock (server.answers) Assert.Single(server.asked, path => path == "/bundles/Stage3");

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -90,10 +89,12 @@ public class EconomyTests : GameScene
 		GameController.instance.XPUpdatedDelegate += (newLevel, xp, nextXP, levelledUp) => told = xp;
 		player.AddXP(levelUpXP - 1);
 		Assert.Equal(levelUpXP - 1, told);
-		// The level-up panel is scene data (a prefab) that is not here; the level comes first.
-		Assert.Throws<ArgumentException>(() => player.AddXP(2));
+		Prefabs.AlertPanel("LevelUpPanel");
+		player.AddXP(2);
 		Assert.Equal(level + 1, (int)player.level);
 		Assert.Equal(1, (int)player.xp);
 		Assert.NotEqual(levelUpXP, player.LevelUpXP);
+		// The level-up panel tells of it.
+		Assert.Equal("Level " + (level + 1) + "!", GameObject.Find("LevelUpPanel(Clone)").GetComponent<AlertPanelScript>().title.text);
 	}
 }

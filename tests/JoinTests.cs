@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -135,8 +134,9 @@ public class JoinTests : GameScene
 		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectOfType<BubbleScript>().bubbleText.text);
 
 		player.AddHeart(1);
-		// The heart is used; the revive's effect comes from Resources.
-		Assert.Throws<ArgumentException>(() => Call(HUD.instance, "HeartButtonClicked"));
+		Prefabs.ReviveEffect();
+		Call(HUD.instance, "HeartButtonClicked");
+		Assert.False(boss.bossDead);
 		Assert.Equal(0, (int)player.hearts);
 	}
 
@@ -164,14 +164,14 @@ public class JoinTests : GameScene
 			Assert.NotEqual("stale", File.ReadAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size)));
 		}
 
-		// The name is asked for on the text input panel from Resources.
-		Assert.Throws<ArgumentException>(() => Call(panel, "RenameButtonClicked"));
-		var go = new GameObject("TextInputPanel");
-		go.SetActive(false);
-		TextInputPanelScript input = go.AddComponent<TextInputPanelScript>();
-		input.textInput = Part<tk2dUITextInput>(go, "input");
+		// The name is asked for on the text input panel.
+		Prefabs.AlertPanel<TextInputPanelScript>("TextInputPanel");
+		Call(panel, "RenameButtonClicked");
+		Engine.Step();
+		TextInputPanelScript input = GameObject.Find("TextInputPanel(Clone)").GetComponent<TextInputPanelScript>();
+		Assert.Equal(LocalizationModel.instance.GetLocalizedString("CUSTOM_BOSS_NAME_DESC"), input.description.text);
 		input.SetTextInput(" Bob ");
-		Call(panel, "CustomBossNamed", input);
+		input.yesButton.SimulateClick();
 		Assert.Equal("Bob", BossModel.instance.GetCustomBoss(index).bossName);
 	}
 

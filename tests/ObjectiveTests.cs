@@ -1,31 +1,29 @@
-using System;
 using System.Linq;
 using Xunit;
 
 public class ObjectiveTests : GameScene
 {
-	static void LevelUpTo(int level)
-	{
-		// Each level-up opens its panel, which is scene data here.
-		while (PlayerModel.instance.level < level)
-			Assert.Throws<ArgumentException>(() => PlayerModel.instance.AddXP(PlayerModel.instance.LevelUpXP));
-	}
-
 	[Fact]
 	public void WeaponsFillObjectivesOnceTheyAreOpen()
 	{
+		HUD hud = Prefabs.Scene();
+		// The HUD's check mark is hidden until an objective is done.
+		hud.objectiveCheckMark.SetActive(false);
+		Prefabs.AlertPanel("LevelUpPanel");
 		ObjectiveModel objectives = ObjectiveModel.instance;
 		ObjectiveInfo pencil = objectives.GetObjectiveInfo(ObjectiveID.objPencilHit);
 		Assert.True(objectives.IsActive(ObjectiveID.objPencilHit));
 		ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit);
 		Assert.Equal(0, pencil.currentProgress);
 
-		LevelUpTo(GHConst.LEVEL_UNLOCK_OBJECTIVES);
+		while (PlayerModel.instance.level < GHConst.LEVEL_UNLOCK_OBJECTIVES)
+			PlayerModel.instance.AddXP(PlayerModel.instance.LevelUpXP);
 		ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit, pencil.totalProgress - 1);
 		Assert.False(pencil.isCollectable());
-		// Completing one lights the HUD's check mark, a scene object here.
-		Assert.Throws<NullReferenceException>(() => ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit));
+		// Completing one lights the HUD's check mark.
+		ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit);
 		Assert.True(pencil.isCollectable());
+		Assert.True(hud.objectiveCheckMark.activeSelf);
 
 		int gold = PlayerModel.instance.gold;
 		ObjectiveID[] before = objectives.GetActiveObjectives().Select(o => o.objectiveID).ToArray();

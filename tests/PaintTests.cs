@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -22,8 +21,12 @@ public class PaintTests : GameScene
 
 		PlayerModel.instance.AddGold(red.unlockPrice - 1);
 		panel.ButtonPressed(WeaponCustomizationID.Red);
-		// Short of gold, the coin funding panel (scene data here) is offered instead.
-		Assert.Throws<ArgumentException>(() => panel.paintButton.SimulateClick());
+		// Short of gold, the coin funding panel offers the difference for a diamond.
+		Prefabs.AlertPanel<CoinFundingPanel>("CoinFundingPanel");
+		panel.paintButton.SimulateClick();
+		CoinFundingPanel funding = GameObject.Find("CoinFundingPanel(Clone)").GetComponent<CoinFundingPanel>();
+		Assert.Equal(LocalizationModel.instance.GetLocalizedString("EDIT_FUNDING_DEC"), funding.coinDec.text);
+		Assert.Equal("1", funding.diamondsText.text);
 		Assert.Equal(WeaponCustomizationID.None, WeaponModel.instance.GetCustomization(WeaponID.Pencil));
 		Assert.False(red.isUnlocked);
 

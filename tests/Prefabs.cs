@@ -97,13 +97,29 @@ public static class Prefabs
 	}
 
 	/// <summary>
-	/// An alert panel's prefab, with its texts and buttons, at the path PanelModel loads it from.
+	/// An alert panel's prefab (or one of its kinds, T), with its texts and buttons, at the path
+	/// PanelModel loads it from.
 	/// </summary>
 	public static void AlertPanel(string name)
 	{
+		AlertPanel<AlertPanelScript>(name);
+	}
+
+	public static void AlertPanel<T>(string name) where T : AlertPanelScript
+	{
 		GameObject panel = Make(name);
-		Filled<AlertPanelScript>(panel);
+		Filled<T>(panel);
 		Resources.Ship("Prefabs/Panels/" + name, panel);
+	}
+
+	/// <summary>
+	/// The revive's effect at the path ReviveBossActionState loads it from.
+	/// </summary>
+	public static void ReviveEffect()
+	{
+		GameObject effect = Make("SpawnPS");
+		effect.AddComponent<FollowTransformScript>();
+		Resources.Ship("Boss/SpawnPS", effect);
 	}
 
 	/// <summary>

@@ -38,9 +38,11 @@ public class ServerTests : GameScene, IDisposable
 		PlayerModel player = PlayerModel.instance;
 		int tickets = player.gameTicket;
 		Assert.False(SecurityModel.instance.IsSyncedToServer());
-		// Unsynced, the player is told (an alert panel, which is scene data here) and gets nothing.
-		Assert.Throws<ArgumentException>(() => player.ClaimFreeTicket());
+		// Unsynced, the player is told and gets nothing.
+		Prefabs.AlertPanel("AlertPanelNormal");
+		player.ClaimFreeTicket();
 		Assert.Equal(tickets, (int)player.gameTicket);
+		Assert.Equal("Please connect to internet to claim free ticket.", UnityEngine.GameObject.Find("AlertPanelNormal(Clone)").GetComponent<AlertPanelScript>().description.text);
 
 		server.answers["/time"] = "{\"time\": \"2026-12-13T10:00:00Z\"}";
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.url);

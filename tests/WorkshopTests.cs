@@ -24,10 +24,16 @@ public class WorkshopTests : GameScene
 
 		int cost = weapons.GetAssemblySpeedUpDiamondCost(WeaponID.SplatoonGun);
 		int diamonds = player.diamonds;
-		// Finishing lights the menu's "new" icons, which are scene data (HUD fields) here.
-		Assert.Throws<NullReferenceException>(() => weapons.SpeedUpAssembly(WeaponID.SplatoonGun));
+		// Finishing lights the menu button's "new" icon, hidden until then. The weapons panel's
+		// lists are not built here, so it is kept from starting.
+		HUD hud = Prefabs.Scene();
+		hud.weaponsPanelNewIcon.SetActive(false);
+		hud.weaponsPanel.SetActive(false);
+		hud.weaponsPanel.AddComponent<WeaponPanel>();
+		weapons.SpeedUpAssembly(WeaponID.SplatoonGun);
 		Assert.Equal(WeaponLevel.Unlocked, weapons.GetWeaponLevel(WeaponID.SplatoonGun));
 		Assert.True(weapons.WeaponIsNew(WeaponID.SplatoonGun));
+		Assert.True(hud.weaponsPanelNewIcon.activeSelf);
 		Assert.Equal(diamonds - cost, (int)player.diamonds);
 	}
 

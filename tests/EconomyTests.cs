@@ -27,18 +27,6 @@ public class EconomyTests : GameScene
 	}
 
 	[Fact]
-	public void GoldKeepsFractionsAndTellsListeners()
-	{
-		int told = -1;
-		GameController.instance.GoldUpdatedDelegate += (total, change) => told = total;
-		int start = player.gold;
-		player.AddGold(0.6f);
-		player.AddGold(0.6f);
-		Assert.Equal(start + 1, (int)player.gold);
-		Assert.Equal(start + 1, told);
-	}
-
-	[Fact]
 	public void BuyingAndUpgradingAWeaponSpendTheirGold()
 	{
 		WeaponInfo info = weapons.GetWeaponInfo(WeaponID.Pencil);

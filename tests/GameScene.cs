@@ -3,6 +3,9 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Boots the host's scene on a data folder of its own and runs the first frame, as the program starts.

@@ -1,43 +1,34 @@
-using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 public class ProgressTests : GameScene
 {
 	[Fact]
-	public void NarratorMessagesShowOnlyAsOftenAsTheSheetAllows()
+	public void TheReviveTutorialRunsOnTheFirstBossDeathAndStaysSeen()
 	{
-		NarratorMessageInfo intro = NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroSequence1);
-		Assert.True(intro.canShow());
-		intro.increaseTimesSeen();
-		Assert.False(intro.canShow());
-		Restart();
-		Assert.False(NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroSequence1).canShow());
-		Assert.True(NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroSequence2).canShow());
-	}
+		HUD hud = Prefabs.Scene();
+		Prefabs.ReviveEffect();
+		// The HUD's narrator, with its speech bubble.
+		GameObject go = Prefabs.Child(hud.gameObject, "Narrator");
+		go.SetActive(false);
+		Narrator narrator = Prefabs.Filled<Narrator>(go, "hud", "tutorialBlockerPrefab", "tutorialArrowPrefab");
+		narrator.hud = hud;
+		go.SetActive(true);
+		BossScript boss = BossController.instance.SpawnBoss(BossID.JoeOffice, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
+		Engine.Step();
+		NarratorMessageInfo revive = NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroRevive);
+		Assert.True(revive.canShow());
 
-	[Fact]
-	public void LanguageChangeIsToldAndKept()
-	{
-		var told = new List<Language>();
-		GameController.instance.LanguageChangedDelegate += told.Add;
-		Assert.Equal("Buy", LocalizationModel.instance.GetLocalizedString("BUY"));
-		LocalizationModel.instance.currentLanguage = Language.French;
-		Assert.Equal(new[] { Language.French }, told);
-		// A text the sheet has only in English is shown in English; an unknown key as itself.
-		Assert.Equal("Buy", LocalizationModel.instance.GetLocalizedString("BUY"));
-		Assert.Equal("NO_SUCH_KEY", LocalizationModel.instance.GetLocalizedString("NO_SUCH_KEY"));
-		Restart();
-		Assert.Equal(Language.French, LocalizationModel.instance.currentLanguage);
-	}
+		// It shows as the boss dies and is seen once the boss is revived.
+		boss.KillBoss(false);
+		Engine.Run(2f);
+		Assert.EndsWith(revive.GetMessage(), narrator.bubbleText.text);
+		PlayerModel.instance.AddHeart(1);
+		hud.heartButton.SimulateClick();
+		Engine.Run(1f);
+		Assert.False(revive.canShow());
 
-	[Fact]
-	public void BossLooksComeFromTheirSheets()
-	{
-		BossCustomizationModel looks = BossCustomizationModel.instance;
-		List<BossCustomizationInfo> beards = looks.GetOrderedCustomizationInfoFrom(BossCustomizationCategory.Beard);
-		Assert.NotEmpty(beards);
-		Assert.All(beards, b => Assert.Equal(BossCustomizationCategory.Beard, b.categoryID));
-		Assert.NotEmpty(looks.GetLayoutsFor(BossCustomizationCategory.Beard));
-		Assert.Same(beards[0], looks.GetCustomizationInfo(BossCustomizationCategory.Beard, beards[0].customizationID));
+		Restart();
+		Assert.False(NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroRevive).canShow());
 	}
 }

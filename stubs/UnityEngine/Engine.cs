@@ -59,7 +59,7 @@ namespace UnityEngine
         internal static GameObject[] AllObjects() { return objects.ToArray(); }
 
         // Runs one frame: Start for what is new, FixedUpdate, Update, Invoke calls and coroutines,
-        // LateUpdate, end-of-frame coroutines, then what was destroyed during the frame goes away.
+        // LateUpdate, then what was destroyed during the frame goes away.
         public static void Step()
         {
             UseContext();
@@ -78,7 +78,6 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Wait.Frame);
             Broadcast(behaviours, "LateUpdate");
-            ResumeCoroutines(Wait.EndOfFrame);
             RunDestroys();
             Time.Advance(FrameTime);
         }
@@ -201,7 +200,6 @@ namespace UnityEngine
             c.child = null;
             if (y is WaitForSeconds ws) c.resumeTime = Time.time + ws.seconds;
             else if (y is WaitForFixedUpdate) c.wait = (int)Wait.FixedUpdate;
-            else if (y is WaitForEndOfFrame) { c.wait = (int)Wait.EndOfFrame; c.resumeFrame = Time.frameCount; }
             else if (y is Coroutine other) c.child = other;
             else if (y is CustomYieldInstruction custom) c.custom = custom;
             else if (y is IEnumerator nested) c.child = StartCoroutine(c.owner, nested, null);
@@ -213,7 +211,7 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        enum Wait { Frame, FixedUpdate, EndOfFrame }
+        enum Wait { Frame, FixedUpdate }
 
         static void ResumeCoroutines(Wait phase)
         {
@@ -314,8 +312,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

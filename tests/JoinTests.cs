@@ -99,7 +99,7 @@ public class JoinTests : GameScene
 
 		FairyController.instance.TestFairy();
 		Engine.Step();
-		FairyScript shown = UnityEngine.Object.FindObjectOfType<FairyScript>();
+		FairyScript shown = UnityEngine.Object.FindObjectsOfType<FairyScript>()[0];
 		int gold = player.gold;
 		shown.Touched(0, TouchType.Began, shown.transform.position);
 		// A roll that lands on the coins.
@@ -131,7 +131,7 @@ public class JoinTests : GameScene
 		player.AddHeart(-player.hearts);
 		Call(HUD.instance, "HeartButtonClicked");
 		Assert.True(boss.bossDead);
-		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectOfType<BubbleScript>().bubbleText.text);
+		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectsOfType<BubbleScript>()[0].bubbleText.text);
 
 		player.AddHeart(1);
 		Prefabs.ReviveEffect();

@@ -164,23 +164,6 @@ namespace UnityEngine
             return value;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in Engine.AllObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (type.IsAssignableFrom(typeof(GameObject))) return go;
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();

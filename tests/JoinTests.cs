@@ -133,6 +133,7 @@ public class JoinTests : GameScene
 		Assert.True(boss.bossDead);
 		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectsOfType<BubbleScript>()[0].bubbleText.text);
 
+		// With a heart, it is used and the boss comes back.
 		player.AddHeart(1);
 		Prefabs.ReviveEffect();
 		Call(HUD.instance, "HeartButtonClicked");

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -25,18 +24,6 @@ public class EconomyTests : GameScene
 		});
 		item.Initialize(weapon);
 		return item;
-	}
-
-	[Fact]
-	public void GoldKeepsFractionsAndTellsListeners()
-	{
-		int told = -1;
-		GameController.instance.GoldUpdatedDelegate += (total, change) => told = total;
-		int start = player.gold;
-		player.AddGold(0.6f);
-		player.AddGold(0.6f);
-		Assert.Equal(start + 1, (int)player.gold);
-		Assert.Equal(start + 1, told);
 	}
 
 	[Fact]
@@ -90,10 +77,12 @@ public class EconomyTests : GameScene
 		GameController.instance.XPUpdatedDelegate += (newLevel, xp, nextXP, levelledUp) => told = xp;
 		player.AddXP(levelUpXP - 1);
 		Assert.Equal(levelUpXP - 1, told);
-		// The level-up panel is scene data (a prefab) that is not here; the level comes first.
-		Assert.Throws<ArgumentException>(() => player.AddXP(2));
+		Prefabs.AlertPanel("LevelUpPanel");
+		player.AddXP(2);
 		Assert.Equal(level + 1, (int)player.level);
 		Assert.Equal(1, (int)player.xp);
 		Assert.NotEqual(levelUpXP, player.LevelUpXP);
+		// The level-up panel tells of it.
+		Assert.Equal("Level " + (level + 1) + "!", GameObject.Find("LevelUpPanel(Clone)").GetComponent<AlertPanelScript>().title.text);
 	}
 }

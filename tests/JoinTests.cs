@@ -104,7 +104,7 @@ public class JoinTests : GameScene
 
 		FairyController.instance.TestFairy();
 		Engine.Step();
-		FairyScript shown = UnityEngine.Object.FindObjectOfType<FairyScript>();
+		FairyScript shown = UnityEngine.Object.FindObjectsOfType<FairyScript>()[0];
 		int hearts = player.hearts;
 		shown.Touched(0, TouchType.Began, shown.transform.position);
 		// Below level 8 there are no videos: a roll that lands past the coins and diamonds gives
@@ -137,11 +137,13 @@ public class JoinTests : GameScene
 		player.AddHeart(-player.hearts);
 		Call(HUD.instance, "HeartButtonClicked");
 		Assert.True(boss.bossDead);
-		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectOfType<BubbleScript>().bubbleText.text);
+		Assert.StartsWith("BOSS_TEXT_NOMOREREVIVE", UnityEngine.Object.FindObjectsOfType<BubbleScript>()[0].bubbleText.text);
 
+		// With a heart, it is used and the boss comes back.
 		player.AddHeart(1);
-		// The heart is used; the revive's effect comes from Resources.
-		Assert.Throws<ArgumentException>(() => Call(HUD.instance, "HeartButtonClicked"));
+		Prefabs.ReviveEffect();
+		Call(HUD.instance, "HeartButtonClicked");
+		Assert.False(boss.bossDead);
 		Assert.Equal(0, (int)player.hearts);
 	}
 
@@ -169,14 +171,14 @@ public class JoinTests : GameScene
 			Assert.NotEqual("stale", File.ReadAllText(Path.Combine(cache, "Custom_" + (index + 1) + "_LWFSheet" + size)));
 		}
 
-		// The name is asked for on the text input panel from Resources.
-		Assert.Throws<ArgumentException>(() => Call(panel, "RenameButtonClicked"));
-		var go = new GameObject("TextInputPanel");
-		go.SetActive(false);
-		TextInputPanelScript input = go.AddComponent<TextInputPanelScript>();
-		input.textInput = Part<tk2dUITextInput>(go, "input");
+		// The name is asked for on the text input panel.
+		Prefabs.AlertPanel<TextInputPanelScript>("TextInputPanel");
+		Call(panel, "RenameButtonClicked");
+		Engine.Step();
+		TextInputPanelScript input = GameObject.Find("TextInputPanel(Clone)").GetComponent<TextInputPanelScript>();
+		Assert.Equal(LocalizationModel.instance.GetLocalizedString("CUSTOM_BOSS_NAME_DESC"), input.description.text);
 		input.SetTextInput(" Bob ");
-		Call(panel, "CustomBossNamed", input);
+		input.yesButton.SimulateClick();
 		Assert.Equal("Bob", BossModel.instance.GetCustomBoss(index).bossName);
 	}
 

@@ -84,5 +84,9 @@ public class EconomyTests : GameScene
 		Assert.NotEqual(levelUpXP, player.LevelUpXP);
 		// The level-up panel tells of it.
 		Assert.Equal("Level " + (level + 1) + "!", GameObject.Find("LevelUpPanel(Clone)").GetComponent<AlertPanelScript>().title.text);
+		// The beginner bonus is the new level's, as after a restart.
+		float bonus = player.beginnerBonus;
+		Restart();
+		Assert.Equal((float)PlayerModel.instance.beginnerBonus, bonus);
 	}
 }

@@ -112,9 +112,10 @@ public static class Prefabs
 			building.bossPositions = new[] { Child(building.gameObject, "spot").AddComponent<MapBossPositionScript>() };
 		}
 		Resources.Ship("Prefabs/Maps/" + id, map);
+		GameObject button = Make("MapButton");
+		Filled<MapSelectorButtonScript>(button);
 		GameObject selector = Make("MapSelector");
-		Filled<MapSelectorScript>(selector, "mapButtonPrefab").mapButtonPrefab = Make("MapButton");
-		Filled<MapSelectorButtonScript>(selector.GetComponent<MapSelectorScript>().mapButtonPrefab);
+		Filled<MapSelectorScript>(selector, "mapButtonPrefab").mapButtonPrefab = button;
 		Resources.Ship("Prefabs/Maps/MapSelector", selector);
 		GameObject boss = Make("MapBossPrefab");
 		Filled<MapBossScript>(boss);

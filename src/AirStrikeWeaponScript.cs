@@ -16,6 +16,14 @@ public class AirStrikeWeaponScript : WeaponScript
 	{
 		base.Awake();
 		rocketRigidbody = gameObject.GetComponent<Rigidbody>();
+		
+		if (smokePS != null)
+		{
+			smokeParent = smokePS.transform.parent;
+			smokeLocalPosition = smokePS.transform.localPosition;
+			smokeLocalRotation = smokePS.transform.localRotation;
+			smokeLoop = smokePS.loop;
+		}
 	}
 	
     /// <summary>
@@ -23,6 +31,17 @@ public class AirStrikeWeaponScript : WeaponScript
     /// </summary>
     public IEnumerator SetWeaponY(float yValue, bool movingRight, bool americaSmoke)
     {
+		// A pooled bomb gets back the smoke that its last explosion left behind.
+		if (smokePS != null)
+		{
+			smokePS.transform.parent = smokeParent;
+			smokePS.transform.localPosition = smokeLocalPosition;
+			smokePS.transform.localRotation = smokeLocalRotation;
+			smokePS.loop = smokeLoop;
+			smokePS.Clear();
+			smokePS.Play();
+		}
+		
 		moveForceVector = new Vector3(moveForce, 0, 0);
 		
         Quaternion rocketRotation = Quaternion.identity;
@@ -127,6 +146,11 @@ public class AirStrikeWeaponScript : WeaponScript
 	
 	
 	GameObject internalSmoke;
+	
+	private Transform smokeParent;
+	private Vector3 smokeLocalPosition;
+	private Quaternion smokeLocalRotation;
+	private bool smokeLoop;
 	
 	public override GameObject DoExplosion(GameObject iExplosionPrefab, float iForce, float iTorque, float iRadius, float iUpwardMult, Vector3 iPosition, bool damagesBoss, ForceMode iForceMode)
 	{

@@ -1,6 +1,6 @@
 // Stand-in for Unity's ParticleSystem (with the Unity 5.0-5.4 properties the game sets). Nothing is
-// emitted or drawn: a system keeps its settings as the code sets them; Play, Stop and Emit have
-// nothing to start, stop or emit.
+// emitted or drawn: a system keeps its settings as the code sets them; Play, Stop, Clear and Emit
+// have nothing to start, stop, clear or emit.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -15,6 +15,7 @@ namespace UnityEngine
         public void Play(bool withChildren) { }
         public void Stop() { }
         public void Stop(bool withChildren) { }
+        public void Clear() { }
         public void Emit(int count) { }
     }
 }

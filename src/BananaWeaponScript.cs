@@ -25,6 +25,10 @@ public class BananaWeaponScript : ProjectileWeaponScript
     public string level2SlipSprite;
     public float origZ;
     private BoxCollider weaponCollider;
+    private Vector3 origWeaponColliderSize;
+    private Vector3 origWeaponColliderCenter;
+    private Vector3 origWallColliderSize;
+    private Vector3 origWallColliderCenter;
     public BoxCollider wallCollider;
     private float rotationTimeStart;
     public AudioClip stickSound;
@@ -33,6 +37,10 @@ public class BananaWeaponScript : ProjectileWeaponScript
     {
         base.Awake();
         weaponCollider = GetComponent<BoxCollider>();
+        origWeaponColliderSize = weaponCollider.size;
+        origWeaponColliderCenter = weaponCollider.center;
+        origWallColliderSize = wallCollider.size;
+        origWallColliderCenter = wallCollider.center;
         // Kept so later code can restore the depth the banana started at.
         origZ = transform.position.z;
     }
@@ -292,6 +300,10 @@ public class BananaWeaponScript : ProjectileWeaponScript
     {
         // Cleared before the base call so a reused banana starts whole.
         isPeel = false;
+        weaponCollider.size = origWeaponColliderSize;
+        weaponCollider.center = origWeaponColliderCenter;
+        wallCollider.size = origWallColliderSize;
+        wallCollider.center = origWallColliderCenter;
         // Only unparents while not yet destroyed, so it is not detached twice.
         if (!isDestroyed)
         {

@@ -84,6 +84,7 @@ public class BarrelHammerWeaponScript : MeleeWeaponScript
     protected override void OnDragEnded()
     {
         base.OnDragEnded();
+        CancelInvoke("PlaySwingSound");
         isShaking = false;
         StopShake();
         if (flamePS != null)

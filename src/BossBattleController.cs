@@ -72,11 +72,12 @@ public class BossBattleController : Singleton<BossBattleController>
 			yield return new WaitForSeconds(0.1f);
 		}
 		
-		// This exit leaves isDoingBattleSequence true, so later StartBossBattle calls are ignored
-		// until something clears it.
+		// This exit clears isDoingBattleSequence, so later StartBossBattle calls are still
+		// accepted.
 		if (Singleton<BossModel>.instance.GetBossInfo(battleBossID).bossState == BossState.Defeated)
 		{
 			Debug.LogError("Boss " + battleBossID.ToString() + " already defeated");
+			isDoingBattleSequence = false;
 			yield break;
 		}
 		

@@ -38,6 +38,9 @@ public class JoinTests : GameScene
 		Prefabs.Filled<BossBattleHUD>(battleHUD);
 		Resources.Ship("Prefabs/HUD/BossBattleHUD", battleHUD);
 		Resources.Ship("Prefabs/BossBattleRedBorder", Prefabs.Make("BossBattleRedBorder"));
+		GameObject banner = Prefabs.Make("BossBattleBanner");
+		Prefabs.Filled<BossBattleBannerScript>(banner, "bannerLWF", "closeButton");
+		Resources.Ship("LWFSprites/Gui/BossBattleBanner/BossBattleBanner", banner);
 		BossBattleController battles = BossBattleController.instance;
 		// Boss3, on stage 3, needs two trophies; one is won before the map is opened.
 		player.AddBossTrophy();
@@ -71,6 +74,9 @@ public class JoinTests : GameScene
 		Assert.True(player.gold >= gold + info.rewardCount2);
 		Assert.Equal(diamonds + info.rewardCount3, (int)player.diamonds);
 		Assert.True(WeaponModel.instance.GetWeaponPartCount(info.rewardID1) > parts);
+		// A battle asked of a beaten boss does not start, and does not keep the next one from starting.
+		battles.StartBossBattle(boss, BossID.JasonGameshop);
+		Assert.False(battles.isDoingBattleSequence);
 
 		// Back on the map, the second trophy has unlocked Boss3.
 		MapController.instance.LoadLastMap(false);

@@ -344,7 +344,7 @@ public class BossController : Singleton<BossController>
         // bosses to this controller or remove them from it.
         foreach (BossScript bossScript in allBosses.Values)
         {
-            if (bossScript.bossDead)
+            if (bossScript != null && bossScript.bossDead)
             {
                 ReviveBoss(bossScript);
             }
@@ -391,6 +391,10 @@ public class BossController : Singleton<BossController>
         // Get Shortest Distance 
         foreach (KeyValuePair<string, BossScript> pair in allBosses)
         {
+            if (pair.Value == null)
+            {
+                continue;
+            }
             if (closestBoss == null)
             {
                 closestBoss = pair.Value;
@@ -432,9 +436,10 @@ public class BossController : Singleton<BossController>
     public void UpdateLocalBossID()
     {
         // Get Local
-        if (allBosses.ContainsKey(""))
+        if (allBosses.ContainsKey("") && AccountModel.instance.loginName != "")
         {
             allBosses[AccountModel.instance.loginName] = allBosses[""];
+            allBosses.Remove("");
         }
     }
     #endregion

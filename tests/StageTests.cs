@@ -52,5 +52,12 @@ public class StageTests : GameScene
 		Assert.True(boss == null);
 		Assert.Equal(BossScript.DEFAULT_MAX_HP - 10f, again.currentHP);
 		Assert.Equal(StageID.Stage1, StageController.instance.currentStage.stageID);
+
+		// Once the player has an account, the boss is kept under its name, and a reset still gives one boss.
+		Call(PanelModel.instance, "SetLoginName", "joe_1");
+		hud.resetButton.SimulateClick();
+		Engine.Step();
+		Assert.Single(Object.FindObjectsOfType<BossScript>());
+		Assert.NotNull(BossController.instance.GetLocalBoss());
 	}
 }

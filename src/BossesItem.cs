@@ -38,6 +38,11 @@ public class BossesItem : MonoBehaviour
         GameController.instance.LanguageChangedDelegate -= UpdateLocalization;
     }
 
+    private void OnDestroy()
+    {
+        Destroy();
+    }
+
     public void Initialize(int iItemNum, BossCustomizationInfo iInfo)
     {
         // Category and customization must be set before UpdateLocalization runs below, because it

@@ -215,6 +215,11 @@ public class CrownBossModel : Singleton<CrownBossModel>, ISavable
 		{
 			currentCrownBossDate = new DateTime(secureTime.Year, secureTime.Month, secureTime.Day, morningBattleHour, 0, 0);
 			nextCrownBossDate = new DateTime(secureTime.Year, secureTime.Month, secureTime.Day, eveningBattleHour, 0, 0);
+			if(secureTime.Hour >= eveningBattleHour + hoursCrownBossAvailable)
+			{
+				currentCrownBossDate = currentCrownBossDate.AddDays(1);
+				nextCrownBossDate = nextCrownBossDate.AddDays(1);
+			}
 		}
 		else
 		{	

@@ -190,8 +190,9 @@ public class DroneWeaponScript : WeaponScript
 
 	protected void OnTriggerEnter(Collider iCollider)
     {
-        if (iCollider.GetComponent<GunWeaponScript>() != null || 
-            iCollider.GetComponent<FPSGunWeaponScript>() != null)
+        if (!shotDown &&
+            (iCollider.GetComponent<GunWeaponScript>() != null || 
+            iCollider.GetComponent<FPSGunWeaponScript>() != null))
         {
             ShootDown();
         }

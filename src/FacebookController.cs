@@ -251,12 +251,18 @@ public class FacebookController : Singleton<FacebookController>
                         Login(() =>
                             {
                                 CheckFacebookPermissions(permissionsToCheck, successAction, failAction);
-                            }, failAction, permissionsToCheck);
+                            }, () =>
+                            {
+                                permissionUpdated = false;
+                                if (failAction != null)
+                                    failAction();
+                            }, permissionsToCheck);
                         return;
                     }
                 }
 
                 // Found all Facebook permissions - action was a success
+                permissionUpdated = false;
                 if (successAction != null)
                     successAction();
                 return;
@@ -322,6 +328,9 @@ public class FacebookController : Singleton<FacebookController>
             {
                 WWW url = new WWW("http://graph.facebook.com/" + playerFacebookID + "/picture?width=120&height=120");
                 yield return url;
+
+                if (!String.IsNullOrEmpty(url.error))
+                    yield break;
 
                 facebookPic = url.texture;
 

@@ -121,7 +121,8 @@ public class FairyController : Singleton<FairyController>
 		double randomFairyPercent = Random.Range(0f, 1f);
 		
 		// Fairy Movie is from level 8 and up - make sure there are no videos options for lower levels
-		if (Singleton<GameModel>.instance.showVideoAdds == false || canShowVideos == false || Singleton<PlayerModel>.instance.level < 8)
+		bool videosOff = Singleton<GameModel>.instance.showVideoAdds == false || canShowVideos == false || Singleton<PlayerModel>.instance.level < 8;
+		if (videosOff)
 		{
 			// Caclulate the total chance without the Fairy Video
 			double chanceForPowerUpWithoutVideo = 0;
@@ -132,16 +133,15 @@ public class FairyController : Singleton<FairyController>
 					chanceForPowerUpWithoutVideo += entry.Value.chance;
 				}
 			}
-			// When videos are off, the roll is scaled to the non-video total, but the walk below
-			// still adds video entries to the running sum. A video entry can still be picked, so
-			// movie stays true.
+			// When videos are off, the roll is scaled to the non-video total, and the walk below
+			// skips video entries.
 			randomFairyPercent = Random.Range(0f, (float)chanceForPowerUpWithoutVideo);
 		}
 		
 		double lowBoundry = 0;
 		foreach(KeyValuePair<FairyBonusID, FairyBonusInfo> entry in allFairyPowerInfo)
 		{ 
-			if (entry.Value != null)
+			if (entry.Value != null && (videosOff == false || entry.Value.movie == false))
 			{
 				lowBoundry += entry.Value.chance;
 				// An entry whose bonus is already active is passed over, and the next entry with a

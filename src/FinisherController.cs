@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Drives one finisher sequence at a time: groups of timed prompts alternate with stage animations,
@@ -555,8 +556,8 @@ public class FinisherController : Singleton<FinisherController> {
     {
         Vector3 vector = Vector3.zero;
         int commaIndex = vectorString.IndexOf(",");
-        float x = float.Parse(vectorString.Substring(0, commaIndex));
-        float y = float.Parse(vectorString.Substring(commaIndex+1));
+        float x = float.Parse(vectorString.Substring(0, commaIndex), CultureInfo.InvariantCulture);
+        float y = float.Parse(vectorString.Substring(commaIndex+1), CultureInfo.InvariantCulture);
         vector.x = x;
         vector.y = y;
         return vector;

@@ -18,8 +18,8 @@ public class FireworksWeaponManagerScript : WeaponManager
 	{
 		cameraHeight = Camera.main.orthographicSize * 2.0f;
 		cameraWidth = Camera.main.aspect * cameraHeight;
-		// The size puts height on x and width on y.
-		cameraBounds = new Bounds(Camera.main.transform.position, new Vector3(cameraHeight, cameraWidth, 250));
+		// The size puts width on x and height on y.
+		cameraBounds = new Bounds(Camera.main.transform.position, new Vector3(cameraWidth, cameraHeight, 250));
 	}
 
 	#endregion

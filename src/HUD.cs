@@ -609,7 +609,7 @@ public class HUD : Singleton<HUD>
 			{
 				if (!hideOptionsButton)
 				{
-					GHTool.MoveTo(optionsButton.gameObject, new Vector3(1.3f, this.topLeftButtonOutY-1.3f, 0), EZAnimation.EASING_TYPE.Spring, menuShowHideAnimDur, 0);
+					GHTool.MoveTo(optionsButton.gameObject, new Vector3(1.3f, topLeftButtonOutY-1.3f, 0), EZAnimation.EASING_TYPE.Spring, menuShowHideAnimDur, 0);
 				}
 			}
 			else

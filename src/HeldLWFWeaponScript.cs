@@ -45,6 +45,10 @@ public class HeldLWFWeaponScript : LWFWeaponScript
 			this.UpdateWeaponRotation();
 			this.StartAttack();
 		}
+		else
+		{
+			this.isStoppingAttack = false;
+		}
 	}
 
 	protected virtual void OnTouchMoved(TouchableObject touchedObject, int touchIndex, Vector3 position)

@@ -49,7 +49,7 @@ public class LightningScript : MonoBehaviour
         // inside the box.
         boxAX = endBoxA.bounds.size.x / 2f;
         boxAY = endBoxA.bounds.size.y / 2f;
-        boxACenter = endBoxA.center;
+        boxACenter = endBoxA.bounds.center;
 
         startPointA = lightningA.gameObject.transform.position;
         lightningA.SetVertexCount(numNodes);
@@ -62,7 +62,7 @@ public class LightningScript : MonoBehaviour
         nodesB = new Vector3[numNodes];
         boxBX = endBoxB.bounds.size.x / 2f;
         boxBY = endBoxB.bounds.size.y / 2f;
-        boxBCenter = endBoxB.center;
+        boxBCenter = endBoxB.bounds.center;
 
         startPointB = lightningB.gameObject.transform.position;
         lightningB.SetVertexCount(numNodes);

@@ -51,7 +51,7 @@ public class MeleeWeaponScript : WeaponScript
         if(weaponAimMode != AimMode.None && draggedRigidbody != null)
         {
             origConstraints = draggedRigidbody.constraints;
-            draggedRigidbody.constraints = RigidbodyConstraints.FreezeRotationZ;
+            draggedRigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
         }		
     }
 

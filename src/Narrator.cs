@@ -257,7 +257,7 @@ public class Narrator : MonoBehaviour {
 				{
 					// Owning, upgrading or assembling any assembly weapon cancels the workshop
 					// tutorial. Only players with no assembly weapon in progress get it.
-					if (wi.WeaponLevel == WeaponLevel.Locked || wi.WeaponLevel == WeaponLevel.Upgraded || Singleton<WeaponModel>.instance.IsWeaponAssembling(weaponID))
+					if (wi.WeaponLevel != WeaponLevel.Locked || wi.WeaponLevel == WeaponLevel.Upgraded || Singleton<WeaponModel>.instance.IsWeaponAssembling(weaponID))
 					{
 						if (GameModel.isTestMode) Debug.Log("Dont need assemble weapon tutorial");
 						continueWithAssembleTutorial = false;
@@ -769,6 +769,7 @@ public class Narrator : MonoBehaviour {
 
 	void clearAllMessages(){
 		narratorMessages.Clear ();
+		textMessages.Clear ();
 		speechBubbleButtonDelegate();
 	}
 
@@ -1560,6 +1561,7 @@ public class Narrator : MonoBehaviour {
 		if (Singleton<NarratorModel>.instance.HasPlayerPlayedBirdgame ()) {
 			//annoying but player's can (rarely) not have the button registed as reset (but have still played)
 			UnhighlightAll ();
+			UnprimeBirdGameTutorial ();
 			return;
 		}
 		

@@ -3,17 +3,23 @@ using Xunit;
 
 public class ProgressTests : GameScene
 {
-	[Fact]
-	public void TheReviveTutorialRunsOnTheFirstBossDeathAndStaysSeen()
+	// The HUD's narrator, with its speech bubble.
+	static Narrator NarratorOf(HUD hud)
 	{
-		HUD hud = Prefabs.Scene();
-		Prefabs.ReviveEffect();
-		// The HUD's narrator, with its speech bubble.
 		GameObject go = Prefabs.Child(hud.gameObject, "Narrator");
 		go.SetActive(false);
 		Narrator narrator = Prefabs.Filled<Narrator>(go, "hud", "tutorialBlockerPrefab", "tutorialArrowPrefab");
 		narrator.hud = hud;
 		go.SetActive(true);
+		return narrator;
+	}
+
+	[Fact]
+	public void TheReviveTutorialRunsOnTheFirstBossDeathAndStaysSeen()
+	{
+		HUD hud = Prefabs.Scene();
+		Prefabs.ReviveEffect();
+		Narrator narrator = NarratorOf(hud);
 		BossScript boss = BossController.instance.SpawnBoss(BossID.JoeOffice, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
 		Engine.Step();
 		NarratorMessageInfo revive = NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroRevive);
@@ -30,5 +36,26 @@ public class ProgressTests : GameScene
 
 		Restart();
 		Assert.False(NarratorModel.instance.GetNarratorMessageInfo(NarratorMessageID.IntroRevive).canShow());
+	}
+
+	[Fact]
+	public void TheWorkshopLevelStartsItsTutorialForAPlayerWithNoAssemblyWeapon()
+	{
+		NarratorOf(Prefabs.Scene());
+		BossController.instance.SpawnBoss(BossID.JoeOffice, AccountModel.instance.loginName, Vector3.zero, BossScript.DEFAULT_MAX_HP);
+		Engine.Step();
+		PlayerModel player = PlayerModel.instance;
+		WeaponInfo splatoon = WeaponModel.instance.GetWeaponInfo(WeaponID.SplatoonGun);
+		int gold = player.gold;
+
+		Prefabs.AlertPanel("LevelUpPanel");
+		player.AddXP((GHConst.LEVEL_UNLOCK_WORKSHOP - player.level) * player.LevelUpXP);
+		Assert.Equal(GHConst.LEVEL_UNLOCK_WORKSHOP, (int)player.level);
+		// The tutorial waits for the level-up panels to be closed.
+		foreach (AlertPanelScript panel in Object.FindObjectsOfType<AlertPanelScript>())
+			panel.Destroy();
+		Engine.Run(1f);
+		// The tutorial gives what its weapon takes to assemble.
+		Assert.Equal(gold + splatoon.unlockCost, (int)player.gold);
 	}
 }

@@ -187,8 +187,8 @@ public class ObjectiveContainer : MonoBehaviour {
 			if(objInfo.weapon == WeaponID.NoWeapon){
 				Debug.LogError("No Weapon ID for this Objective");
 			}
-			// This inserts the raw enum name, not the localized weapon name used by InitContainer.
-			locString = locString.Substring(0, locString.IndexOf("[WEAPON]")) + objInfo.weapon + locString.Substring(locString.IndexOf("[WEAPON]") + 8);
+			// This inserts the localized weapon name, as InitContainer does.
+			locString = locString.Substring(0, locString.IndexOf("[WEAPON]")) + Singleton<LocalizationModel>.instance.GetLocalizedString(objInfo.weapon + "_WEAPON") + locString.Substring(locString.IndexOf("[WEAPON]") + 8);
 		}
 		
 		description.text = locString;

@@ -53,6 +53,10 @@ public class ParasiteWeaponScript : WeaponScript
 		isWalking = false;
 		isOnGround = false;
 		collider.enabled = true;
+		if(lwfRenderer != null)
+		{
+			lwfRenderer.enabled = true;
+		}
 		transform.localScale = Vector3.one;
 		// Both coroutines must stop here, or a recycled worm would keep walking or pop out of a
 		// boss it is no longer attached to.

@@ -16,6 +16,7 @@ public class PokerCardWeaponScript : ProjectileWeaponScript
 	private bool isRotating;
 	private bool rotationZ;
 	private float rotationTimer;
+	private Vector3 spinEuler;
 	// Use this for initialization
 	public override void InitWeapon (int weaponLevel)
 	{
@@ -34,6 +35,7 @@ public class PokerCardWeaponScript : ProjectileWeaponScript
 				transform.rotation = Quaternion.Euler(vec);
 			}
 		}
+		spinEuler = transform.rotation.eulerAngles;
 	}
 
 	protected override void FixedUpdate()
@@ -60,7 +62,7 @@ public class PokerCardWeaponScript : ProjectileWeaponScript
 				rotationTimer -= rotationTime;
 			}
 			
-			Vector3 vec = transform.rotation.eulerAngles;
+			Vector3 vec = rotationZ ? transform.rotation.eulerAngles : spinEuler;
 			float rotZ = 360 * rotationTimer/rotationTime;
 			if(!rotationZ)
 			{

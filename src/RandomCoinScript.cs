@@ -64,8 +64,8 @@ public class RandomCoinScript : MonoBehaviour
 	{
 		// coinAreas must be non-empty or the index fails.
 		int lArea = Random.Range (0, coinAreas.Length);
-		// BoxCollider.center is in local space but is used here as a world spawn point.
-		Vector3 lShinePoint = coinAreas [lArea].center;
+		// BoxCollider.center is in local space and is converted to a world spawn point.
+		Vector3 lShinePoint = coinAreas [lArea].transform.TransformPoint (coinAreas [lArea].center);
 		coinAreas [lArea].enabled = true;
 		GameObject shineGO = Instantiate (shinePS, lShinePoint, Quaternion.identity) as GameObject;
 		yield return new WaitForSeconds (3.0f);

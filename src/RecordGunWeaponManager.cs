@@ -287,6 +287,7 @@ public class RecordGunWeaponManager : WeaponManager
 				fadingOut = false;
 			}
 
+			recordMusicSource.UnPause();
 			fadingIn = true;
 		}
 		else

@@ -48,7 +48,7 @@ public class SlowMissileWeaponScript : WeaponScript {
 		{
 			// Moves the start to the opposite edge along the same line, so the path still crosses
 			// the spawn point.
-			float horzDiff = offScreenPos-transform.position.x;
+			float horzDiff = -offScreenPos-transform.position.x;
 			float ratioDiff = Mathf.Abs(horzDiff/moveDirection.x);
 			transform.position = new Vector3(-offScreenPos, transform.position.y + ratioDiff*-moveDirection.y, transform.position.z);
 		}

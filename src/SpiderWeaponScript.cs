@@ -91,7 +91,11 @@ public class SpiderWeaponScript : WeaponScript
         }
 
 		// bossPart is set only by ChangeBossPart, which assigns nothing when no boss was found at
-		// Start, so this dereference needs that coroutine to have run.
+		// Start, so that coroutine is started here once a boss exists.
+		if(bossPart == null)
+			StartCoroutine(ChangeBossPart());
+		if(bossPart == null)
+			return;
 		Vector3 bossSpiderDirectionVector = (bossPart.position - transform.position);
 
         if (homingEnabled && spiderRigidbody != null && !attachBossAttack)

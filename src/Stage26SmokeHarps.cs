@@ -10,7 +10,8 @@ public class Stage26SmokeHarps : StageFeatureScript {
 	public Transform[] harpPos;
 
 
-	private void Awake () {
+	protected override void Awake () {
+		base.Awake ();
 		harp.onDespawn += HarpDespawned;
 	}
 	

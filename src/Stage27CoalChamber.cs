@@ -73,13 +73,14 @@ public class Stage27CoalChamber : StageFeatureScript
 	
 	void OnTriggerEnter (Collider collider)
 	{
-		// Set before the drag check, so a boss entering without being dragged also blocks later
-		// entries until the chamber cycle clears it.
+		// Set only after the drag check, so a boss entering without being dragged does not block
+		// later entries.
 		if (boss != null) return;
 
 		if (collider.CompareTag (GHConst.TAG_BODY_PART)) {
-			boss = collider.GetComponentInParent<BossScript> ();
-			if (boss != null && boss.isBeingDragged) {
+			BossScript enteringBoss = collider.GetComponentInParent<BossScript> ();
+			if (enteringBoss != null && enteringBoss.isBeingDragged) {
+				boss = enteringBoss;
 				holdTimeLeft = holdTime;
 			}
 		}

@@ -66,6 +66,7 @@ public class Stage27FireBreathing : StageFeatureScript
 		breathDamageArea.enabled = false;
 		breathPS.Stop ();
 		StartEyeFlashing ();
+		Invoke ("StartFireBreath", breathBreakTime + Random.Range (-breathBreakTimeVariation, breathBreakTimeVariation));
 	}
 	
 	void OnTriggerStay (Collider collider)

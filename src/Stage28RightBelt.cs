@@ -103,6 +103,8 @@ Vector3 localCoinPos = new Vector3(0f, 0f, -0.1f);
 		}
 		
 		yield return new WaitForSeconds (0.1f);
+		LeanTween.cancel(tubeDollGO);
+		Destroy(tubeDollGO);
 		StartCoroutine(PlayLights());
 	}
 	

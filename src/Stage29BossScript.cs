@@ -12,9 +12,9 @@ public float gravity;
 	
 	}
 	
-	// Update is called once per frame
-	void Update () {
-		// Every frame: an upward force, then a downward acceleration that does not depend on mass.
+	// FixedUpdate is called once per physics step
+	void FixedUpdate () {
+		// Every physics step: an upward force, then a downward acceleration that does not depend on mass.
 		head.GetComponent<Rigidbody>().AddForce(Vector3.up * holdForce, ForceMode.Force);
 		head.GetComponent<Rigidbody>().AddForce(Vector3.down * gravity, ForceMode.Acceleration);
 	}

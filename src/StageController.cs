@@ -202,6 +202,9 @@ public class StageController : Singleton<StageController>, ISavable {
 	private void LoadStageFromAssetBundle(object stagePrefab) {
 		if (stagePrefab == null) {
 			Debug.LogError("stage prefab not found");
+			if (stageLoadedDelegate != null) {
+				stageLoadedDelegate(false);
+			}
 			return;
 		}
 		LoadStageFromPrefab((GameObject) stagePrefab);

@@ -67,8 +67,8 @@ public class TaserWeaponScript : ProjectileWeaponScript {
 		
 		//calculate rotation
 		Vector3 direction = (ropePiece1.transform.position - ropePiece2.transform.position);
-		// Atan2(x, y) measures from the y axis, matching a sprite whose length runs along local y.
-		ropeSprite.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg);
+		// Atan2(-x, y) measures counter-clockwise from the y axis, matching a sprite whose length runs along local y.
+		ropeSprite.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(-direction.x, direction.y) * Mathf.Rad2Deg);
 		
 		//calculate length
 		float length = Vector3.Magnitude(ropePiece1.transform.position - ropePiece2.transform.position);

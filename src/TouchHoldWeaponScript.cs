@@ -17,9 +17,10 @@ public class TouchHoldWeaponScript : WeaponScript {
 		
 		//lookat boss
 		if(lookRotation){
-			// Reacquires the closest boss if none is known; a null boss from this call would fail
-			// below.
+			// Reacquires the closest boss if none is known; if there is still none, rotation is
+			// skipped this frame.
 			if(boss == null){ boss = Singleton<BossController>.instance.GetClosestBoss(transform.position); }
+			if(boss == null){ return; }
 			Quaternion lookRotation = Quaternion.LookRotation(boss.head.transform.position - transform.position, new Vector3(0.0f, 0.0f, -1.0f));
 			// Keeps only z and w, reducing the look rotation to spin within the screen plane.
 			lookRotation.x = 0; 

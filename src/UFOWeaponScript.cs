@@ -352,7 +352,7 @@ public class UFOWeaponScript : WeaponScript
         while (moveTimer < moveTime)
         {
             float percent = moveTimer / moveTime;
-            hoverHeight = origHeight + (percent * 2 * hoverHeight);
+            hoverHeight = origHeight + (percent * 2 * origHeight);
 
             moveTimer += Time.deltaTime;
 

@@ -96,4 +96,9 @@ public class WeaponCustomizationPanelListItem : MonoBehaviour {
 		Singleton<GameController>.instance.LanguageChangedDelegate -= LanguageChanged;
 	}
 	
+	void OnDestroy()
+	{
+		Destroy();
+	}
+	
 }

@@ -841,6 +841,7 @@ public class WeaponModel : Singleton<WeaponModel>, ISavable
     void UpdateDropChanceArray()
     {
         float chanceTotal = 0;
+        Array.Clear(dropChanceArray, 0, dropChanceArray.Length);
         foreach (WeaponPartID weaponPartID in weaponPartNeedCount.Keys)
         {
             if (weaponPartID == WeaponPartID.Gold || !IsCommonWeaponPart(weaponPartID))

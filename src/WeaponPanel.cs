@@ -113,12 +113,14 @@ public class WeaponPanel : MonoBehaviour
 		WeaponCategoryChanged(weaponCategoriesGroup);
 	}
 	
-	/// <summary>
-	/// Unity calls OnDestroy, not Destroy, so this method only runs if something calls it by name.
-	/// </summary>
 	void Destroy()
 	{
 		Singleton<GameController>.instance.LanguageChangedDelegate -= UpdateLanguage;
+	}
+	
+	void OnDestroy()
+	{
+		Destroy();
 	}
 		
 	private void UpdateLanguage(Language iLanguage)

@@ -83,9 +83,13 @@ public class MeleeWeaponScript : WeaponScript
             {
                 if(currentBoss == null)                    
                 {
-                    // The boss is fetched once and cached. The next line assumes a local boss
-                    // exists.
+                    // The boss is fetched once and cached; while there is no local boss, the
+                    // weapon is not turned.
                     currentBoss = Singleton<BossController>.instance.GetLocalBoss();
+                }
+                if(currentBoss == null)
+                {
+                    return;
                 }
 
                 Vector3 vectorToHead = currentBoss.head.transform.position - transform.position;

@@ -20,8 +20,12 @@ public class Stage9MovingEyes : MonoBehaviour {
 			Vector3 movement = bossToFollow.transform.position - transform.position;
 			eyesGO.transform.localPosition = eyesPosition + eyesRadius * movement.normalized;
 		} else {
-			// With no target yet, fetch the closest boss head; the eyes hold still on that frame.
-			bossToFollow = BossController.instance.GetClosestBoss(transform.position).head.gameObject;
+			// With no target yet, fetch the closest boss head; the eyes hold still on that frame,
+			// and until a boss is there.
+			BossScript boss = BossController.instance.GetClosestBoss(transform.position);
+			if(boss != null) {
+				bossToFollow = boss.head.gameObject;
+			}
 		}
 	}
 }

@@ -200,13 +200,7 @@ public class StageController : Singleton<StageController>, ISavable {
 	}
 
 	private void LoadStageFromAssetBundle(object stagePrefab) {
-		if (stagePrefab == null) {
-			Debug.LogError("stage prefab not found");
-			if (stageLoadedDelegate != null) {
-				stageLoadedDelegate(false);
-			}
-			return;
-		}
+		// A bundle without the prefab fails in LoadStageFromPrefab, which tells the load callback.
 		LoadStageFromPrefab((GameObject) stagePrefab);
 	}
 

@@ -360,6 +360,7 @@ public class PlayerModel : Singleton<PlayerModel>, ISavable {
 
 			float prevBonusEarnRate = bonusEarnRate;
 			level = level + 1;
+			levelUpXP = LevelUpXP;
 			SetBeginnerBonus();
 			UpdateBonusEarnRate();
 

@@ -84,6 +84,11 @@ public class EconomyTests : GameScene
 		Assert.NotEqual(levelUpXP, player.LevelUpXP);
 		// The level-up panel tells of it.
 		Assert.Equal("Level " + (level + 1) + "!", GameObject.Find("LevelUpPanel(Clone)").GetComponent<AlertPanelScript>().title.text);
+		// One gain that passes a level meets the next level's own, higher threshold.
+		levelUpXP = player.LevelUpXP;
+		player.AddXP(2 * levelUpXP);
+		Assert.Equal(level + 2, (int)player.level);
+		Assert.Equal(1 + levelUpXP, (int)player.xp);
 		// The beginner bonus is the new level's, as after a restart.
 		float bonus = player.beginnerBonus;
 		Restart();

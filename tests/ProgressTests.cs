@@ -49,7 +49,8 @@ public class ProgressTests : GameScene
 		int gold = player.gold;
 
 		Prefabs.AlertPanel("LevelUpPanel");
-		player.AddXP((GHConst.LEVEL_UNLOCK_WORKSHOP - player.level) * player.LevelUpXP);
+		while (player.level < GHConst.LEVEL_UNLOCK_WORKSHOP)
+			player.AddXP(player.LevelUpXP);
 		Assert.Equal(GHConst.LEVEL_UNLOCK_WORKSHOP, (int)player.level);
 		// The tutorial waits for the level-up panels to be closed.
 		foreach (AlertPanelScript panel in Object.FindObjectsOfType<AlertPanelScript>())

@@ -1254,8 +1254,8 @@ public class BossScript : MonoBehaviour
     {
         // Stays true until PerformFinisherCleanUp, blocking speech and the wake-up comment.
         isDoingFinisher = true;
-        // bossBubble is null in multiplayer, so this line assumes single-player.
-        if(bossBubble.isShowing)
+        // bossBubble is null in multiplayer.
+        if(bossBubble != null && bossBubble.isShowing)
         {
             bossBubble.FadeOutText();
         }

@@ -88,6 +88,13 @@ public class MultiplayerTests : GameScene, IDisposable
 		var weapon = frames.Single(m => (string)m["type"] == "equip_weapon");
 		Assert.Equal((long)WeaponID.Pencil, ((Dictionary<string, object>)weapon["data"])["WeaponID"]);
 
+		// A boss that comes while the friend is here has no speech bubble, yet a finisher still
+		// heals it into place.
+		BossScript boss = BossController.instance.SpawnLastBoss();
+		boss.PerformBossFinisherHeal(new Vector3(1f, 2f, 0f), 1f);
+		Engine.Run(1.1f);
+		Assert.Equal(new Vector2(1f, 2f), (Vector2)boss.head.transform.localPosition);
+
 		friend.LeaveRoom(Multiplayer.GetCurrentRoomId());
 		Assert.True(RunUntil(() => !Multiplayer.NetworkPlayerExist("friend")));
 		Assert.Empty(FriendsController.instance.GetPartyMembers());

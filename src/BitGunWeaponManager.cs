@@ -91,7 +91,8 @@ public class BitGunWeaponManager : GunWeaponManager
 
         if (fired && coolDownTimer <= 0)
         {
-            if (ammoLeft == 1 && Random.value < (weaponLevel > 0 ? 0.5f : 0.25f))
+            // A charge needs the finger held, so a tap's last round is an ordinary shot.
+            if (ammoLeft == 1 && touchType != TouchType.Ended && Random.value < (weaponLevel > 0 ? 0.5f : 0.25f))
             {
                 StartCoroutine(DoChargeShot());
             }

@@ -41,6 +41,31 @@ public class BossTests : GameScene
 	}
 
 	[Fact]
+	public void ABitGunTappedOnItsLastRoundFiresIt()
+	{
+		Prefabs.Scene();
+		BossController.instance.SpawnLastBoss();
+		BitGunWeaponManager gun = Prefabs.WeaponManager<BitGunWeaponManager, ProjectileWeaponScript>(WeaponID.BitGun);
+		gun.muzzleFlash = Prefabs.Child(gun.gameObject, "MuzzleFlash");
+		gun.muzzleTransform = Prefabs.Child(gun.gameObject, "Muzzle").transform;
+		gun.charging1 = Prefabs.Child(gun.gameObject, "Charging1").AddComponent<ParticleSystem>();
+		gun.charging2 = Prefabs.Child(gun.gameObject, "Charging2").AddComponent<ParticleSystem>();
+		gun.chargingSound = Prefabs.Child(gun.gameObject, "ChargingSound").AddComponent<AudioSource>();
+		// A clip of one round: every tap fires the last round, which may be charged.
+		gun.ammoCount = new[] { 1, 1 };
+		gun.reloadTime = new[] { 0.5f, 0.5f };
+		WeaponController.instance.SelectWeapon(WeaponID.BitGun);
+
+		for (int shot = 1; shot <= 10; shot++)
+		{
+			TouchAt(TouchPhase.Began, 568, 320);
+			TouchAt(TouchPhase.Ended, 568, 320);
+			Engine.Run(0.6f);
+			Assert.Equal(shot, Object.FindObjectsOfType<ProjectileWeaponScript>().Length);
+		}
+	}
+
+	[Fact]
 	public void HitsMakeTheBossSayOuchButNotWhileItDefends()
 	{
 		Prefabs.Scene();

@@ -48,12 +48,11 @@ public class CustomizationPanel : MonoBehaviour {
 		{			
 			BossCustomizationInfo bioinfo = Singleton<BossCustomizationModel>.instance.GetCustomizationInfo(iCategory, iCustomization);
 
+			// The skin comes from the local boss; the nose and blemish are the picked ones.
+			UpdateCurrentID();
+
 			currentNose = (NoseID)iCustomization;
 			currentFB = bioinfo.faceBlemishID;
-			
-			// This reloads all three IDs from the local boss, replacing the nose and blemish
-			// values just set from the arguments.
-			UpdateCurrentID();
 			
 			bc.SwitchNoseCustomization(headSkin.GetComponentInChildren<MeshRenderer>(), iCustomization, (int)currentFB, currentSkin);
 		} 

@@ -180,11 +180,12 @@ public class FairyController : Singleton<FairyController>
 					videosFetched = true;
 				}
 				currentFairyAdPanelScript = Singleton<PanelModel>.instance.CreateFairyVideoPanel(randomFairyPowerUp);
-				// The panel stays open after button presses; ConfirmedViewAd and
+				// The panel stays open after button presses; ConfirmedViewAd, CancelViewAd and
 				// FairyAdsPanelVideoButtonPressed decide when to close it.
 				currentFairyAdPanelScript.pressButtonDestroyPanel = false;
 				currentFairyAdPanelScript.bigCloseButtonNeedToDestroyPanel = false;
 				currentFairyAdPanelScript.yesButtonDelegate += ConfirmedViewAd;
+				currentFairyAdPanelScript.closeButtonDelegate += CancelViewAd;
 				Singleton<AnalyticsModel>.instance.LogFairyVideoShown();
 				
 				canCloseFairyPanel = false;

@@ -119,6 +119,24 @@ public class JoinTests : GameScene
 		Engine.Run(4f);
 		PickUpDrops();
 		Assert.Equal(hearts + 2, (int)player.hearts);
+
+		// From level 8 a roll past all the others is the video bonus. Its panel can be closed
+		// without watching, once the tap that hit the fairy is past.
+		Prefabs.AlertPanel("LevelUpPanel");
+		while (player.level < 8)
+			player.AddXP(player.LevelUpXP);
+		FairyController.instance.canShowVideos = true;
+		Prefabs.AlertPanel<FairyVideoPanel>("FairyVideoPanel");
+		UnityEngine.Random.InitState(12);
+		FairyController.instance.ActivateRandomFairyPowerUp(Vector3.zero);
+		Engine.Step();
+		FairyVideoPanel video = GameObject.Find("FairyVideoPanel(Clone)").GetComponent<FairyVideoPanel>();
+		Call(video, "BigCloseButtonHandler");
+		Engine.Run(1.5f);
+		Assert.NotNull(GameObject.Find("FairyVideoPanel(Clone)"));
+		Call(video, "BigCloseButtonHandler");
+		Engine.Run(0.2f);
+		Assert.Null(GameObject.Find("FairyVideoPanel(Clone)"));
 	}
 
 	[Fact]

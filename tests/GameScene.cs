@@ -90,4 +90,12 @@ public abstract class GameScene
 			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 		}
 	}
+
+	// Gains each level's own XP up to the given level, with the level-up panel it opens shipped.
+	protected static void LevelUpTo(int level)
+	{
+		Prefabs.AlertPanel("LevelUpPanel");
+		while (PlayerModel.instance.level < level)
+			PlayerModel.instance.AddXP(PlayerModel.instance.LevelUpXP);
+	}
 }

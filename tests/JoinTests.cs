@@ -122,9 +122,7 @@ public class JoinTests : GameScene
 
 		// From level 8 a roll past all the others is the video bonus. Its panel can be closed
 		// without watching, once the tap that hit the fairy is past.
-		Prefabs.AlertPanel("LevelUpPanel");
-		while (player.level < 8)
-			player.AddXP(player.LevelUpXP);
+		LevelUpTo(8);
 		FairyController.instance.canShowVideos = true;
 		Prefabs.AlertPanel<FairyVideoPanel>("FairyVideoPanel");
 		UnityEngine.Random.InitState(12);

@@ -9,15 +9,13 @@ public class ObjectiveTests : GameScene
 		HUD hud = Prefabs.Scene();
 		// The HUD's check mark is hidden until an objective is done.
 		hud.objectiveCheckMark.SetActive(false);
-		Prefabs.AlertPanel("LevelUpPanel");
 		ObjectiveModel objectives = ObjectiveModel.instance;
 		ObjectiveInfo pencil = objectives.GetObjectiveInfo(ObjectiveID.objPencilHit);
 		Assert.True(objectives.IsActive(ObjectiveID.objPencilHit));
 		ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit);
 		Assert.Equal(0, pencil.currentProgress);
 
-		while (PlayerModel.instance.level < GHConst.LEVEL_UNLOCK_OBJECTIVES)
-			PlayerModel.instance.AddXP(PlayerModel.instance.LevelUpXP);
+		LevelUpTo(GHConst.LEVEL_UNLOCK_OBJECTIVES);
 		ObjectiveController.instance.TryAndAddProgress(ObjectiveID.objPencilHit, pencil.totalProgress - 1);
 		Assert.False(pencil.isCollectable());
 		// Completing one lights the HUD's check mark.

@@ -48,9 +48,7 @@ public class ProgressTests : GameScene
 		WeaponInfo splatoon = WeaponModel.instance.GetWeaponInfo(WeaponID.SplatoonGun);
 		int gold = player.gold;
 
-		Prefabs.AlertPanel("LevelUpPanel");
-		while (player.level < GHConst.LEVEL_UNLOCK_WORKSHOP)
-			player.AddXP(player.LevelUpXP);
+		LevelUpTo(GHConst.LEVEL_UNLOCK_WORKSHOP);
 		Assert.Equal(GHConst.LEVEL_UNLOCK_WORKSHOP, (int)player.level);
 		// The tutorial waits for the level-up panels to be closed.
 		foreach (AlertPanelScript panel in Object.FindObjectsOfType<AlertPanelScript>())
